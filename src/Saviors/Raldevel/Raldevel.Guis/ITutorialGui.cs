@@ -1,0 +1,7 @@
+namespace Raldevel.Gui
+{
+    public interface ITutorialGui
+    {
+        void CreateInstructions();
+    }
+}

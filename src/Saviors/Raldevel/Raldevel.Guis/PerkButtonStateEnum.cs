@@ -1,0 +1,7 @@
+namespace Raldevel.Gui
+{
+    public enum PerkButtonStateEnum
+    {
+        NotAvailable, Available, Taken
+    }
+}

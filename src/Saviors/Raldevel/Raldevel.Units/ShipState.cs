@@ -1,0 +1,4 @@
+namespace Raldevel.Units
+{
+    public enum ShipState { NotLoaded, Normal, Smoking, Flaming, Exploding, Expired }
+}

@@ -1,0 +1,7 @@
+namespace Raldevel.Screen
+{
+    public enum GameClearedPosition
+    {
+        NoChange, GoMainMenu
+    }
+}

@@ -1,0 +1,34 @@
+namespace Raldevel.Screen
+{
+    public enum MainMenuPosition
+    {
+        NoChange,
+        ContinueMenu, 
+        Continue, 
+        NewGameMenu, 
+        NewGame,
+        MainMenu,
+        Settings,
+        Controls,
+        ArcadeShipSelect,
+        Tutorial,
+        Results,
+        Scores,
+        High_Scores,
+        ControllerSelect,
+        Replays,
+        ReplayStageSelect,
+        DifficultySelect, 
+        ApplySettings,
+        Credits,
+        NewScoreAttack,
+        Practise,
+        Medals,
+        ChangeName,
+        General_Gameplay,
+        Story_Gameplay,
+        Survival_Gameplay,
+        Arcade_Gameplay,
+        Help
+    };
+}

@@ -1,0 +1,7 @@
+namespace DordeRel.GameDebugTools
+{
+    public interface IDebugCommandExecutioner
+    {
+        void ExecuteCommand(string command);
+    }
+}

@@ -1,0 +1,4 @@
+namespace DordeRel.Graphics
+{
+    public enum DisplayModeEnum { Windowed, Fullscreen, FullscreenWindowed };
+}

@@ -1,0 +1,7 @@
+namespace DordeRel.Graphics
+{
+    public interface IAnimated
+    {
+        DoubleAnimatedModel Model { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace DordeRel.Graphics
+{
+    public enum LinkType
+    {
+        Font,
+        Sprite,
+        Particle,
+
+        GeneralFont,
+        GeneralSprite,
+        GeneralParticle
+    }
+}

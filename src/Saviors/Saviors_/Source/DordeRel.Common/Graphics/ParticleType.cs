@@ -1,0 +1,11 @@
+namespace DordeRel.Graphics
+{
+    public enum ParticleType
+    {
+        Additive,
+        Normal,
+        OnTop,
+        Important,
+        Count
+    }
+}

@@ -1,0 +1,7 @@
+namespace DordeRel.Graphics
+{
+    public enum TextureType
+    {
+        Sprite, Particle, Bullet
+    }
+}

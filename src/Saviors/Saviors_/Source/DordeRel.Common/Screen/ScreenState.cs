@@ -1,0 +1,10 @@
+namespace DordeRel.Screen
+{
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden
+    }
+}

@@ -1,0 +1,7 @@
+namespace Saviors.Saviors.Graphics.Fireworks
+{
+    public enum FireWorksType
+    {
+        Normal
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+using DordeRel.GUI;
+using DordeRel.Input;
+using DordeRel.Common;
+using DordeRel.Audio;
+using DordeRel.Graphics;
+
+using Raldevel.Story;
+using Raldevel.Screen;
+using Raldevel.Data;
+
+using ZLib = DordeRel.Common.ZLib;
+using Raldevel.Player;
+using Raldevel.Data.Upgrades;
+
+using Raldevel.Descriptions;
+namespace Raldevel.Gui.Upgrade
+{
+    public class RearWeaponUpgradeGui : BaseWeaponSelectGui
+    {
+        public RearWeaponUpgradeGui(SpriteBatch spriteBatch, ContentManager content, int userIndex)
+            : base(spriteBatch, content, userIndex)
+        {
+
+        }
+
+        protected override List<WeaponData> GetWeaponList()
+        {
+            return DataModifier.GetAvailableWeapons(content, DataModifier.GetCurrentShipForm(content,
+                GameData.GetData, userIndexStored), true, out weaponIndexes);
+        }
+
+        protected override void AddWeaponData(MenuTextButton button, WeaponData weaponData)
+        {
+            weaponDescriptions.Add(WeaponDescriptions.GetSideGunToolTip(weaponData));
+            base.AddWeaponData(button, weaponData);
+        }
+
+        protected override void AcceptChanges()
+        {
+            GameData.GetData.OriginalRearWeaponIndex[1] = GameData.GetData.RearWeaponIndex[1];
+        }
+
+        protected override int WeaponIndex
+        {
+            get { return weaponIndex; }
+
+            set
+            {
+                if (weaponIndex == value)
+                {
+                    return;
+                }
+
+                weaponIndex = value;
+                GameData.GetData.RearWeaponIndex[0] = weapons[value].WeaponTier;
+                GameData.GetData.RearWeaponIndex[1] = weaponIndexes[value];
+                playerService.ChangeWeaponry(WeaponsFiring.Rear);
+            }
+        }
+
+        protected override void GoBack()
+        {
+            GameData.GetData.NewRearWeapons = false;
+
+            GameData.GetData.RearWeaponIndex[1] = GameData.GetData.OriginalRearWeaponIndex[1];
+
+            base.GoBack();
+        }
+
+        public override string HeaderText
+        {
+            get { return "Choose side weapon"; }
+        }
+
+        public override void Selected()
+        {
+            weaponIndex = -1;
+            Select(gunButton[FindGunControlIndex(GameData.GetData.RearWeaponIndex[1])]);
+            playerService.ChangeWeaponry(WeaponsFiring.Rear);
+        }
+
+    }
+}

@@ -1,0 +1,135 @@
+using System.ServiceModel;
+using System.Windows.Forms.VisualStyles;
+using Microsoft.Xna.Framework; 
+using Microsoft.Xna.Framework.Content; 
+using Microsoft.Xna.Framework.Graphics; 
+using Microsoft.Xna.Framework.Input;
+using DordeRel.Audio;
+using DordeRel.Common;
+using DordeRel.Genre.Shmup.Level;
+using DordeRel.Genre.Shmup.Physics;
+using DordeRel.Graphics; 
+using DordeRel.Graphics.Animation;
+using DordeRel.Graphics.Particles;
+using DordeRel.Graphics.Sprites;
+using DordeRel.Graphics.Texture;
+using DordeRel.Input;
+using DordeRel.Input.Gamepads.Xbox;
+using DordeRel.Input.Keyboards;
+using DordeRel.Physics;
+using DordeRel.Screen; 
+using Sprite = DordeRel.Graphics.Sprites.Sprite;
+using ShmupComp = DordeRel.Genre.Shmup.Component;
+using ShmupSys = DordeRel.Genre.Shmup.System;
+using Vector2 = Microsoft.Xna.Framework.Vector2;
+using Vector3 = Microsoft.Xna.Framework.Vector3;
+using Raldevel.Common;
+using Raldevel.Compo;
+using Raldevel.Compo.Level;
+using Raldevel.Compo.Physics;
+using Raldevel.Enviro;
+using Raldevel.Gui.Bars;
+using Raldevel.Gui.Popup;
+using Raldevel.Result;
+using Raldevel.Ships;
+using Raldevel.Ships.Base;
+using Raldevel.Ships.Player;
+using Raldevel.Story;
+using Raldevel.Weapons;
+using Raldevel.Weapons.Base;
+using Raldevel.Weapons.Projectiles;
+using Raldevel.Powerups;
+using Raldevel.Gui.PlayerBars;       
+using Raldevel.Boss;
+using Raldevel.Screen.Arcade;
+using Raldevel.Ships.Pickups;
+using Raldevel.Ships.Pickups.Base;
+using Raldevel.Gui;
+using Raldevel.Gui.MainMenu;
+using Raldevel.Ships.Player.HoloProj;
+using Raldevel.Ships.Player.HoloProj.ApproachPath;
+using Raldevel.Ships.Player.HoloProj.WitchEditor;
+using Raldevel.Screen.HoloProj;
+using Saviors.Saviors.Common;
+using Saviors.Saviors.Common.Lidgren;
+
+namespace Raldevel.Screen
+{
+    /// <summary>
+    /// Show a medal being gained.
+    /// </summary>
+    public class MedalPopupScreen : GameScreen
+    {
+        readonly int[] starPics;
+        readonly int[] gainedFont;
+        readonly MedalType type;
+        readonly int tier;
+
+        MedalPopup gui;
+
+        double timeGone;
+
+        /// <summary>
+        /// Show, hey, you gained a new medal!
+        /// </summary>
+        /// <param name="starPics"></param>
+        /// <param name="gainedFont"></param>
+        /// <param name="type"></param>
+        /// <param name="tier"></param>
+        public MedalPopupScreen(int[] starPics, int[] gainedFont, MedalType type, int tier)
+        {
+            this.starPics = starPics;
+            this.gainedFont = gainedFont;
+            this.type = type;
+            this.tier = tier;
+
+            IsPopup = true;
+            IgnoreFocus = true;
+        }
+
+        /// <summary>
+        /// Load medal popup screen.
+        /// </summary>
+        public override void LoadContent()
+        {
+            gui = new MedalPopup(screenManager.SpriteBatch, false, starPics, gainedFont, type, tier);
+            gui.Initialize();
+        }
+
+        /// <summary>
+        /// Update.
+        /// </summary>
+        /// <param name="gameTime"></param>
+        /// <param name="otherScreenHasFocus"></param>
+        /// <param name="coveredByOtherScreen"></param>
+        public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
+        {
+            timeGone += gameTime.ElapsedGameTime.TotalSeconds;
+            if (timeGone >= 5.0)
+            {
+                ExitScreen();
+            }
+            gui.Update(new ZGameTime(gameTime));
+
+            base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
+        }
+
+        /// <summary>
+        /// Draw.
+        /// </summary>
+        /// <param name="gameTime"></param>
+        public override void Draw(GameTime gameTime)
+        {
+            gui.Draw(gameTime, null);
+        }
+
+        /// <summary>
+        /// Game window resized.
+        /// </summary>
+        public override void GameWindowResized()
+        {
+            Rectangle r = Z.DisplayArea;
+            gui.GameWindowResized(r);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Raldevel.Player
+{
+    public interface IRaldevelPlayerUpgradeService:IRaldevelPlayerService
+    {
+        void ChangeWeaponry(WeaponsFiring firingWith);
+    }
+}

@@ -1,0 +1,30 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using DordeRel.Screen;
+using Raldevel.Gui.Popup;
+using DordeRel.Input;
+using Saviors.Steam;
+using Raldevel.Common.Steam;
+using DordeRel.GUI;
+
+namespace Raldevel.Screen
+{
+    public class SaveReplayScreen : ZMenuScreen
+    {
+        bool fromGameOver;
+        public SaveReplayScreen(ContentManager content, bool fromGameOver)
+            : base(content)
+        {
+            this.fromGameOver = fromGameOver;
+        }
+
+
+        #region GUI Management
+
+        protected override InputUIManager CreateGui()
+        {
+            return new SaveReplayGui(ScreenManager.SpriteBatch, content, ScreenManager, this, fromGameOver);
+        }
+        #endregion
+    }
+}

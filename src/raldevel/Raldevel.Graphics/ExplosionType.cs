@@ -1,0 +1,7 @@
+namespace Raldevel.Graphics
+{
+    public enum ExplosionType
+    {
+        Normal, NoSmoke, Boss
+    }
+}

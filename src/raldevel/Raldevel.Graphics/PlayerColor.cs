@@ -1,0 +1,7 @@
+namespace Raldevel.Graphics
+{
+    public enum PlayerColor
+    {
+        Default, Red, Blue
+    }
+}

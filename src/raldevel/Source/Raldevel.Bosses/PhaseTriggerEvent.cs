@@ -1,0 +1,4 @@
+namespace Raldevel.AI.Bosses
+{
+    public enum PhaseTriggerEvent { HealthPercentage, Time, Event }
+}

@@ -1,0 +1,7 @@
+namespace Raldevel.AI
+{
+    public enum HomingType
+    {
+        Normal, PredictWorld, PredictSpeed, PredictTurretAngle
+    }
+}

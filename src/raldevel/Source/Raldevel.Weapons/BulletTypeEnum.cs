@@ -1,0 +1,39 @@
+namespace Raldevel.Weapons
+{
+    public enum BulletTypeEnum
+    {
+        GreenBullet,
+        CyanBullet,
+        RedBullet,
+        BlueBullet,
+        FlowerBullet,
+        EvilBullet,
+        BigRedBullet,
+        BigBlueBullet,
+        BigGreenLaser,
+        ArrowBullet,
+        TriangleShard,
+        ThreeShotBullet,
+        ChaingunBullet,
+        MediumLaser,
+        SmallLaser,
+        BluePower,
+        PinkTrail,
+        PlasmaFlame,
+        EvilTriangle,
+        EvilTriangleShard,
+        PlasmaFlameStrong,
+        TrailingArrowBullet,
+        RearBullet,
+        PinkTriangle,
+        Violetbullet,
+        PinkFlame,
+        WideAmmo,
+        PurpleBall,
+        SmallPurpleBall,
+        YellowTrail,
+        YellowTriangle,
+        BigFlowerBullet,
+        BigRedBullet2
+    }
+}

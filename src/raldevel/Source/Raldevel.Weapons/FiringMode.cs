@@ -1,0 +1,4 @@
+namespace Raldevel.Weapons
+{
+    public enum FiringMode { front, sides, behind, enemy}
+}

@@ -1,0 +1,7 @@
+namespace Raldevel.Gui.Popup
+{
+    enum Layout
+    {
+        ScoreAttack, ArcadeSurvival, StoryMode, Practise, Replay
+    }
+}

@@ -1,0 +1,7 @@
+namespace Raldevel.Shield
+{
+    public enum ShieldTypeEnum
+    { 
+        Normal, AfterShield, PerfectShield, ExplosiveShield, PerfectShield2
+    }
+}

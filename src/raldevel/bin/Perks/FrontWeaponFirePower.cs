@@ -1,0 +1,33 @@
+//---------------------------------------------------------------------------
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Net;
+using Microsoft.Xna.Framework.Storage;
+using DordeRel.Common;
+using Raldevel.Weapons;
+using Raldevel.Player;
+//---------------------------------------------------------------------------
+
+namespace Raldevel.Player.Perks
+{
+    /// <summary>
+    /// Increases damage of main gun.
+    /// </summary>
+    public class FrontWeaponFirePower:Perk
+    {
+        public FrontWeaponFirePower(PerkTypeEnum type, int levelRequirement,
+            PerkTypeEnum perkRequirement):
+            base(type, levelRequirement, perkRequirement)
+        {
+            Value = 0.2f;
+        }
+        
+        public override void HandlePerk(PlayerShip ship)
+        {
+        }
+    }//End of FrontWeaponFirePower class.
+}//End of Raldevel.Player.Perks namespace.

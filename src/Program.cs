@@ -1,6 +1,5 @@
 #region Using Statements
 using System;
-using System.Windows.Forms;
 using DordeRel.Common;
 #endregion
 
@@ -24,7 +23,7 @@ namespace Raldevel
             catch(Exception exc)
             {
                 ZSerializer.WriteErrorFile(ZSerializer.GameSaveFolder + "crashError.log", exc);
-                MessageBox.Show("Game crashed, see crashError.log for details.");
+                Console.Error.WriteLine("Game crashed, see crashError.log for details.");
             }
         }
     }

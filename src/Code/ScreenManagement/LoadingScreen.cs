@@ -102,7 +102,7 @@ namespace DordeRel.Screen
             {
                 if (ScreenManager.GetScreens().Length == 1 ||
                     (ScreenManager.GetScreens().Length == 2 &&
-                        ScreenManager.GetScreens()[1].IgnoreFocus))
+                        ScreenManager.GetScreens()[ScreenManager.GetScreens()[0] == this ? 1 : 0].IgnoreFocus))
                 {
                     otherScreensAreGone = true;
                 }

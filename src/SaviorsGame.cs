@@ -1,0 +1,63 @@
+using System;
+using Microsoft.Xna.Framework;
+using DordeRel.Common;
+using DordeRel.Graphics;
+using DordeRel.Screen;
+
+namespace Raldevel
+{
+    /// <summary>
+    /// The game: sets up the graphics from the settings, the game-wide services, the input and the screens.
+    /// </summary>
+    public class SaviorsGame : ZGame
+    {
+        private readonly GraphicsDeviceManager graphics;
+        private readonly ScreenManager screenManager;
+
+        public SaviorsGame()
+        {
+            Z.Game = this;
+            Z.Services = Services;
+
+            graphics = new GraphicsDeviceManager(this);
+            ApplySettings();
+            Content = new ZContentManager(Services, "Content");
+            TargetElapsedTime = new TimeSpan(169400);
+            IsMouseVisible = true;
+
+            screenManager = new ScreenManager(this);
+            Components.Add(screenManager);
+        }
+
+        protected override void Initialize()
+        {
+            Z.GraphicsDevice = GraphicsDevice;
+            Z.DisplayArea = GraphicsDevice.PresentationParameters.Bounds;
+            StupidTextureLinker.Initialize(new ZContentManager(Services, "Content"));
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Applies the graphics settings again and tells every screen.
+        /// </summary>
+        public override void ResetGraphics()
+        {
+            ApplySettings();
+            graphics.ApplyChanges();
+            Z.DisplayArea = GraphicsDevice.PresentationParameters.Bounds;
+            foreach (GameScreen screen in screenManager.GetScreens())
+                screen.GameWindowResized();
+        }
+
+        private void ApplySettings()
+        {
+            GlobalSettings settings = GlobalSettings.GetSettings;
+            graphics.PreferredBackBufferWidth = settings.ResolutionWidth;
+            graphics.PreferredBackBufferHeight = settings.ResolutionHeight;
+            graphics.IsFullScreen = settings.DisplayMode != DisplayModeEnum.Windowed;
+            graphics.HardwareModeSwitch = settings.DisplayMode == DisplayModeEnum.Fullscreen;
+            graphics.SynchronizeWithVerticalRetrace = settings.VerticalSync;
+            graphics.PreferMultiSampling = settings.AntiAliasing;
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using DordeRel.Screen;
+using Raldevel;
+
+namespace Saviors.Tests
+{
+    /// <summary>
+    /// The game as the player starts it, run frame by frame; saves go to a folder of the test run.
+    /// </summary>
+    public static class TestGame
+    {
+        private static SaviorsGame game;
+
+        [ModuleInitializer]
+        internal static void UseTestSaveFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "saviors-tests-" + Environment.ProcessId);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
+            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
+        }
+
+        public static SaviorsGame Game
+        {
+            get
+            {
+                if (game == null)
+                {
+                    game = new SaviorsGame();
+                    game.RunOneFrame();
+                }
+                return game;
+            }
+        }
+
+        public static ScreenManager Screens
+        {
+            get { return Game.Components.OfType<ScreenManager>().Single(); }
+        }
+
+        public static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+                Game.RunOneFrame();
+        }
+    }
+}

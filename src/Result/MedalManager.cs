@@ -14,18 +14,6 @@ using Saviors.Saviors.Common;
 
 namespace Raldevel.Result
 {
-    public struct MedalData
-    {
-        public MedalType Type;
-        public DateTime[] Gained;
-
-        public MedalData(MedalType type)
-        {
-            Type = type;
-            Gained = new DateTime[4];
-        }
-    }
-
     public class MedalManager : GameComponent, IMedalManagerService
     {
         #region Constants
@@ -402,7 +390,11 @@ namespace Raldevel.Result
         private void CreateAchievement(MedalType medal, int medalTier)
         {
             if(!ResultManager.GetData.StateOfGame.HasMedalMedal(medal, medalTier))
+            {
                 ResultManager.GetData.StateOfGame.AddMedal(medal, medalTier, DateTime.Now);
+                medalQue.Add(medal);
+                medalTierQue.Add(medalTier);
+            }
 
             ISteamService steamService = (ISteamService) Z.Services.GetService(typeof(ISteamService));
 

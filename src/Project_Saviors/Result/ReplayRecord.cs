@@ -99,9 +99,9 @@ namespace Raldevel.Result
 
         static byte[] yy2 = new byte[16];
 
-        public static readonly string PathDownloadedReplay = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Saviors\\replays\\downloads\\";
+        public static readonly string PathDownloadedReplay = DordeRel.Common.ZSerializer.GameSaveFolder + Path.Combine("replays", "downloads") + Path.DirectorySeparatorChar;
 
-        public static readonly string PathReplay = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Saviors\\replays\\";
+        public static readonly string PathReplay = DordeRel.Common.ZSerializer.GameSaveFolder + "replays" + Path.DirectorySeparatorChar;
 
 
         public static bool LoadFromFile(string fileName, int fileType)
@@ -310,12 +310,12 @@ namespace Raldevel.Result
             }
         }
 
-        private readonly static string filePath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Saviors\\";
+        private readonly static string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Saviors") + Path.DirectorySeparatorChar;
         private readonly static string fileName = filePath + "scores.dat";
         private readonly static string fileNameBackup = filePath + "scores.bak";
 
-        private readonly static string fileName2 = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + "\\scores.dat";
-        private readonly static string fileNameBackup2 = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location) + "\\scores.bak";
+        private readonly static string fileName2 = DordeRel.Common.ZSerializer.GameSaveFolder + "scores.dat";
+        private readonly static string fileNameBackup2 = DordeRel.Common.ZSerializer.GameSaveFolder + "scores.bak";
 
         static byte[] yy = new byte[32];
 

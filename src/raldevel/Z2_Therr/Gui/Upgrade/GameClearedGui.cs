@@ -488,7 +488,7 @@ namespace Raldevel.Gui.Upgrade
 
                     if (this.totalAfterClearTime > interval * 3 + this.lifeBonusTime && !this.multiplierLabel.Visible)
                     {
-                        bool arcade = GameData.GetData.GameMode == GameModeEnum.Arcade;
+                        bool arcade = GameData.GetData.IsArcade();
 
                         if (DataModifier.PlatinumEnd(this.averageMultiplier, arcade, 19))
                         {
@@ -524,7 +524,7 @@ namespace Raldevel.Gui.Upgrade
                     }
                     else if (this.totalAfterClearTime > interval * 4 + this.lifeBonusTime && !this.multiplierLabelFull)
                     {
-                        bool arcade = GameData.GetData.Results.GameMode == GameModeEnum.Arcade;
+                        bool arcade = GameData.GetData.IsArcade();
                         
                         this.multiplierLabel.Text += ZLib.FloatToText(this.averageMultiplier);
 

@@ -311,7 +311,8 @@ namespace Raldevel.Screen
 
         private void GoMenu()
         {
-            GameData.GetData.SaveData();
+            if (DataModifier.AllowSaving(GameData.GetData))
+                GameData.GetData.SaveData();
             LoadingScreen.Load(ScreenManager, false, PlayerIndex.One, new MainMenuScreen(generalContent));
         }
 

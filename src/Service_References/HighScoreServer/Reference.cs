@@ -259,18 +259,6 @@ public class HighScoreServiceClient : System.ServiceModel.ClientBase<IHighScoreS
     public HighScoreServiceClient() {
     }
     
-    public HighScoreServiceClient(string endpointConfigurationName) : 
-            base(endpointConfigurationName) {
-    }
-    
-    public HighScoreServiceClient(string endpointConfigurationName, string remoteAddress) : 
-            base(endpointConfigurationName, remoteAddress) {
-    }
-    
-    public HighScoreServiceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-            base(endpointConfigurationName, remoteAddress) {
-    }
-    
     public HighScoreServiceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
             base(binding, remoteAddress) {
     }

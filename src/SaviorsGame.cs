@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Screen;
+using Saviors.Saviors.Common;
 
 namespace Raldevel
 {
@@ -18,6 +19,7 @@ namespace Raldevel
         {
             Z.Game = this;
             Z.Services = Services;
+            Services.AddService(typeof(ISteamService), new SteamService());
 
             graphics = new GraphicsDeviceManager(this);
             ApplySettings();

@@ -1,7 +1,6 @@
 using System;
 using NFysics;
 using NFysics.Common;
-using NFysics.Math;
 using DordeRel.Common;
 using Microsoft.Xna.Framework;
 

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using NFysics.Common;
-using NFysics.Math;
 
 
 namespace NFysics.Bodies.Acceleration_models {

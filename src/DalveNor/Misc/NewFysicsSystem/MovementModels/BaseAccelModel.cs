@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using NFysics.Common;
-using NFysics.Math;
 using Microsoft.Xna.Framework;
 
 namespace NFysics {

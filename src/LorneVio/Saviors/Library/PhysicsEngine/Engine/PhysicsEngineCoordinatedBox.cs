@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using NFysics.Bodies;
 using NFysics.Common;
-using NFysics.Manifolds;
 using DordeRel.Common;
 
 namespace NFysics.Common

@@ -29,6 +29,19 @@ namespace NFysics.Common
 		/// </summary>
 		public float RotationDecel { get; set; }
 
+		public SpeedData()
+		{
+			SetData(0, 0, 0, 0);
+		}
+
+		/// <summary>
+		/// Speed of a bullet: accel and decel 1000 and rotation speed 1, as the other bullet speeds use.
+		/// </summary>
+		public SpeedData(float maxSpeed)
+		{
+			SetData(maxSpeed, 1000, 1000, 1);
+		}
+
 		public SpeedData(float maxSpeed, float accel, float decel, float maxRotationSpeed)
 		{
 			SetData(maxSpeed, accel, decel, maxRotationSpeed);

@@ -215,6 +215,8 @@ namespace NFysics
                 
                 float distanceLength = distance.Length();
                 float cbFac = (float)cc.CollisionBody.Mass / (cb.CollisionBody.Mass + cc.CollisionBody.Mass);
+                if (float.IsNaN(cbFac))
+                    cbFac = 0.5f; //two bodies without mass share the push
                 
                 if (predicted)
                 {

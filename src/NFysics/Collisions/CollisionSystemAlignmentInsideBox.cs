@@ -314,7 +314,7 @@ namespace NFysics.Collisions
                 if (isInside)
                 {
                     allObjects[o].InsideBox = true;
-                    if (allObjects[o].CollisionBody.CollisionType != CollisionTypes.Virtual)
+                    if (allObjects[o].CollisionBody.CollisionType != CollisionTypes.None)
                         inside[(int)allObjects[o].Alignment].Add(o);
                 }
             }

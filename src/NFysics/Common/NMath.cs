@@ -320,7 +320,7 @@ namespace NFysics.Common
 
             for (int i = 0; i < 2; i++)
             {
-                d[i] = Math.Max(0, d[i]);
+                d[i] = MathHelper.Clamp(d[i], 0, Vector3.Distance(lineStart, lineEnd));
                 Vector3 p = lineStart + dir*d[i];
                 if (Vector3.DistanceSquared(p, sphereCenter) <= radiusSquared*1.1f) intersections.Add(p);
             }

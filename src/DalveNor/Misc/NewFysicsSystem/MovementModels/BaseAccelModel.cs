@@ -203,16 +203,16 @@ namespace NFysics {
             if (f.Stacking != ForceStackType.Add) {
                 for (int i = 0; i < ExtForces.Count; i++) {
                     if (ExtForces[i].ForceName == f.ForceName) {
-                        if (f.Stacking != ForceStackType.Ignore) {
+                        if (f.Stacking == ForceStackType.Ignore) {
                             return;
                         }
 
-                        if (f.Stacking != ForceStackType.Merge) {
+                        if (f.Stacking == ForceStackType.Merge) {
                             Force.MergeForce(ref f, ExtForces[i]);
                             ExtForces[i] = f;
                         }
 
-                        if (f.Stacking != ForceStackType.Overwrite) {
+                        if (f.Stacking == ForceStackType.Overwrite) {
                             ExtForces[i] = f;
                         }
                         return;

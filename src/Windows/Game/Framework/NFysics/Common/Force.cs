@@ -40,7 +40,7 @@ namespace NFysics.Common
 			else
 			    speedVector +=force.ForceVector *appliedTime;
 
-			if ( force.Expiration < 0 && !bWasInfinite )
+			if ( force.Expiration <= 0 && !bWasInfinite )
 				return true;
 			return false;
 		}

@@ -109,7 +109,7 @@ namespace DordeRel.Graphics
             }
             Z.Services.AddService(typeof(IGraphicsContainerService), this);
 
-            bloom = new BloomComponent(content);
+            if (useBloom) bloom = new BloomComponent(content);
         }
         #endregion
 
@@ -119,7 +119,7 @@ namespace DordeRel.Graphics
         /// <param name="obj">the object to draw</param>
         public void AddObject(ICanDraw obj)
         {
-            if (obj == null) return;
+            if (obj == null || objects[(int)(obj.DrawOrder)].Contains(obj)) return;
             objects[(int)(obj.DrawOrder)].Add(obj);
         }
 

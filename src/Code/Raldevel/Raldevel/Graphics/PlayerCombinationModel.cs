@@ -10,7 +10,7 @@ namespace Raldevel.Graphics
         public PlayerCombinationModel(string modelname, ContentManager content, string diffuseTextureName, PlayerColor playerColor, LightSettings settings)
             : base(modelname, content, settings)
         {
-            if (playerColor == PlayerColor.None)
+            if (playerColor == PlayerColor.Default)
                 return;
 
             foreach (ModelMesh mesh in this.meshmodel.Meshes)

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Screen;
@@ -24,6 +25,11 @@ namespace Raldevel
             Content = new ZContentManager(Services, "Content");
             TargetElapsedTime = new TimeSpan(169400);
             IsMouseVisible = true;
+
+            Services.AddService(typeof(ISoundService), new SoundService(Content));
+            MusicService music = new MusicService(this, Content);
+            Components.Add(music);
+            Services.AddService(typeof(IMusicService), music);
 
             screenManager = new ScreenManager(this);
             Components.Add(screenManager);

@@ -11,13 +11,14 @@ namespace Raldevel.Graphics
     public class TwinThruster : BasicThruster
     {
         public float Separation = 40;
+        protected Vector3 separationAxis = Vector3.UnitX;
         public override void GenerateEngineParticles(ZGameTime zTime, NFysics.CollisionBodyOnCoordinates body)
         {
             engineLast += zTime.F;
 
             if (engineLast >= EngineParticleInterval)
             {
-                Vector3 separationVector = Vector3.Transform(new Vector3(Separation / 2, 0, 0), body.Orientation);
+                Vector3 separationVector = Vector3.Transform(separationAxis * (Separation / 2), body.Orientation);
 
                 Vector3 mountPosition = Vector3.Transform(MountPosition, body.Orientation);
 

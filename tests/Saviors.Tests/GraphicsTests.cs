@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using DordeRel.Audio;
+using DordeRel.Common;
+using DordeRel.Graphics;
+using Microsoft.Xna.Framework;
+using Raldevel.Graphics;
+using SkinnedModel;
+using Xunit;
+
+namespace Saviors.Tests
+{
+    public class GraphicsTests
+    {
+        private static ZGameTime Seconds(float seconds)
+        {
+            return new ZGameTime(0, TimeSpan.FromSeconds(seconds).Ticks);
+        }
+
+        [Fact]
+        public void PooledParticlesExpireAndRestart()
+        {
+            DumbAlphaParticle glow = new DumbAlphaParticle();
+            Assert.True(glow.HasExpired);
+
+            glow.Restart(Vector3.Zero, ParticleType.Normal, Vector2.One, 3, 1f, Vector2.Zero, Color.White, 0.5f, Rectangle.Empty);
+            Assert.True(glow.Update(Seconds(0.6f)));
+            Assert.False(glow.Update(Seconds(0.6f)));
+
+            glow.Restart(Vector3.Zero, ParticleType.Normal, Vector2.One, 3, 1f, Vector2.Zero, Color.White, 0.5f, Rectangle.Empty);
+            Assert.False(glow.HasExpired);
+            glow.HasExpired = true;
+            Assert.False(glow.Update(Seconds(0)));
+        }
+
+        [Fact]
+        public void CameraSeesTheWholeMenuStarFieldAndNothingBehind()
+        {
+            if (Z.Services == null)
+                Z.Services = new GameServiceContainer();
+            Camera camera = new Camera { Position = new Vector3(0, 0, 1000), LookAt = Vector3.Zero };
+            camera.Update();
+
+            Assert.Equal(ContainmentType.Contains, camera.Frustum.Contains(new Vector3(0, 0, -8000)));
+            Assert.Equal(ContainmentType.Contains, camera.Frustum.Contains(new Vector3(2000, -2000, -7900)));
+            Assert.Equal(ContainmentType.Disjoint, camera.Frustum.Contains(new Vector3(0, 0, 1500)));
+        }
+
+        [Fact]
+        public void TwoWayAnimationPlaysBackInsteadOfWrapping()
+        {
+            Matrix first = Matrix.CreateTranslation(1, 0, 0);
+            Matrix second = Matrix.CreateTranslation(2, 0, 0);
+            AnimationClip clip = new AnimationClip(TimeSpan.FromSeconds(1), new List<Keyframe>
+            {
+                new Keyframe(0, TimeSpan.Zero, first),
+                new Keyframe(0, TimeSpan.FromSeconds(0.5), second)
+            });
+            SkinningData data = new SkinningData(new Dictionary<string, AnimationClip> { { "walk", clip } },
+                new List<Matrix> { Matrix.Identity }, new List<Matrix> { Matrix.Identity }, new List<int> { -1 });
+
+            AnimationPlayer wrapping = new AnimationPlayer(data);
+            AnimationPlayer twoWay = new AnimationPlayer(data) { TwoWayAnimationLoop = true };
+            foreach (AnimationPlayer player in new[] { wrapping, twoWay })
+            {
+                player.StartClip(clip);
+                player.Update(TimeSpan.FromSeconds(0.6), true, Matrix.Identity);
+                Assert.Equal(second, player.GetWorldTransforms()[0]);
+                player.Update(TimeSpan.FromSeconds(0.6), true, Matrix.Identity);
+            }
+            Assert.Equal(first, wrapping.GetSkinTransforms()[0]);
+            Assert.Equal(second, twoWay.GetSkinTransforms()[0]);
+
+            twoWay.Update(TimeSpan.FromSeconds(0.5), true, Matrix.Identity);
+            Assert.Equal(first, twoWay.GetSkinTransforms()[0]);
+        }
+
+        [Fact]
+        public void SoundServiceClampsVolumeAndPanAndKeepsImportantSounds()
+        {
+            SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
+            int laser = sounds.RegisterSounds("laser");
+            Assert.Equal(laser, sounds.RegisterSounds("laser"));
+            Assert.Equal(-1, sounds.RegisterSounds(""));
+
+            sounds.PlaySound(laser, 1.6f * 0.65f, -3f);
+            sounds.PlaySound(-1, 1f);
+            Assert.Equal(1, sounds.Playing);
+
+            for (int i = 0; i < SoundService.MaxVoices + 5; i++)
+                sounds.PlaySound(laser, 1f, 0.5f);
+            Assert.Equal(SoundService.MaxVoices, sounds.Playing);
+            int important = sounds.RegisterImportantSounds("levelup");
+            sounds.PlayImportantSound(important, 2f, 2f);
+            Assert.Equal(SoundService.MaxVoices, sounds.Playing);
+        }
+
+        [Fact]
+        public void MusicServiceSwitchesSongsByNameAfterTheFade()
+        {
+            MusicService music = (MusicService)TestGame.Game.Services.GetService(typeof(IMusicService));
+            music.KillMusic();
+            music.PlaySong("zbriefing", 0.1f, true);
+            Assert.Equal("zbriefing", music.CurrentSong);
+
+            music.PlaySong("zfanfaari", 1f, false);
+            music.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
+            Assert.Equal("zbriefing", music.CurrentSong);
+            music.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.6)));
+            Assert.Equal("zfanfaari", music.CurrentSong);
+
+            music.PlaySong("", 0.5f, false);
+            music.Update(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.6)));
+            Assert.Null(music.CurrentSong);
+
+            music.ResumeMenuMusic();
+            Assert.Equal(MusicService.MenuSong, music.CurrentSong);
+        }
+    }
+}

@@ -25,6 +25,7 @@ namespace DordeRel.Graphics
         public float ShieldPower { get; set; }
 
         private float flash;
+        private Vector3 hitSpot;
 
         public DrawOrdering DrawOrder
         {
@@ -54,11 +55,12 @@ namespace DordeRel.Graphics
         }
 
         /// <summary>
-        /// Starts a flash; the stronger the hit, the brighter it gets
+        /// Starts a flash at the spot that was hit, given relative to the shield's centre
         /// </summary>
-        public void Hit(float strength)
+        public void Hit(Vector3 hitSpot)
         {
-            flash = FlashTime * MathHelper.Clamp(strength / 100f, 0.5f, 1f);
+            flash = FlashTime;
+            this.hitSpot = hitSpot;
         }
 
         /// <summary>
@@ -83,7 +85,10 @@ namespace DordeRel.Graphics
                     if (basicEffect != null)
                         basicEffect.Alpha = alpha;
                     else
+                    {
                         SetParameter(effect, "ShieldPower", alpha);
+                        SetParameter(effect, "FlashPosition", hitSpot);
+                    }
                 }
             }
             base.Draw(gameTime, cam);

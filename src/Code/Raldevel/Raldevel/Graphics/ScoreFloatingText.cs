@@ -35,7 +35,8 @@ namespace Raldevel.Graphics
 
         public void Restart(Vector3 position, Vector2 scale, string text, int fontName, float lifeSpan, bool keepOnScreeni)
         {
-            this.Text = text;
+            this.TextureIndex = fontName;
+            this.ChangeText(text);
             this.Font = fontName;
             this.UseText = true;
             this.Restarts(position, scale, lifeSpan, keepOnScreeni);

@@ -52,6 +52,7 @@ namespace Raldevel.Graphics
         {
             Position = position;
             LifeSpan = minAlive;
+            timeUsed = 0;
             Color = color;
             Scale = scale;
             origScale = scale;

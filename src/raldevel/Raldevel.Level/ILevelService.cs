@@ -1,7 +1,6 @@
 using NFysics.Common;
 using Microsoft.Xna.Framework;
 using DordeRel.Graphics;
-using Raldevel.Level.Stage1;
 
 namespace Raldevel.Level
 {

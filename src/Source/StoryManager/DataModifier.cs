@@ -385,21 +385,33 @@ namespace Raldevel.Story
             return multiplier >= EndTable(arcade, levelIndex)[0];
         }
 
+        /// <summary>
+        /// Whether the multiplier makes at least a gold end.
+        /// </summary>
         public static bool GoldEnd(float multiplier, bool arcade, int levelIndex)
         {
             return multiplier >= EndTable(arcade, levelIndex)[1];
         }
 
+        /// <summary>
+        /// Whether the multiplier makes at least a blue end.
+        /// </summary>
         public static bool BlueEnd(float multiplier, bool arcade, int levelIndex)
         {
             return multiplier >= EndTable(arcade, levelIndex)[2];
         }
 
+        /// <summary>
+        /// Whether the multiplier makes at least a bronze end.
+        /// </summary>
         public static bool BronzeEnd(float multiplier, bool arcade, int levelIndex)
         {
             return multiplier >= EndTable(arcade, levelIndex)[3];
         }
 
+        /// <summary>
+        /// Whether the multiplier makes at least a copper end.
+        /// </summary>
         public static bool CopperEnd(float multiplier, bool arcade, int levelIndex)
         {
             return multiplier >= EndTable(arcade, levelIndex)[4];

@@ -19,7 +19,6 @@ namespace DordeRel.GUI
 
         public virtual void SetDrawArea(Rectangle drawingArea)
         {
-            DrawOrder = UIDrawOrder.OnMiddle;
             Vector2 tempTopLeft = new Vector2((drawTopLeft.X - drawArea.X) / drawArea.Width, (drawTopLeft.Y - drawArea.Y) / drawArea.Height);
             Vector2 tempBotRight = new Vector2((drawBotRight.X - drawArea.X) / drawArea.Width, (drawBotRight.Y - drawArea.Y) / drawArea.Height);
             drawArea = drawingArea;

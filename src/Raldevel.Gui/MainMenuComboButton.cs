@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -12,6 +11,7 @@ using DordeRel.GUI;
 using Raldevel.GUI;
 using DordeRel.Graphics;
 using DordeRel.Common;
+using Alignment = DordeRel.GUI.Alignment;
 
 namespace Raldevel.Gui
 {

@@ -153,15 +153,15 @@ namespace DordeRel.GUI
 				// mouse button no longer pressed
 				if (input.Mouse.State.LeftButton == ButtonState.Released)
 				{
-					if (clickSoundText != "")
-					{
-						(Z.Services.GetService(typeof(ISoundService)) as ISoundService).PlayImportantSound(clickSound, 0.5f);
-					}
-
 					MouseDown = false;
 					Pressed = false;
 					if (HitTest(input.Mouse.Position))
 					{
+						if (clickSoundText != "")
+						{
+							(Z.Services.GetService(typeof(ISoundService)) as ISoundService).PlayImportantSound(clickSound, 0.5f);
+						}
+
 						return true;
 					}
 				}

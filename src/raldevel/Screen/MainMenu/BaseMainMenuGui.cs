@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DordeRel.Common;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.GUI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -930,7 +930,7 @@ namespace Raldevel.Gui
                 }
                 if (GlobalSettings.GetSettings.ActiveController[0] != Controller.KeyBoard)
                 {
-                    PlayerIndex player = GlobalSettings.GetSettings.ActiveController[0];
+                    PlayerIndex player = (PlayerIndex)GlobalSettings.GetSettings.ActiveController[0];
                     if (inputService.GetGamePadState(player).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[4]))
                     {
                         speakFinished = false;

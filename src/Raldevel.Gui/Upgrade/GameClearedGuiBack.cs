@@ -1,14 +1,13 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using DordeRel.Graphics;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.GUI;
-using DordeRel.GUI.CommandOverlayController;
 using DordeRel.Common;
 
 namespace Raldevel.Gui.Upgrade

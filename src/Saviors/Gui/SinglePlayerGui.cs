@@ -53,7 +53,7 @@ namespace Raldevel.Gui
             shield.ShieldDown = playerService.Ships[0].ShieldDown;
             frontFiremode.Visible = false;
             sidesFiremode.Visible = false;
-            if (playerService.Ships[0].FiringMode == ShootingMode.FrontMode)
+            if (playerService.Ships[0].FiringMode == FiringMode.front)
                 frontFiremode.Visible = true;
             else
                 sidesFiremode.Visible = true;

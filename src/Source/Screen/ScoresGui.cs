@@ -9,6 +9,8 @@ using DordeRel.Input;
 using Raldevel.Result;
 using Raldevel.Story;
 using Raldevel.Descriptions;
+using Alignment = DordeRel.GUI.Alignment;
+using Size = System.Drawing.Size;
 
 namespace Raldevel.Gui.MainMenu
 {

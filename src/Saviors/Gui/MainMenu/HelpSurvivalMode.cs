@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using DordeRel.Input;

@@ -10,6 +10,8 @@ using DordeRel.Screen;
 using DordeRel.Input;
 using DordeRel.Graphics;
 using DordeRel.Audio;
+using Alignment = DordeRel.GUI.Alignment;
+using Size = System.Drawing.Size;
 
 namespace Raldevel.Gui.MainMenu
 {

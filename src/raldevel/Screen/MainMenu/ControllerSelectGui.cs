@@ -92,12 +92,12 @@ namespace Raldevel.Gui.MainMenu
 
                     this.startLabel.Text += "Equipped with front weapon \npress fire";
 
-                    if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)ActionBoundKey.FireNormal]))
+                    if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)KeyAction.Fire]))
                     {
                         this.player1KeyboardIndex = 1;
                         this.playerOneInitialized = true;
                     }
-                    else if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)ActionBoundKey.FireNormal]))
+                    else if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)KeyAction.Fire]))
                     {
                         this.player1KeyboardIndex = 0;
                         this.playerOneInitialized = true;
@@ -133,12 +133,12 @@ namespace Raldevel.Gui.MainMenu
                     this.startLabel.Text += "press fire";
 
                     bool hasBeenPressed = false;
-                    if ((this.player1KeyboardIndex != 1) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)ActionBoundKey.FireNormal]))
+                    if ((this.player1KeyboardIndex != 1) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)KeyAction.Fire]))
                     {
                         this.player2KeyboardIndex = 1;
                         hasBeenPressed = true;
                     }
-                    else if ((this.player1KeyboardIndex != 0) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)ActionBoundKey.FireNormal]))
+                    else if ((this.player1KeyboardIndex != 0) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)KeyAction.Fire]))
                     {
                         this.player2KeyboardIndex = 0;
                         hasBeenPressed = true;

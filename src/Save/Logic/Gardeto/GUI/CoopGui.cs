@@ -60,7 +60,7 @@ namespace Raldevel.Gui
         {
             frontFiremode.Visible = false;
             sidesFiremode.Visible = false;
-            if (playerService.Ships[1].FiringMode == FiringMode.FrontStacked)
+            if (playerService.Ships[1].FiringMode == FiringMode.front)
             {
                 frontFiremode.Visible = true;
             }
@@ -74,6 +74,7 @@ namespace Raldevel.Gui
                 secondaryAmmos[i].MaxValue = (playerService.Ships[i].secondaryWeapon as SecondaryWeapon).MaxAmmo;
                 secondaryAmmos[i].Value = (playerService.Ships[i].secondaryWeapon as SecondaryWeapon).CurrentAmmo;
                 shipHealths[i].Value = playerService.Ships[i].HitPoints;
+                shipHealths[i].MaxValue = playerService.Ships[i].MaxHitPoints;
                 shields[i].Value = playerService.Ships[i].ShieldValue;
                 shields[i].ShieldDown = playerService.Ships[i].ShieldDown;
                 //Change colors and values of stuff
@@ -147,12 +148,12 @@ namespace Raldevel.Gui
                     Vector2 shipSize;  
                     if (!GameData.GetData.IsArcade())
                     {
-                        hullIcons[i].drawTexture = StupidTextureLinker.LoadTexture("shipforms/" + playerService.Ships[0].shipType, TextureType.Sprite, out shipSize);
+                        hullIcons[i].drawTexture = StupidTextureLinker.LoadTexture("shipforms/" + playerService.Ships[i].shipType, TextureType.Sprite, out shipSize);
                     }
-                    shipHealths[i].drawTexture = StupidTextureLinker.LoadTexture("shipforms/" + playerService.Ships[0].shipType, TextureType.Sprite, out shipSize);
-                    shipLevel = GameData.GetData.ShipIndex[0];
+                    shipHealths[i].drawTexture = StupidTextureLinker.LoadTexture("shipforms/" + playerService.Ships[i].shipType, TextureType.Sprite, out shipSize);
                 }
             }
+            shipLevel = GameData.GetData.ShipIndex[0];
             base.Update(zTime);
         }
      

@@ -69,7 +69,7 @@ namespace Raldevel.Gui.MainMenu
 				continueText += "Co-op, ";
 				continueText += ShipDescriptions.ShipName(GameData.GetData.ShipIndex[1], ShipDescriptions.DescriptionLenght.Minimum, GameData.GetData.GameMode == GameModeEnum.StoryMode);
 				continueText += " + ";
-				continueText += ShipDescriptions.ShipName(GameData.GetData.ShipIndex[2], (GameData.GetData.GameMode != GameModeEnum.StoryMode) ? ShipDescriptions.DescriptionLenght.Minimum : ShipDescriptions.DescriptionLenght.Extended, GameData.GetData.GameMode == GameModeEnum.StoryMode);
+				continueText += ShipDescriptions.ShipName(GameData.GetData.ShipIndex[2], (GameData.GetData.GameMode != GameModeEnum.StoryMode) ? ShipDescriptions.DescriptionLenght.Minimum : ShipDescriptions.DescriptionLenght.Coop, GameData.GetData.GameMode == GameModeEnum.StoryMode);
 			}
 			else
 			{

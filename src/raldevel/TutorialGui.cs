@@ -10,6 +10,7 @@ using Raldevel.Story;
 using Raldevel.Weapons;
 using Raldevel.Player;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.Level;
 using Raldevel.Player;
 using Raldevel.Story;

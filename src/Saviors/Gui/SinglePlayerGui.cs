@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DordeRel.Common;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 using Raldevel.GUI;
 using Raldevel.Story;

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Saviors.Saviors.Common;
 using DordeRel.Common;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 using DordeRel.Input;
 using Steamworks;

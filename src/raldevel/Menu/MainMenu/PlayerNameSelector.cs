@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.Story;
 
 namespace Raldevel.Gui.MainMenu

@@ -9,6 +9,7 @@ using DordeRel.Input;
 using DordeRel.Screen;
 using Raldevel.Result;
 using Raldevel.Story;
+using Raldevel.Screen;
 
 namespace Raldevel.Gui.MainMenu
 {

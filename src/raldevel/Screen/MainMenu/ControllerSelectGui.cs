@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DordeRel.Common;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.Story;
 using Microsoft.Xna.Framework;
 using Raldevel.Screen;
@@ -10,6 +11,7 @@ using Raldevel.Common;
 using Microsoft.Xna.Framework.Input;
 using DordeRel.Audio;
 using DordeRel.Input;
+using DordeRel.Graphics;
 
 namespace Raldevel.Gui.MainMenu
 {

@@ -1,12 +1,9 @@
 #region Using Statements
 using DordeRel.Common;
-using DordeRel.Controls;
-using DordeRel.Controls.XBox;
 using DordeRel.Graphics;
 using DordeRel.GUI;
-using DordeRel.ProgressTracks;
+using Alignment = DordeRel.GUI.Alignment;
 using Microsoft.Xna.Framework;
-using SaviorsLib;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;

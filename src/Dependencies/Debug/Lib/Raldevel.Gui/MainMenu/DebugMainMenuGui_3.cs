@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 using DordeRel.Screen;
 using DordeRel.Common;

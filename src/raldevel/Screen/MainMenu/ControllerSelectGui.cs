@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DordeRel.Common;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.Story;
 using Microsoft.Xna.Framework;
 using Raldevel.Screen;
@@ -10,6 +11,7 @@ using Raldevel.Common;
 using Microsoft.Xna.Framework.Input;
 using DordeRel.Audio;
 using DordeRel.Input;
+using DordeRel.Graphics;
 
 namespace Raldevel.Gui.MainMenu
 {
@@ -92,12 +94,12 @@ namespace Raldevel.Gui.MainMenu
 
                     this.startLabel.Text += "Equipped with front weapon \npress fire";
 
-                    if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)ActionBoundKey.FireNormal]))
+                    if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)KeyAction.Fire]))
                     {
                         this.player1KeyboardIndex = 1;
                         this.playerOneInitialized = true;
                     }
-                    else if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)ActionBoundKey.FireNormal]))
+                    else if (input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)KeyAction.Fire]))
                     {
                         this.player1KeyboardIndex = 0;
                         this.playerOneInitialized = true;
@@ -133,12 +135,12 @@ namespace Raldevel.Gui.MainMenu
                     this.startLabel.Text += "press fire";
 
                     bool hasBeenPressed = false;
-                    if ((this.player1KeyboardIndex != 1) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)ActionBoundKey.FireNormal]))
+                    if ((this.player1KeyboardIndex != 1) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys2[(int)KeyAction.Fire]))
                     {
                         this.player2KeyboardIndex = 1;
                         hasBeenPressed = true;
                     }
-                    else if ((this.player1KeyboardIndex != 0) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)ActionBoundKey.FireNormal]))
+                    else if ((this.player1KeyboardIndex != 0) && input.Keyboard.IsNewKeyPress(GlobalSettings.GetSettings.BindKeys[(int)KeyAction.Fire]))
                     {
                         this.player2KeyboardIndex = 0;
                         hasBeenPressed = true;

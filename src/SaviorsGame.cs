@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
+using DordeRel.Input;
 using DordeRel.Screen;
 using Saviors.Saviors.Common;
 
@@ -33,6 +34,7 @@ namespace Raldevel
             Components.Add(music);
             Services.AddService(typeof(IMusicService), music);
 
+            Components.Add(new InputManager(this));
             screenManager = new ScreenManager(this);
             Components.Add(screenManager);
         }

@@ -160,21 +160,26 @@ namespace Saviors.Tests
             ScreenManager screens = TestGame.Screens;
             CountingScreen below = new CountingScreen(false);
             CountingScreen popup = new CountingScreen(true);
+            CountingScreen medal = new CountingScreen(true) { IgnoreFocus = true };
             screens.AddScreen(below, null);
             screens.AddScreen(popup, null);
+            screens.AddScreen(medal, null);
             Assert.Equal(1, below.Loads);
             TestGame.Frames(3);
             Assert.Equal(ScreenState.Active, below.ScreenState);
+            Assert.True(popup.Inputs > 0);
+            Assert.Equal(0, below.Inputs + medal.Inputs);
 
             CountingScreen next = new CountingScreen(false);
             LoadingScreen.Load(screens, false, null, next);
             TestGame.Frames(30);
 
-            Assert.Equal(new GameScreen[] { next }, screens.GetScreens());
+            Assert.Equal(new GameScreen[] { medal, next }, screens.GetScreens());
             Assert.Equal(1, next.Loads);
             Assert.Equal(1, below.Unloads);
             Assert.Equal(1, popup.Unloads);
             screens.RemoveScreen(next);
+            screens.RemoveScreen(medal);
             Assert.Empty(screens.GetScreens());
             Assert.Equal(1, next.Unloads);
         }

@@ -22,6 +22,9 @@ namespace Raldevel
             Z.Game = this;
             Z.Services = Services;
             Services.AddService(typeof(ISteamService), new SteamService());
+            HighScoreClient highScoreClient = new HighScoreClient();
+            Services.AddService(typeof(IHighScoreClient), highScoreClient);
+            Services.AddService(typeof(IHighScoreServerService), new HighScoreServerService(highScoreClient));
 
             graphics = new GraphicsDeviceManager(this);
             ApplySettings();

@@ -47,6 +47,11 @@ namespace DordeRel.Common
         public int ResolutionWidth = 1280;
         public int ResolutionHeight = 720;
 
+        /// <summary>
+        /// Address of the online high-score service.
+        /// </summary>
+        public string HighScoreServiceAddress = "http://localhost:8733/HighScoreService/";
+
         public static string FileName
         {
             get { return ZSerializer.GameSaveFolder + "settings.xml"; }

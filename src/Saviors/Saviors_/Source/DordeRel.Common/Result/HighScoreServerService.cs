@@ -1,0 +1,174 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using DordeRel.Common;
+using Raldevel.Result;
+
+namespace Saviors.Saviors.Common
+{
+    /// <summary>
+    /// Loads online high scores and replays in the background for the high-score screen, which
+    /// watches State: Started while loading, then Completed with ScoreData, or Faulted.
+    /// </summary>
+    public class HighScoreServerService : IHighScoreServerService
+    {
+        // Scores on one page of the server.
+        private const int pageSize = 15;
+
+        private readonly IHighScoreClient client;
+        private ScoreData scoreData = new ScoreData();
+        private int lastLoad;
+
+        public HighScoreServerService(IHighScoreClient client)
+        {
+            this.client = client;
+        }
+
+        /// <summary>
+        /// The scores of the last completed load.
+        /// </summary>
+        public ScoreData ScoreData
+        {
+            get { return scoreData; }
+        }
+
+        /// <summary>
+        /// State of the last load.
+        /// </summary>
+        public ScoreLoadStateEnum State { get; set; }
+
+        /// <summary>
+        /// Loads one page of everyone's scores; ship1Index -1 and difficulty 0 mean any.
+        /// </summary>
+        public void LoadScoresAsync(bool coop, int gameMode, int ship1Index, int difficulty, int page, int playerType, string playerId)
+        {
+            Load(playerId, () =>
+            {
+                int pageAmount, rank;
+                List<HighScoreServer.WcfData> scores = client.GetHighScores(coop, gameMode, ship1Index, difficulty, page, playerType, playerId, out pageAmount, out rank);
+                return PageOf(scores, page, pageAmount);
+            });
+        }
+
+        /// <summary>
+        /// Loads the page that holds the player's own score.
+        /// </summary>
+        public void LoadSpecificScoreAsync(bool coop, int gameMode, int ship1Index, int difficulty, int playerType, string playerId)
+        {
+            Load(playerId, () =>
+            {
+                int rank, page, pageAmount;
+                List<HighScoreServer.WcfData> scores = client.GetSpecificScore(coop, gameMode, ship1Index, difficulty, playerType, playerId, out rank, out page, out pageAmount);
+                return PageOf(scores, page, pageAmount);
+            });
+        }
+
+        /// <summary>
+        /// Loads one page of the scores of the players listed, the player first.
+        /// </summary>
+        public void LoadScoresByIdsAsync(bool coop, int gameMode, int ship1Index, int difficulty, int page, int playerType, string[] playerId)
+        {
+            Load(playerId[0], () =>
+            {
+                int pageAmount, rank;
+                int[] ranks;
+                List<HighScoreServer.WcfData> scores = client.GetScoresById(coop, gameMode, ship1Index, difficulty, page, playerType, playerId[0], playerId, out pageAmount, out rank, out ranks);
+                return new ScoreData { FilteredHighScores = scores, PageIndex = page, PageCount = pageAmount, RankList = ranks };
+            });
+        }
+
+        /// <summary>
+        /// Downloads the replay into the downloaded replays folder.
+        /// </summary>
+        public void DownloadReplayAsync(String replayFileName)
+        {
+            Task.Run(() =>
+            {
+                try
+                {
+                    byte[] replay = client.DownloadReplay(replayFileName);
+                    Directory.CreateDirectory(ReplayRecord.PathDownloadedReplay);
+                    File.WriteAllBytes(ReplayRecord.PathDownloadedReplay + replayFileName, replay);
+                }
+                catch (SystemException e)
+                {
+                    ZSerializer.WriteErrorFile(ZSerializer.GameSaveFolder + "connectionError.log", e);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Downloads the replay unless it already is among the downloaded replays.
+        /// </summary>
+        public void TryReplayDownload(string replayFileName)
+        {
+            if (!File.Exists(ReplayRecord.PathDownloadedReplay + replayFileName))
+            {
+                DownloadReplayAsync(replayFileName);
+            }
+        }
+
+        /// <summary>
+        /// A new main menu starts with no scores loaded.
+        /// </summary>
+        public void CreateScreen()
+        {
+            Interlocked.Increment(ref lastLoad);
+            scoreData = new ScoreData();
+            State = ScoreLoadStateEnum.None;
+        }
+
+        /// <summary>
+        /// Runs load in the background; only the latest load sets ScoreData and State.
+        /// </summary>
+        private void Load(string playerId, Func<ScoreData> load)
+        {
+            int thisLoad = Interlocked.Increment(ref lastLoad);
+            State = ScoreLoadStateEnum.Started;
+            Task.Run(() =>
+            {
+                ScoreData data = null;
+                try
+                {
+                    data = load();
+                    int myRow = data.FilteredHighScores.FindIndex(s => s.PlayerId == playerId);
+                    data.MyIndex = myRow == -1 ? -1 : myRow + 1;
+                }
+                catch (SystemException e)
+                {
+                    ZSerializer.WriteErrorFile(ZSerializer.GameSaveFolder + "connectionError.log", e);
+                }
+                if (thisLoad != lastLoad)
+                {
+                    return;
+                }
+                if (data == null)
+                {
+                    State = ScoreLoadStateEnum.Faulted;
+                }
+                else
+                {
+                    scoreData = data;
+                    State = ScoreLoadStateEnum.Completed;
+                }
+            });
+        }
+
+        /// <summary>
+        /// A page of everyone's scores, ranked by their place on the page.
+        /// </summary>
+        private static ScoreData PageOf(List<HighScoreServer.WcfData> scores, int page, int pageAmount)
+        {
+            return new ScoreData
+            {
+                FilteredHighScores = scores,
+                PageIndex = page,
+                PageCount = pageAmount,
+                RankList = Enumerable.Range(page * pageSize + 1, scores.Count).ToArray()
+            };
+        }
+    }
+}

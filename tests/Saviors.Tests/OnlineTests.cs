@@ -7,6 +7,9 @@ using System.Net.Sockets;
 using System.Threading;
 using DordeRel.Common;
 using HighScoreServer;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Raldevel.Gui.MainMenu;
 using Raldevel.Result;
 using Raldevel.Story;
 using Saviors.Saviors.Common;
@@ -40,18 +43,26 @@ namespace Saviors.Tests
                 Assert.False(client.CheckImprovedScore());
                 Assert.Equal("Error uploading score: equal or better score for this user already exists on the server", client.UploadScore());
 
-                // 7th of 21: on the first page of two, row 7.
+                // The Online High Scores menu (everyone, score attack survival, any ship and difficulty):
+                // 7th of 21, on the first page of two.
+                HighScoresMenu menu = new HighScoresMenu();
+                menu.Initialize();
+                menu.Selected();
+                for (int wait = 0; wait < 100 && menu.Listed.Count == 0; wait++)
+                {
+                    Thread.Sleep(50);
+                    menu.Update(new ZGameTime(new GameTime()));
+                }
+                Assert.Equal(15, menu.Listed.Count);
+                Assert.Equal(2, menu.Pages);
+                Assert.Equal(7, menu.Rank);
+                Assert.Equal("7", menu.RankText(6));
+                Assert.Equal(14500, menu.Listed[6].TotalScore);
+                Assert.Equal(20000, menu.Listed[0].TotalScore);
+
                 IHighScoreServerService loader = Service<IHighScoreServerService>();
                 string me = ((uint)Steamworks.SteamUser.GetSteamID().GetAccountID()).ToString();
-                ScoreData data = Load(loader, () => loader.LoadScoresAsync(false, (int)survivalAttack, -1, 0, 0, 1, me));
-                Assert.Equal(15, data.FilteredHighScores.Count);
-                Assert.Equal(2, data.PageCount);
-                Assert.Equal(7, data.MyIndex);
-                Assert.Equal(14500, data.FilteredHighScores[6].TotalScore);
-                Assert.Equal(Enumerable.Range(1, 15), data.RankList);
-                Assert.Equal(20000, data.FilteredHighScores[0].TotalScore);
-
-                data = Load(loader, () => loader.LoadScoresAsync(false, (int)survivalAttack, 2, 2, 1, 1, me));
+                ScoreData data = Load(loader, () => loader.LoadScoresAsync(false, (int)survivalAttack, 2, 2, 1, 1, me));
                 Assert.Equal(new long[] { 6000, 5000, 4000, 3000, 2000, 1000 }, data.FilteredHighScores.Select(s => s.TotalScore));
                 Assert.Equal(Enumerable.Range(16, 6), data.RankList);
                 Assert.Equal(-1, data.MyIndex);
@@ -69,14 +80,13 @@ namespace Saviors.Tests
                 Assert.Empty(Load(loader, () => loader.LoadScoresAsync(false, (int)(GameModeEnum.Arcade | GameModeEnum.ScoreAttack), -1, 0, 0, 1, me)).FilteredHighScores);
                 Assert.Empty(Load(loader, () => loader.LoadScoresAsync(true, (int)survivalAttack, -1, 0, 0, 1, me)).FilteredHighScores);
 
-                string replayName = data.FilteredHighScores[0].ReplayFilePath;
+                string replayName = menu.Listed[6].ReplayFilePath;
                 string downloaded = ReplayRecord.PathDownloadedReplay + replayName;
                 loader.TryReplayDownload(replayName);
-                for (int wait = 0; wait < 100 && !File.Exists(downloaded); wait++)
+                for (int wait = 0; wait < 100 && !(File.Exists(downloaded) && new FileInfo(downloaded).Length >= uploaded.Length); wait++)
                 {
                     Thread.Sleep(100);
                 }
-                Thread.Sleep(200);
                 Assert.Equal(uploaded, File.ReadAllBytes(downloaded));
                 File.Delete(downloaded);
             }
@@ -100,6 +110,15 @@ namespace Saviors.Tests
             }
             Assert.Equal(ScoreLoadStateEnum.Faulted, loader.State);
             Assert.Contains("Exception", File.ReadAllText(log));
+        }
+
+        private class HighScoresMenu : HighScoresGui
+        {
+            public HighScoresMenu() : base(new SpriteBatch(TestGame.Game.GraphicsDevice), TestGame.Game.Content, false) { }
+            public List<WcfData> Listed { get { return filteredHighScores; } }
+            public int Rank { get { return rank; } }
+            public int Pages { get { return pageAmount; } }
+            public string RankText(int row) { return rankLabels[row + 1].Text; }
         }
 
         private static T Service<T>()

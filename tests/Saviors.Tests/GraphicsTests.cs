@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
+using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Raldevel.Graphics;
+using Raldevel.Story;
 using SkinnedModel;
 using Xunit;
 
@@ -31,6 +33,36 @@ namespace Saviors.Tests
             Assert.False(glow.HasExpired);
             glow.HasExpired = true;
             Assert.False(glow.Update(Seconds(0)));
+        }
+
+        [Fact]
+        public void ParticleEngineDropsExpiredParticlesAndKeepsSystemsWithinTheCap()
+        {
+            int maxParticles = DataModifier.MaxParticles;
+            DataModifier.MaxParticles = 5;
+            ParticleEngine engine = new ParticleEngine(new ZContentManager(TestGame.Game.Services, "Content"));
+            try
+            {
+                for (int i = 0; i < 8; i++)
+                    engine.AddSpecialParticle(SpecialParticleType.Smoke, Vector3.Zero, Vector3.Up);
+                Assert.Equal(5, engine.ParticleCount);
+
+                DumbAlphaParticle shortLived = new DumbAlphaParticle(Vector3.Zero, ParticleType.Normal, Vector2.One, 0, 1f, Vector2.Zero);
+                DumbAlphaParticle longLived = new DumbAlphaParticle(Vector3.Zero, ParticleType.Important, Vector2.One, 0, 3f, Vector2.Zero);
+                engine.AddParticle(shortLived);
+                engine.AddParticle(longLived);
+                Assert.Equal(7, engine.ParticleCount);
+
+                engine.Update(Seconds(2));
+                Assert.Equal(1, engine.ParticleCount);
+                engine.Update(Seconds(2));
+                Assert.Equal(0, engine.ParticleCount);
+            }
+            finally
+            {
+                engine.Dispose();
+                DataModifier.MaxParticles = maxParticles;
+            }
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using Raldevel.Story;
 using Raldevel.Weapons;
 using Raldevel.Player;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
@@ -930,7 +931,7 @@ namespace Raldevel.Gui
                 }
                 if (GlobalSettings.GetSettings.ActiveController[0] != Controller.KeyBoard)
                 {
-                    PlayerIndex player = GlobalSettings.GetSettings.ActiveController[0];
+                    PlayerIndex player = (PlayerIndex)GlobalSettings.GetSettings.ActiveController[0];
                     if (inputService.GetGamePadState(player).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[4]))
                     {
                         speakFinished = false;

@@ -239,5 +239,37 @@ namespace Saviors.Tests
             Assert.Equal(ReplayRecord.CurrentReplay.GetAllBytes(), File.ReadAllBytes(file));
             Assert.False(ReplayRecord.LoadFromFile("absent.srpy", 0));
         }
+
+        [Fact]
+        public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
+        {
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            try
+            {
+                medals.Initialize();
+                NewGame(GameModeEnum.Arcade, false);
+                StateOfGame state = ResultManager.GetData.StateOfGame;
+                state.MedalsEarned.Clear();
+                state.TotalKills = MedalManager.Kills[0];
+                medals.KillCheck();
+                Assert.False(state.HasMedalMedal(MedalType.Kills, 0));
+
+                state.TotalKills++;
+                medals.KillCheck();
+                DateTime gained = state.MedalsEarned[(int)MedalType.Kills].Gained[0];
+                medals.KillCheck();
+                Assert.Equal(gained, state.MedalsEarned[(int)MedalType.Kills].Gained[0]);
+                Assert.False(state.HasMedalMedal(MedalType.Kills, 1));
+
+                GameTime sixSeconds = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(6));
+                medals.Update(sixSeconds);
+                medals.Update(sixSeconds);
+                TestGame.Screens.RemoveScreen(Assert.Single(TestGame.Screens.GetScreens(), s => s is Raldevel.Screen.MedalPopupScreen));
+            }
+            finally
+            {
+                Z.Services.RemoveService(typeof(IMedalManagerService));
+            }
+        }
     }
 }

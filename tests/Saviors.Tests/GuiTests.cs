@@ -4,17 +4,30 @@ using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.GUI;
 using DordeRel.Input;
+using DordeRel.Screen;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Raldevel.Gui.MainMenu;
+using Raldevel.Gui.Popup;
+using Raldevel.Result;
 using Raldevel.Screen;
 using Xunit;
 
 namespace Saviors.Tests
 {
-    public class GuiTests
+    public class GuiTests : System.IDisposable
     {
+        /// <summary>
+        /// Lets the menu sounds of a test end, so that the next test finds no voice playing.
+        /// </summary>
+        public void Dispose()
+        {
+            DordeRel.Audio.SoundService sounds = (DordeRel.Audio.SoundService)Z.Services.GetService(typeof(DordeRel.Audio.ISoundService));
+            for (int i = 0; i < 100 && sounds.Playing > 0; i++)
+                System.Threading.Thread.Sleep(10);
+        }
+
         /// <summary>
         /// Menu input as the menus read it; keys pressed here reach ZKeyboard through MonoGame's key list.
         /// </summary>
@@ -24,11 +37,12 @@ namespace Saviors.Tests
             public ZMouse Mouse { get; } = new ZMouse();
             public ZKeyboard Keyboard { get; } = new ZKeyboard();
 
-            public static MenuInput Registered()
+            /// <summary>
+            /// A fresh input for the running test game, with the mouse in the corner.
+            /// </summary>
+            public static MenuInput Start()
             {
                 TestGame.Frames(1);
-                if (Z.Services.GetService(typeof(IInputService)) == null)
-                    Z.Services.AddService(typeof(IInputService), new MenuInput());
                 MenuInput input = new MenuInput();
                 input.MoveMouse(Vector2.Zero);
                 return input;
@@ -75,12 +89,23 @@ namespace Saviors.Tests
         /// <summary>
         /// One frame of the menu with a single input flag set.
         /// </summary>
-        private static void Step(InputUIManager menu, MenuInput input, ref bool flag)
+        private static void Step(InputUIManager menu, MenuInput input, ref bool flag, int times = 1)
         {
-            flag = true;
-            menu.HandleInput(input, -1);
-            flag = false;
-            menu.Update(new ZGameTime(new GameTime()));
+            for (int i = 0; i < times; i++)
+            {
+                input.Keyboard.Update(null);
+                flag = true;
+                menu.HandleInput(input, -1);
+                flag = false;
+                menu.HandleInput(input, -1);
+                menu.Update(new ZGameTime(new GameTime()));
+            }
+        }
+
+        private static void ForgetSettings()
+        {
+            System.IO.File.Delete(GlobalSettings.FileName);
+            GlobalSettings.Reload();
         }
 
         private class HelpMenu : HelpSelectGui
@@ -92,7 +117,7 @@ namespace Saviors.Tests
         [Fact]
         public void MenuBrowsingWrapsSkipsDisabledItemsFollowsTheMouseAndPresses()
         {
-            MenuInput input = MenuInput.Registered();
+            MenuInput input = MenuInput.Start();
             GraphicsContainer container = new GraphicsContainer(TestGame.Game.GraphicsDevice, Batch);
             HelpMenu menu = new HelpMenu();
             menu.Initialize();
@@ -129,7 +154,7 @@ namespace Saviors.Tests
         [Fact]
         public void VolumeBarFollowsLeftAndRightOnlyWhileSelected()
         {
-            MenuInput input = MenuInput.Registered();
+            MenuInput input = MenuInput.Start();
             VolumeBar bar = new VolumeBar(Z.DisplayArea, null, null) { MaxValue = 100, Value = 50 };
 
             input.Right = true;
@@ -149,7 +174,7 @@ namespace Saviors.Tests
         [Fact]
         public void ControlsMenuRebindsAKeyAndSavesIt()
         {
-            MenuInput input = MenuInput.Registered();
+            MenuInput input = MenuInput.Start();
             ControlSetupGui menu = new ControlSetupGui(Batch, TestGame.Game.Content, false);
             menu.Initialize();
             menu.Selected();
@@ -168,8 +193,91 @@ namespace Saviors.Tests
 
             Step(menu, input, ref input.Cancel);
             Assert.Equal(MainMenuPosition.MainMenu, menu.MenuPosition);
-            System.IO.File.Delete(GlobalSettings.FileName);
+            ForgetSettings();
+        }
+
+        private class NameSelector : PlayerNameSelector
+        {
+            public NameSelector() : base(Batch, TestGame.Game.Content, false) { }
+            public CombinedButton Accept { get { return buttons[buttons.Count - 1]; } }
+        }
+
+        [Fact]
+        public void NameSelectorTakesTenLettersAcceptsTwoAndSavesTheName()
+        {
+            MenuInput input = MenuInput.Start();
+            NameSelector menu = new NameSelector();
+            menu.Initialize();
+            menu.Selected();
+
+            Step(menu, input, ref input.Right);
+            Step(menu, input, ref input.Left);
+            Step(menu, input, ref input.Accept);
+            Assert.False(menu.Accept.Enabled);
+            Step(menu, input, ref input.Accept);
+            Assert.True(menu.Accept.Enabled);
+            Step(menu, input, ref input.Accept, 10);
+
+            Step(menu, input, ref input.Down, 4);
+            Step(menu, input, ref input.Right, 3);
+            Assert.True(menu.Accept.Selected);
+            Step(menu, input, ref input.Accept);
+            Assert.Equal(MainMenuPosition.MainMenu, menu.MenuPosition);
             GlobalSettings.Reload();
+            Assert.Equal("AAAAAAAAAA", GlobalSettings.GetSettings.PlayerName);
+            ForgetSettings();
+        }
+
+        [Fact]
+        public void SettingsMenuSavesWhatWasChosen()
+        {
+            MenuInput input = MenuInput.Start();
+            SettingsGui menu = new SettingsGui(TestGame.Screens, Batch, TestGame.Game.Content, false);
+            menu.Initialize();
+            menu.Selected();
+
+            Step(menu, input, ref input.Down);
+            Step(menu, input, ref input.Right);
+            Step(menu, input, ref input.Down, 2);
+            Step(menu, input, ref input.Left);
+            Step(menu, input, ref input.Down, 6);
+            Step(menu, input, ref input.Accept);
+
+            Assert.Equal(MainMenuPosition.ApplySettings, menu.MenuPosition);
+            GlobalSettings.Reload();
+            Assert.False(GlobalSettings.GetSettings.VerticalSync);
+            Assert.Equal(0.95f, GlobalSettings.GetSettings.MasterVolume, 3);
+            Assert.Equal(0.8f, GlobalSettings.GetSettings.MusicVolume, 3);
+            ForgetSettings();
+        }
+
+        private class Owner : GameScreen
+        {
+            public override void GameWindowResized() { }
+        }
+
+        [Fact]
+        public void PopupPressPassesTheFunctionValueAndCancelGoesBack()
+        {
+            MenuInput input = MenuInput.Start();
+            foreach (bool cancel in new[] { false, true })
+            {
+                Owner owner = new Owner();
+                TestGame.Screens.AddScreen(owner, null);
+                ResultManager.GetData.StateOfGame.NewGameWarningStatus = 0;
+                TutorialWarningGui menu = new TutorialWarningGui(Batch, TestGame.Game.Content, "Warning", TestGame.Screens, owner, false,
+                    TutorialWarningGui.TutorialWarningLayout.NoTutorial, false);
+                menu.Initialize();
+
+                Step(menu, input, ref input.Down);
+                if (cancel)
+                    Step(menu, input, ref input.Cancel);
+                else
+                    Step(menu, input, ref input.Accept);
+
+                Assert.Equal(cancel ? 0 : 1, ResultManager.GetData.StateOfGame.NewGameWarningStatus);
+                Assert.DoesNotContain(owner, TestGame.Screens.GetScreens());
+            }
         }
     }
 }

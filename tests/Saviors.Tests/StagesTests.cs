@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DordeRel.Common;
+using Microsoft.Xna.Framework;
+using Raldevel.Data;
+using Xunit;
+
+namespace Saviors.Tests
+{
+    public class StagesTests
+    {
+        private static readonly Dictionary<int, string> Bosses = new Dictionary<int, string>
+        {
+            { 3, "boss01" }, { 7, "boss02" }, { 11, "boss03" }, { 14, "boss04" }, { 18, "finalboss" }
+        };
+
+        private static ZContentManager DataContent()
+        {
+            return new ZContentManager(new GameServiceContainer(), "Content");
+        }
+
+        [Fact]
+        public void EveryStageLoadsThroughTheContentManagerAndCanEnd()
+        {
+            ZContentManager content = DataContent();
+            for (int i = 0; i <= 18; i++)
+            {
+                string folder = "levels/level" + ZLib.AddNulls(i.ToString()) + "/";
+                List<LevelWaves> waves = content.Load<List<LevelWaves>>(folder + "waves");
+                List<LevelEvents> events = content.Load<List<LevelEvents>>(folder + "events");
+                Assert.NotEmpty(content.Load<List<LevelSounds>>(folder + "sounds"));
+                Assert.All(content.Load<List<Levels>>(folder + "scene"), s => Assert.False(string.IsNullOrEmpty(s.LevelName)));
+
+                Assert.All(waves, w =>
+                {
+                    Assert.InRange(w.FirstDifficulty, 1, w.LastDifficulty);
+                    Assert.InRange(w.LastDifficulty, w.FirstDifficulty, 4);
+                    Assert.InRange(w.Time, 0f, 119999f);
+                    Assert.True(w.AttackerAmount > 0 && w.AttackerPattern != null, folder + w.AttackerType);
+                });
+                for (int difficulty = 1; difficulty <= 4; difficulty++)
+                    Assert.Contains(waves, w => w.FirstDifficulty <= difficulty && difficulty <= w.LastDifficulty);
+
+                Assert.All(events, e => Assert.InRange(e.Time, 0f, 119999f));
+                Assert.Contains(events, e => e.Time < 1 && e.WorldMoveSpeed != Vector3.Zero);
+                if (Bosses.ContainsKey(i))
+                {
+                    Assert.Contains(waves, w => w.AttackerType == Bosses[i]);
+                    Assert.DoesNotContain(events, e => e.EndLevel);
+                }
+                else
+                {
+                    Assert.Single(events, e => e.EndLevel);
+                }
+            }
+        }
+    }
+}

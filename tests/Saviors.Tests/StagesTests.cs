@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DordeRel.Common;
 using Microsoft.Xna.Framework;
+using NFysics.Common;
 using Raldevel.Data;
 using Xunit;
 
@@ -53,6 +54,18 @@ namespace Saviors.Tests
                 {
                     Assert.Single(events, e => e.EndLevel);
                 }
+            }
+        }
+
+        [Fact]
+        public void BossHitboxesLoadWithSizedBoxes()
+        {
+            ZContentManager content = DataContent();
+            foreach (string name in new[] { "boss01hitboxes", "boss02hitboxes" })
+            {
+                List<WallData> walls = content.Load<List<WallData>>(name);
+                Assert.NotEmpty(walls);
+                Assert.All(walls, w => Assert.True(w.Height > 0 && w.Width > 0 && (w.P1X != w.P2X || w.P1Z != w.P2Z), name));
             }
         }
     }

@@ -4,7 +4,7 @@ using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
 using Raldevel.Graphics;
 using Raldevel.Physics;
 using Raldevel.Weapons;

@@ -5,11 +5,10 @@ using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
-using Raldevel.Audio;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
+using Raldevel.Common;
 using Raldevel.Data;
 using Raldevel.Graphics;
-using Raldevel.Graphics.HUD;
 using Raldevel.Physics;
 using Raldevel.Weapons;
 using Raldevel.Weapons.EnemyWeapons;
@@ -154,7 +153,7 @@ namespace Raldevel.Units.EnemyShips
 
 		public override bool Update(ZGameTime zTime)
 		{
-			if (state == ShipState.Alive)
+			if (state == ShipState.Normal)
 			{
 				CollisionBody.TangentPosition = new Vector3(CollisionBody.TangentPosition.X, 0, CollisionBody.TangentPosition.Z);
 			}

@@ -4,6 +4,7 @@ using NFysics.Common;
 using Raldevel.Weapons;
 using Raldevel.Graphics;
 using Raldevel.Units;
+using EnemyBase = Raldevel.Units.EnemyBase;
 
 namespace Raldevel.Common
 {

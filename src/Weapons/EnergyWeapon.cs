@@ -11,7 +11,6 @@ using Raldevel.Common;
 using Raldevel.Graphics;
 using Raldevel.Level;
 using Raldevel.Physics;
-using Raldevel.Graphics.Particles;
 
 namespace Raldevel.Weapons
 {

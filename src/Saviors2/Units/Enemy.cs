@@ -5,17 +5,13 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Raldevel.Common;
-using Raldevel.Locations;
 using DordeRel.Graphics;
-using Raldevel.Tools;
 using Raldevel.Graphics;
 using Raldevel.Weapons;
 using Raldevel.Sounds;
 using DordeRel.Audio;
 using Raldevel.AI;
-using Raldevel.AI.BossAi;
 using Raldevel.Story;
-using Raldevel.MainMind;
 using NFysics.Common;
 
 

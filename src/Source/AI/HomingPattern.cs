@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using NFysics;
 using NFysics.Common;
 using DordeRel.Common;
 using Raldevel.Common;

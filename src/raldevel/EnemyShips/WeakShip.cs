@@ -39,7 +39,7 @@ namespace Raldevel.Units.EnemyShips
             this.CollisionBody.Mass = 1000;
             this.ExplodingHealth = 105;
             this.Explosion = new MultiTargetExplosion(30, 30);
-            this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, Difficulty.mainGun.Sound, false, this.gunVolume));
+            this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, Difficulty.mainGun.Sound, false, gunVolume));
             this.MovementSpeed = new SpeedData(220, 2000, 2000, 7, 13, 13);
 
             this.thrusters.Add(new BasicThruster()

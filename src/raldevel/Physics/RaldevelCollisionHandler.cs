@@ -20,7 +20,6 @@ using NFysics.Collisions;
 using NFysics;
 using Raldevel.Weapons.BulletObjects;
 using Raldevel.Common;
-using NFysics.Collisions.Shapes;
 using NFysics.Common;
 using NFysics.Bodies.Acceleration_models;
 using Raldevel.Units.EnemyShips;

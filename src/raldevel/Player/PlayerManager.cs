@@ -8,7 +8,7 @@ using DordeRel.Graphics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
 using Raldevel.Data.Upgrades;
 using Raldevel.Graphics;
 using System.Collections;
@@ -17,10 +17,8 @@ using Raldevel.Player.Perks;
 using Raldevel.Result;
 using Raldevel.Shield;
 using Raldevel.Story;
-using Raldevel.Story.Conditions;
 using Raldevel.Units;
 using Raldevel.Weapons;
-using DordeRel.Common.StupidLinker;
 
 namespace Raldevel.Player
 {

@@ -502,7 +502,7 @@ namespace Raldevel.Player
 
 		public override bool Update(ZGameTime zTime)
 		{
-			if (this.State == Raldevel.Units.ShipState.Normal)
+			if (this.State == Raldevel.Units.ShipState.NotLoaded)
 			{
 				if (!this.InMenu)
 				{

@@ -17,7 +17,6 @@ using Raldevel.Graphics;
 using Raldevel.Common;
 using Raldevel.Physics;
 using Raldevel.Data;
-using Raldevel.Players;
 
 #endregion
 

@@ -338,7 +338,7 @@ namespace Raldevel.Units
 
                 SetPointsShip(ref newShip, 2000, true, mediumShipMultiplier);
             }         
-            if (shipCode == "asteroida")
+            else if (shipCode == "asteroida")
             {
                 LightSettings asteroidaSettings = WorldService.LightSettings;
                 asteroidaSettings.SpecularPower = 2f;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DordeRel.Common;
-using Raldevel.Factions;
 using Raldevel.Units;
 using Raldevel.Units.EnemyShips;
 using Raldevel.Units.Others;

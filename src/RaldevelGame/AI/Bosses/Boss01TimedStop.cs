@@ -1,5 +1,4 @@
 using DordeRel.Common;
-using Raldevel.Factions;
 using Raldevel.Units;
 using Raldevel.Units.EnemyShips;
 

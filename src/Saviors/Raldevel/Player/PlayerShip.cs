@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Audio;
 using DordeRel.Common;
 using Raldevel.Physics;
 using Raldevel.Player.Perks;
-using Raldevel.Player.ShipForms;
 using Raldevel.Shield;
 using Raldevel.Sounds;
 using Raldevel.Story;

@@ -26,7 +26,7 @@ namespace Raldevel.Units.Others
 			: base(model, difficulty, content, owner, angle, MathHelper.PiOver4)
 		{
 			this.Sounds.Clear();
-			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, this.gunVolume));
+			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, gunVolume));
 
 			this.CollisionBody.TangentPosition = position;
 			this.CollisionBody.Direction = NMath.NormalVectorFromYawAngle(angle);

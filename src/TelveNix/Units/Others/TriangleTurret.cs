@@ -29,7 +29,7 @@ namespace Raldevel.Units.Others
 			: base(model, difficulty, content, owner, angle, MathHelper.ToRadians(120))
 		{
 			this.Sounds.Clear();
-			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, this.gunVolume));
+			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, gunVolume));
 
 			this.CollisionBody.TangentPosition = position;
 			this.CollisionBody.Direction = NMath.NormalVectorFromYawAngle(angle);

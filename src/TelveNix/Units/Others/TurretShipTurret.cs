@@ -7,7 +7,6 @@ using DordeRel.Graphics;
 using Raldevel.Units.EnemyShips;
 using Raldevel.Weapons;
 using DordeRel.Audio;
-using Raldevel.Particles;
 
 
 namespace Raldevel.Units.Others
@@ -34,7 +33,7 @@ namespace Raldevel.Units.Others
 			NMath.NormalizeRotation(ref this.angle);
 
 			this.Sounds.Clear();
-			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, this.gunVolume));
+			this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.Difficulty.mainGun.Sound, false, gunVolume));
 
 			this.CollisionBody.Position = position;
 			this.CollisionBody.Direction = NMath.NormalVectorFromYawAngle(angle);

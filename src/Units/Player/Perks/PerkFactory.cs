@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using Raldevel.Story.GameData;
+using static Raldevel.Story.GameData;
 using Raldevel.Story;
-using Raldevel.Units.Player.Ships;
 using Raldevel.Weapons;
 using Raldevel.Units;
 using Raldevel.Shield;

@@ -7,7 +7,7 @@ namespace Raldevel.Player.Perks
         {
         }
 
-        public override void HandlePerk(Units.Player.Ships.PlayerShip ship)
+        public override void HandlePerk(PlayerShip ship)
         {
 
         }

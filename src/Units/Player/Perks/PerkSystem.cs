@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Raldevel.Units.Player.Ships;
 using Raldevel.Shield;
 using DordeRel.Common;
 
@@ -93,7 +92,7 @@ namespace Raldevel.Player.Perks
         /// Takes the perk.
         /// </summary>
         /// <param name="perkType">Type of the perk.</param>
-        public void TakePerk(Raldevel.PerkTypeEnum perkType)
+        public void TakePerk(PerkTypeEnum perkType)
         {
             if (perkType == PerkTypeEnum.Resilient)
             {
@@ -113,6 +112,7 @@ namespace Raldevel.Player.Perks
                 {
                     currentPerks.Add(p);
                     perksNotTaken.Remove(p);
+                    p.Learned = true;
                     return;
                 }
             }

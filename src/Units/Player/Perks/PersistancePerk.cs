@@ -1,6 +1,5 @@
 using DordeRel.Common;
 using Raldevel.Units;
-using Raldevel.Units.Player.Ships;
 
 namespace Raldevel.Player.Perks
 {
@@ -15,7 +14,7 @@ namespace Raldevel.Player.Perks
             Value2 = 0.5f;
         }
 
-        public override void HandlePerk(Units.Player.Ships.PlayerShip ship)
+        public override void HandlePerk(PlayerShip ship)
         {
 
         }

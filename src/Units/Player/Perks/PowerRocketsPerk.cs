@@ -1,4 +1,3 @@
-using Raldevel.Units.Player.Ships;
 using Raldevel.Weapons;
 
 namespace Raldevel.Player.Perks

@@ -1,4 +1,3 @@
-using Raldevel.Units.Player.Ships;
 
 namespace Raldevel.Player.Perks
 {

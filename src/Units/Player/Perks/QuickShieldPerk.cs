@@ -1,4 +1,3 @@
-using Raldevel.Units.Player.Ships;
 using Raldevel.Shield;
 
 namespace Raldevel.Player.Perks

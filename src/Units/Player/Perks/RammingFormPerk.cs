@@ -9,7 +9,7 @@ namespace Raldevel.Player.Perks
             Value2 = 0.25f;
         }
 
-        public override void HandlePerk(Units.Player.Ships.PlayerShip ship)
+        public override void HandlePerk(PlayerShip ship)
         {
             
         }

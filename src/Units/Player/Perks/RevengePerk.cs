@@ -1,5 +1,4 @@
 using DordeRel.Common;
-using Raldevel.Units.Player.Ships;
 
 namespace Raldevel.Player.Perks
 {

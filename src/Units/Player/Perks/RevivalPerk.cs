@@ -1,5 +1,4 @@
 using Raldevel.Shield;
-using Raldevel.Units.Player.Ships;
 
 namespace Raldevel.Player.Perks
 {

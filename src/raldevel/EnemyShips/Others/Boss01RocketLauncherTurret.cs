@@ -43,7 +43,7 @@ namespace Raldevel.Units.Others
         {
             this.CollisionBody.TurningSpeed = 5;
             this.Shooting = false;
-            this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.mainGun.Sound, false, this.gunVolume));
+            this.Sounds.Add(new SoundConnector(SoundOccurence.Attack, this.mainGun.Sound, false, gunVolume));
             this.CanRegisterKill = true;
             this.PointValue = -1;
             this.Explosion = new MultiTargetExplosion(45, 45);

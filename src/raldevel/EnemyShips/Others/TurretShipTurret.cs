@@ -82,7 +82,7 @@ namespace Raldevel.Units.Others
             this.CollisionBody.UpdatePosition();
         }
 
-        protected virtual void GiveExplosionScore(float extraMultiplier, Raldevel.Story.IRaldevelStoryManagerService storyService)
+        protected override void GiveExplosionScore(float extraMultiplier, Raldevel.Story.IRaldevelStoryManagerService storyService)
         {
             if (this.CanRegisterKill)
                 base.GiveExplosionScore(extraMultiplier, storyService);

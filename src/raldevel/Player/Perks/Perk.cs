@@ -1,11 +1,8 @@
 using System;
 using Raldevel.Common;
-using Raldevel.Common.Extensions;
 using Microsoft.Xna.Framework;
-using DordeRel.Graphics.Light2D;
 using Raldevel.Graphics;
 using DordeRel.Common;
-using Raldevel.Player.Attachments;
 using DordeRel.Graphics;
 using Raldevel.Story;
 

@@ -1,4 +1,3 @@
-using Raldevel.Level.Stage1;
 
 namespace Raldevel.Units
 {

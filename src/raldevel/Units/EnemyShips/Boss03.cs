@@ -189,7 +189,7 @@ namespace Raldevel.Units.EnemyShips
 
                 enemy.Ship = new Raldevel.Units.Others.Boss03InvisibleBombTurret(
                     null, difficulty, content, this, MathHelper.ToRadians((0.5f - (float)i) * 60f));
-                enemy.Ship.PositionVector3 = Vector3.Left * (i - 0.5f) * (200f);
+                ((Raldevel.Units.Others.Boss03InvisibleBombTurret)enemy.Ship).PositionVector3 = Vector3.Left * (i - 0.5f) * (200f);
                 enemy.AI = new EnemyAI(new HomingPattern(enemy.Ship)
                 {
                     HomingType = HomingType.PredictTurretAngle

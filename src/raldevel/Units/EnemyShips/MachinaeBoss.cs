@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using NFysics;
-using NFysics.Dynamics;
+using NFysics.Common;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using Raldevel.Units.Others;
@@ -14,7 +14,6 @@ using Raldevel.Weapons;
 using DordeRel.Audio;
 using Raldevel.Physics;
 using Raldevel.AI;
-using Raldevel.Network;
 using Raldevel.Common;
 using Raldevel.Level;
 using NFysics.Collisions;
@@ -88,7 +87,7 @@ namespace Raldevel.Units.EnemyShips
             HasChildren = true;
             foreach (Enemy turret in Turrets)
             {
-                children.Add(turret.Ship);
+                children.Add((EnemyShip)turret.Ship);
                 StupidLinker.SoundService.RegisterSounds(ref turret.Ship.Sounds);
             }
 

@@ -1,10 +1,10 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using NFysics;
-using NFysics.Dynamics;
+using NFysics.Common;
 using DordeRel.Common;
+using Raldevel.Common;
 using Raldevel.Level;
-using DordeRel.Graphics.Cameras;
 using DordeRel.Audio;
 using Raldevel.Units.Others;
 using Raldevel.Graphics;

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Raldevel.Level;
 using NFysics;
-using NFysics.Dynamics;
+using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;

@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using NFysics;
-using NFysics.Dynamics;
+using NFysics.Common;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using Raldevel.Units.Others;

@@ -6,7 +6,6 @@ using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
-using DordeRel.Physics;
 using Raldevel.AI;
 using Raldevel.Physics;
 using Raldevel.Units.EnemyShips;

@@ -5,7 +5,6 @@ using NFysics.Collisions;
 using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Graphics;
-using DordeRel.Physics;
 using Raldevel.Physics;
 using Raldevel.Units.EnemyShips;
 using Raldevel.Weapons;

@@ -10,7 +10,6 @@ using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
-using DordeRel.Physics;
 using Raldevel.AI;
 using Raldevel.Level;
 using Raldevel.Physics;

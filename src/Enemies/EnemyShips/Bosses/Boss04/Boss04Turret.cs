@@ -10,10 +10,7 @@ namespace Raldevel.Units.Others
     using Raldevel;
     using Raldevel.Common;
     using Raldevel.Graphics;
-    using Raldevel.Input;
-    using Raldevel.Misc;
     using Raldevel.Physics;
-    using Raldevel.Score;
     using Raldevel.Units.EnemyShips;
     using Raldevel.Weapons;
     using Raldevel.Weapons.EnemyWeapons; 

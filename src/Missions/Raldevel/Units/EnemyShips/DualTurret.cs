@@ -51,7 +51,7 @@ namespace Raldevel.Units.EnemyShips
         {
             unitService.RegisterShip(turret.Ship);
 
-            children.Add(turret.Ship);
+            children.Add((EnemyShip)turret.Ship);
         }
 
         public override bool Update(ZGameTime zTime)

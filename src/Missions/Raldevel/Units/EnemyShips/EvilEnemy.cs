@@ -23,7 +23,7 @@ namespace Raldevel.Units.EnemyShips
         public EvilEnemy(ZModel model, int difficulty, ContentManager content)
             : base(model, difficulty, content)
         {
-            CollisionBody = BodyFactory.CreateBody(BodyType.WalkingSpaceNonPitch);
+            CollisionBody = BodyFactory.CreateBody(BodyType.WalkingSpaceNonPitch, false);
             CollisionBody.CollisionType = CollisionTypes.YAlignedRigid;
             CollisionBody.Radius = 40.0f;
             CollisionBody.Height = 5.0f;
@@ -42,7 +42,7 @@ namespace Raldevel.Units.EnemyShips
 
         public override bool Update(ZGameTime zTime)
         {
-            if (state == EnemyState.Follow)
+            if (state == ShipState.Normal)
             {
                 (mainGun as PatternWeapon).UpdatePredictionSpeed(CollisionBody.MaxSpeed);
             }

@@ -26,7 +26,7 @@ namespace Raldevel.Units.EnemyShips
             : base(model, difficulty, content)
         {
             //uses weird collision with two parts
-            CollisionBody = BodyFactory.CreateBody(BodyType.WalkingSpaceNonPitch);
+            CollisionBody = BodyFactory.CreateBody(BodyType.WalkingSpaceNonPitch, false);
             CollisionBody.CollisionType = CollisionTypes.YAlignedRigid;
             CollisionBody.Radius = 40.0f; CollisionBody.Height = 5.0f;
             CollisionBody.Mass = 2300;

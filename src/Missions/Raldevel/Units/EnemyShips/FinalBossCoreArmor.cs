@@ -93,7 +93,7 @@ namespace Raldevel.Units.EnemyShips
                 InvisibleHandTurrets[i].Ship = new FinalBossInvisibleHandTurret(null, difficulty, content, this, new Vector3(i * 380 - 190, 0, -10), MathHelper.Pi + time, flashDuration);
                 InvisibleHandTurrets[i].AI = new EnemyAI(new HomingPattern(InvisibleHandTurrets[i].Ship) { HomingType = HomingType.PredictTurretAngle });
 
-                children.Add(HandTurrets[i].Ship);
+                children.Add((EnemyShip)HandTurrets[i].Ship);
                 StupidLinker.SoundService.RegisterSounds(ref InvisibleHandTurrets[i].Ship.Sounds);
                 StupidLinker.SoundService.RegisterSounds(ref HandTurrets[i].Ship.Sounds);
             }
@@ -120,8 +120,8 @@ namespace Raldevel.Units.EnemyShips
 
                 Canisters[i] = new Enemy();
                 Canisters[i].Ship = new FinalBossCanister(new BossCombinationModel("bossships" + Path.DirectorySeparatorChar + "finalbosscrystal", content, settings), difficulty, content, this, pos);
-                Canisters[i].AI = new EnemyAI(Canisters[i].Ship) { ShootAtBottom = true };
-                children.Add(Canisters[i].Ship);
+                Canisters[i].AI = new EnemyAI((EnemyShip)Canisters[i].Ship) { ShootAtBottom = true };
+                children.Add((EnemyShip)Canisters[i].Ship);
 
                 StupidLinker.SoundService.RegisterSounds(ref Canisters[i].Ship.Sounds);
             }

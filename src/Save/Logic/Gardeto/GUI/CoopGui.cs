@@ -60,7 +60,7 @@ namespace Raldevel.Gui
         {
             frontFiremode.Visible = false;
             sidesFiremode.Visible = false;
-            if (playerService.Ships[1].FiringMode == FiringMode.FrontStacked)
+            if (playerService.Ships[1].FiringMode == FiringMode.front)
             {
                 frontFiremode.Visible = true;
             }

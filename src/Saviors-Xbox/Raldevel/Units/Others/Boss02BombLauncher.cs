@@ -7,16 +7,11 @@ using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
-using Raldevel.Audio;
 using Raldevel.Physics;
-using Raldevel.PlayerEntry;
 using Raldevel.Player;
-using Raldevel.Serialization;
-using Raldevel.TheBattle;
 using Raldevel.Units.EnemyShips;
 using Raldevel.Weapons;
 using NFysics;
-using Raldevel.GenericScreens;
 using Raldevel.AI;
 
 namespace Raldevel.Units.Others

@@ -6,10 +6,7 @@ using NFysics.Common;
 using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
-using Raldevel.Audio;
 using Raldevel.Physics;
-using Raldevel.TheBattle;
-using Raldevel.UI;
 using Raldevel.Units.EnemyShips;
 using Raldevel.Weapons;
 

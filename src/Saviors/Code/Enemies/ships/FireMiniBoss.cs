@@ -4,8 +4,7 @@ using System;
 using System.Collections.Generic;
 using DordeRel.Graphics;
 using Raldevel.AI;
-using Raldevel.Audio;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
 using Raldevel.Graphics;
 using Raldevel.Level;
 using Raldevel.Physics;
@@ -104,7 +103,7 @@ namespace Raldevel.Units.EnemyShips
 
             foreach (var t in this.turrets)
             {
-                SoundService.RegisterSounds(ref t.Ship.Sounds);
+                Raldevel.Common.StupidLinker.SoundService.RegisterSounds(ref t.Ship.Sounds);
             }
             model.Scale(1f);
             this.flashMultiplier = 100;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DordeRel.Graphics;
 using Raldevel.AI;
-using Raldevel.Audio;
+using DordeRel.Audio;
 using Raldevel.Graphics;
 using Raldevel.Physics;
 using Raldevel.Weapons;

@@ -4,8 +4,7 @@ using System;
 using System.Collections.Generic;
 using DordeRel.Graphics;
 using Raldevel.AI;
-using Raldevel.Audio;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
 using Raldevel.Graphics;
 using Raldevel.Level;
 using Raldevel.Physics;
@@ -106,7 +105,7 @@ namespace Raldevel.Units.EnemyShips
                 ai.ShootAtBottom = true;
                 e.AI = ai;
                 unitService.RegisterShip(turrets[i].Ship);
-                SoundService.RegisterSounds(ref (turrets[i].Ship as EnemyShip).Sounds);
+                Raldevel.Common.StupidLinker.SoundService.RegisterSounds(ref (turrets[i].Ship as EnemyShip).Sounds);
             }
             model.Scale(1f);
             this.flashMultiplier = 50;

@@ -1,7 +1,7 @@
 using System;
 using DordeRel.Graphics;
 using Raldevel.AI;
-using Raldevel.Audio;
+using DordeRel.Audio;
 using Raldevel.Graphics;
 using Raldevel.Physics;
 using Raldevel.Units.Others;
@@ -61,7 +61,7 @@ namespace Raldevel.Units.EnemyShips
             turret.Ship = new LaserTurret(new CombinationModel(@"enemyships" + Path.DirectorySeparatorChar+@"lasershipturret", content, settings), difficulty, content, this);
             turret.AI = new EnemyAI(new HomingPattern(turret.Ship) { HomingType = HomingType.PredictWorld });
 
-            SoundService.RegisterSounds(ref turret.Ship.Sounds);
+            Raldevel.Common.StupidLinker.SoundService.RegisterSounds(ref turret.Ship.Sounds);
         }
         #endregion
 

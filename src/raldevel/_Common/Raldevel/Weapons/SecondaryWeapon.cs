@@ -5,14 +5,11 @@ using NFysics;
 using NFysics.Collisions;
 using NFysics.Common;
 using DordeRel.Common;
-using DordeRel.Common.Triangulator;
 using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
-using DordeRel.Logic;
 using Raldevel.Common;
 using Raldevel.Level;
 using Raldevel.Player;
-using DordeRel.Graphics.Effects;
 
 namespace Raldevel.Weapons
 {

@@ -7,9 +7,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 using DordeRel.Common;
-using DordeRel.Common.Properties;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Management;
 
 using Raldevel.Graphics;
 using Raldevel.Physics;
@@ -19,7 +17,6 @@ using Raldevel.Weapons;
 using NFysics.Collisions;
 using NFysics.Common;
 using NFysics;
-using DordeRel.Graphics.DefaultDefinitions;
 
 #endregion
 

@@ -9,9 +9,9 @@ using NFysics.Collisions;
 using NFysics.Common;
 
 using DordeRel.Graphics;
-using DordeRel.Graphics.Models;
 
 using Raldevel.AI;
+using Raldevel.Physics;
 using Raldevel.Weapons;
 
 namespace Raldevel.Units.EnemyShips

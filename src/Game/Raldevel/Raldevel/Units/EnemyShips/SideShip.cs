@@ -4,8 +4,6 @@ using Microsoft.Xna.Framework.Content;
 using DordeRel.Common;
 using DordeRel.Audio;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Management;
-using DordeRel.Graphics.Models;
 
 using NFysics;
 using NFysics.Collisions;

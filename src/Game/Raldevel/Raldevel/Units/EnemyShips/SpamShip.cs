@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using DordeRel.Common;
 using DordeRel.Audio;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Models;
 
 using NFysics;
 using NFysics.Collisions;

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Content;
 
 using DordeRel.Common;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Models;
 
 using NFysics;
 using NFysics.Collisions;

@@ -8,10 +8,9 @@ using NFysics;
 using NFysics.Collisions;
 using NFysics.Common;
 
+using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Common.Properties;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Models;
 
 using Raldevel.AI;
 using Raldevel.Physics;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 
+using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Common.Properties;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Management;
-using DordeRel.Graphics.Models;
 
 using NFysics.Collisions;
 using NFysics.Common;

@@ -69,7 +69,7 @@ namespace Raldevel.AI.Bosses
       switch (phase)
       {
         case 2:
-          ((ship as Boss01).AllowRocketFire(false));
+          (ship as Boss01).AllowRocketFire(false);
           activePatterns.Add(boss01TimedStop1_5);
           break;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DordeRel.Physics;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
@@ -10,8 +9,6 @@ using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using DordeRel.Physics.ParticleCollisionComponent;
-using DordeRel.Graphics.DeviceStates;
 using NFysics.Common;
 using NFysics;
 using NFysics.Collisions;

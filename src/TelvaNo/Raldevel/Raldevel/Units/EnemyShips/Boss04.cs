@@ -2,18 +2,20 @@ using System.IO;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using Raldevel.Weapons;
 using Raldevel.AI;
 using Raldevel.Level;
 using Raldevel.Graphics;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
+using Raldevel.Common;
 using NFysics.Collisions;
 using NFysics.Common;
 using Raldevel.Physics;
 using Raldevel.Units.Others;
-using Raldevel.Story.GameData;
+using static Raldevel.Story.GameData;
 
 namespace Raldevel.Units.EnemyShips
 {

@@ -10,7 +10,8 @@ using Raldevel.Graphics;
 using Raldevel.Level;
 using Raldevel.Physics;
 using Raldevel.Units.Others;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
+using Raldevel.Common;
 
 namespace Raldevel.Units.EnemyShips
 {

@@ -7,18 +7,13 @@ namespace Raldevel.Units.Others
     using DordeRel.Common;
     using DordeRel.Graphics;
     using DordeRel.Graphics.Particles;
-    using Raldevel.Audio;
+    using DordeRel.Audio;
     using Raldevel.Common;
     using Raldevel.Graphics;
-    using Raldevel.Input;
-    using Raldevel.Localization;
-    using Raldevel.Misc;
     using Raldevel.Physics;
-    using Raldevel.Score;
     using Raldevel.Units.EnemyShips;
     using Raldevel.Weapons;
     using Raldevel.Weapons.EnemyWeapons;
-    using Raldevel.Weapons.PlayerWeapons;
 
 
 

@@ -1,8 +1,10 @@
 using System;
 using Microsoft.Xna.Framework;
+using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Screen;
+using Saviors.Saviors.Common;
 
 namespace Raldevel
 {
@@ -18,12 +20,18 @@ namespace Raldevel
         {
             Z.Game = this;
             Z.Services = Services;
+            Services.AddService(typeof(ISteamService), new SteamService());
 
             graphics = new GraphicsDeviceManager(this);
             ApplySettings();
             Content = new ZContentManager(Services, "Content");
             TargetElapsedTime = new TimeSpan(169400);
             IsMouseVisible = true;
+
+            Services.AddService(typeof(ISoundService), new SoundService(Content));
+            MusicService music = new MusicService(this, Content);
+            Components.Add(music);
+            Services.AddService(typeof(IMusicService), music);
 
             screenManager = new ScreenManager(this);
             Components.Add(screenManager);

@@ -5,6 +5,6 @@ namespace DordeRel.Common
     /// </summary>
     public interface IExpiring
     {
-        bool HasExpired { get; set; }
+        bool HasExpired { get; }
     }
 }

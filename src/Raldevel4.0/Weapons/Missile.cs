@@ -21,7 +21,7 @@ using Raldevel.Units.EnemyShips;
 
 namespace Raldevel.Weapons
 {
-    public class Missile : DrawableAudioObject, IDamaging, IDamageable, IExplodable
+    public class Missile : DrawableAudioObject, IDamaging, IDamageable, IExplodable, IZUpdateableExpiring
     {
 
         protected static readonly Vector2 glowOffset = new Vector2(32,32);

@@ -11,7 +11,7 @@ using Raldevel.Units;
 
 namespace Raldevel.Weapons.BulletObjects
 {
-    public class EmpExplosion : DrawableAudioObject, IDamageable, IDamaging
+    public class EmpExplosion : DrawableAudioObject, IDamageable, IDamaging, IZUpdateableExpiring
     {
         private const float flameParticleInterval = 1 / 750f;
         private float timeSpent;

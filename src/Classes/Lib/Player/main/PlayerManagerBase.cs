@@ -109,7 +109,7 @@ namespace Raldevel.Player
                     }
                     return new PlayerShip(new PlayerCombinationModel("playerships/aship03" + wusername, content, arsenic03, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship03", shieldType, userIndex);
                     case 1:
-                    if (playerColor == PlayerColor.None)
+                    if (playerColor == PlayerColor.Default)
                     {
                         playerColor = PlayerColor.Blue;
                     }

@@ -138,13 +138,13 @@ namespace Raldevel.Weapons
         public abstract void LoadContent(string textureName);
 
         /// <summary>
-        /// Gathers time towards the next shot. A weapon that is not fired waits ready, without saving shots.
+        /// Gathers time towards the next shot until one is due; a weapon that is not fired waits ready
+        /// without saving shots.
         /// </summary>
         public virtual void Update(ZGameTime zTime)
         {
-            BlasterLast += zTime.F * ReloadHaste;
-            if (!CurrentlyShooting && BlasterLast > 0)
-                BlasterLast = 0;
+            if (BlasterLast < 0)
+                BlasterLast += zTime.F * ReloadHaste;
             CurrentlyShooting = false;
         }
 

@@ -642,7 +642,7 @@ namespace Raldevel.Player
 				}
 
 			}
-			else if (this.glowParticle != null && this.State != Raldevel.Units.ShipState.Normal)
+			else if (this.glowParticle != null && this.Killed)
 			{
 				this.glowParticle.HasExpired = true;
 				this.glowParticle = null;

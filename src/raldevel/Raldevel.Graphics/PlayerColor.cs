@@ -2,6 +2,6 @@ namespace Raldevel.Graphics
 {
     public enum PlayerColor
     {
-        Default, Red, Blue
+        Default, Red, Blue, WarRed, Cyan
     }
 }

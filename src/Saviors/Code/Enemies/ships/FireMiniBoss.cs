@@ -84,6 +84,12 @@ namespace Raldevel.Units.EnemyShips
             }
             switch (miniBossIndex)
             {
+                case 0:
+                    this.turrets[0].Ship = new FireMiniBossTurretGreen(new BossCombinationModel(@"bossships" + Path.DirectorySeparatorChar + @"boss02maingun_modded", content, settings),
+                        difficulty, content, this, new Vector3(0, 5, -105), 0, (float)(2 * Math.PI));
+                    this.turrets[1].Ship = new FireMiniBossTurretGreen(new BossCombinationModel(@"bossships" + Path.DirectorySeparatorChar + @"boss02maingun_modded", content, settings),
+                        difficulty, content, this, new Vector3(0, 5, 105), (float)(Math.PI), (float)(2 * Math.PI));
+                    break;
                 case 1:
                     (this.mainGun as PatternWeapon).BulletTypes = CreateBulletDataYellow();
                     (this.mainGun as PatternWeapon).ForceReload();

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using DordeRel.Common;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 using Raldevel.GUI;
 using Raldevel.Story;
@@ -53,7 +54,7 @@ namespace Raldevel.Gui
             shield.ShieldDown = playerService.Ships[0].ShieldDown;
             frontFiremode.Visible = false;
             sidesFiremode.Visible = false;
-            if (playerService.Ships[0].FiringMode == ShootingMode.FrontMode)
+            if (playerService.Ships[0].FiringMode == FiringMode.front)
                 frontFiremode.Visible = true;
             else
                 sidesFiremode.Visible = true;

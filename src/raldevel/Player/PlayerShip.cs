@@ -502,7 +502,7 @@ namespace Raldevel.Player
 
 		public override bool Update(ZGameTime zTime)
 		{
-			if (this.State == Raldevel.Units.ShipState.Normal)
+			if (this.State == Raldevel.Units.ShipState.NotLoaded)
 			{
 				if (!this.InMenu)
 				{
@@ -642,7 +642,7 @@ namespace Raldevel.Player
 				}
 
 			}
-			else if (this.glowParticle != null && this.State != Raldevel.Units.ShipState.Normal)
+			else if (this.glowParticle != null && this.Killed)
 			{
 				this.glowParticle.HasExpired = true;
 				this.glowParticle = null;

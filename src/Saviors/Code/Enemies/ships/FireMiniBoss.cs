@@ -4,8 +4,7 @@ using System;
 using System.Collections.Generic;
 using DordeRel.Graphics;
 using Raldevel.AI;
-using Raldevel.Audio;
-using Raldevel.Common.StupidLinker;
+using static Raldevel.Common.StupidLinker;
 using Raldevel.Graphics;
 using Raldevel.Level;
 using Raldevel.Physics;
@@ -85,6 +84,12 @@ namespace Raldevel.Units.EnemyShips
             }
             switch (miniBossIndex)
             {
+                case 0:
+                    this.turrets[0].Ship = new FireMiniBossTurretGreen(new BossCombinationModel(@"bossships" + Path.DirectorySeparatorChar + @"boss02maingun_modded", content, settings),
+                        difficulty, content, this, new Vector3(0, 5, -105), 0, (float)(2 * Math.PI));
+                    this.turrets[1].Ship = new FireMiniBossTurretGreen(new BossCombinationModel(@"bossships" + Path.DirectorySeparatorChar + @"boss02maingun_modded", content, settings),
+                        difficulty, content, this, new Vector3(0, 5, 105), (float)(Math.PI), (float)(2 * Math.PI));
+                    break;
                 case 1:
                     (this.mainGun as PatternWeapon).BulletTypes = CreateBulletDataYellow();
                     (this.mainGun as PatternWeapon).ForceReload();
@@ -104,7 +109,7 @@ namespace Raldevel.Units.EnemyShips
 
             foreach (var t in this.turrets)
             {
-                SoundService.RegisterSounds(ref t.Ship.Sounds);
+                Raldevel.Common.StupidLinker.SoundService.RegisterSounds(ref t.Ship.Sounds);
             }
             model.Scale(1f);
             this.flashMultiplier = 100;

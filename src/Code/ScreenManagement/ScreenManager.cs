@@ -16,6 +16,7 @@ namespace DordeRel.Screen
         private readonly List<GameScreen> screens = new List<GameScreen>();
         private readonly List<GameScreen> screensToUpdate = new List<GameScreen>();
         private bool isInitialized;
+        private Texture2D blankTexture;
 
         /// <summary>
         /// The sprite batch every screen draws with.
@@ -40,6 +41,8 @@ namespace DordeRel.Screen
         protected override void LoadContent()
         {
             SpriteBatch = new SpriteBatch(GraphicsDevice);
+            blankTexture = new Texture2D(GraphicsDevice, 1, 1);
+            blankTexture.SetData(new[] { Color.White });
             Font = StupidTextureLinker.LoadFont("fonts/MainMenuFont");
 
             foreach (GameScreen screen in GetScreens())
@@ -121,6 +124,17 @@ namespace DordeRel.Screen
 
             screens.Remove(screen);
             screensToUpdate.Remove(screen);
+        }
+
+        /// <summary>
+        /// Darkens the whole back buffer: 0 leaves it as it is, 1 makes it black.
+        /// </summary>
+        public void FadeBackBufferToBlack(float alpha)
+        {
+            GraphicsDevice.Viewport = new Viewport(GraphicsDevice.PresentationParameters.Bounds);
+            SpriteBatch.Begin();
+            SpriteBatch.Draw(blankTexture, GraphicsDevice.PresentationParameters.Bounds, Color.Black * alpha);
+            SpriteBatch.End();
         }
 
         /// <summary>

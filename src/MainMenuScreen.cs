@@ -4,38 +4,18 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Genre.Shmup.Level;
-using DordeRel.Genre.Shmup.Physics;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Animation;
 using DordeRel.Graphics.Particles;
-using DordeRel.Graphics.Sprites;
-using DordeRel.Graphics.Texture;
 using DordeRel.Input;
 using DordeRel.Screen;
 using Saviors.Saviors.Common;
-using Saviors.Saviors.Common.Lidgren;
-using ShmupComp = DordeRel.Genre.Shmup.Component;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Raldevel.Common;
-using Raldevel.Compo;
-using Raldevel.Enviro;
-using Raldevel.Enviro.Level;
 using Raldevel.Gui;
-using Raldevel.Gui.Bars;
 using Raldevel.Gui.MainMenu;
-using Raldevel.Gui.PlayerBars;
 using Raldevel.Gui.Popup;
 using Raldevel.Result;
-using Raldevel.Screen.Arcade;
 using Raldevel.Story;
-using Raldevel.Ships;
-using Raldevel.Ships.Base;
-using Raldevel.Ships.Player;
-using Raldevel.Weapons.Base;
-using Raldevel.Weapons.Projectiles;
-using Raldevel.Ships.Pickups;
-using Raldevel.Ships.Pickups.Base;
 
 
 namespace Raldevel.Screen

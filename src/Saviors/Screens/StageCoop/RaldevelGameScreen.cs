@@ -29,7 +29,6 @@ using DordeRel.Audio;
 using Steamworks;
 
 using Debugging = System.Diagnostics.Debug;
-using System.Windows.Forms;
 
 namespace Raldevel
 {
@@ -538,17 +537,17 @@ namespace Raldevel
                 }
                 else
                 {
-                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[12]))
+                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[5]))
                     {
                         SpeedChange(240);
                     }
 
-                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[11]))
+                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[4]))
                     {
                         SpeedChange(60);
                     }
 
-                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[13]))
+                    if (input.GetGamePadState(PlayerIndex.One).IsNewButtonPress(GlobalSettings.GetSettings.BindGamePad[6]))
                     {
                         SpeedChange(30);
                     }

@@ -5,10 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DordeRel.Graphics;
 using DordeRel.Common;
-using DordeRel.Storage;
 using DordeRel.Input;
-using DordeRel.Util;
-using DordeRel.Graphics.Shapes;
 using Raldevel.Gui;
 using Raldevel.Player;
 using DordeRel.Screen;
@@ -21,20 +18,13 @@ using NFysics.Common;
 using Raldevel.Graphics;
 using Raldevel.Physics;
 using DordeRel.GUI;
-using NFysics.Math;
-using Saviors.Saviors.Gui.Upgrade;
 using DordeRel.Graphics.Particles;
 using Raldevel.Gui.Upgrade;
 using Raldevel.Gui.Popup;
 using Raldevel.Units;
-using NFysics.Managers;
 using Raldevel.World;
-using Raldevel.Input;
 using Raldevel.Story;
-using DordeRel.NetworkEngine;
 using Steamworks;
-using Saviors.Steam;
-using Raldevel.Common.Steam;
 
 namespace Raldevel.Screen
 {
@@ -110,7 +100,6 @@ namespace Raldevel.Screen
             catch (Exception)
             {
                 bw = 640; bh = 480;
-                throw;
             }
             float ratio = (float)bw / (float)bh;
             float t = (ratio - 1.6f) / ratio;

@@ -11,8 +11,6 @@ using Raldevel.Story;
 using DordeRel.Audio;
 using Raldevel.Gui.Popup;
 using Raldevel.Gui.MainMenu;
-using Saviors.Steam;
-using Raldevel.Common.Steam;
 using DordeRel.GUI;
 
 namespace Raldevel.Screen
@@ -48,10 +46,12 @@ namespace Raldevel.Screen
                 if (pmg.Position == MainMenuPosition.Controls)
                 {
                     gUIManager = controlsGui;
+                    controlsGui.Selected();
                 }
                 else if (pmg.Position == MainMenuPosition.Settings)
                 {
                     gUIManager = settingsGui;
+                    settingsGui.Selected();
                 }
                 pmg.Position = MainMenuPosition.NoChange;
             }

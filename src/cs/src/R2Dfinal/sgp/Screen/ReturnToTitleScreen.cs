@@ -3,7 +3,6 @@ using Raldevel.Gui;
 using Raldevel.Story;
 using DordeRel.Screen;
 using DordeRel.Input;
-using Raldevel.Common.Steam;
 using Raldevel.Gui.Popup;
 using DordeRel.GUI;
 

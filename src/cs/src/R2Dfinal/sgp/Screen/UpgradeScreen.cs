@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using DordeRel.Input;
+using DordeRel.Screen;
 using DordeRel.Graphics;
 using DordeRel.Common;
 using Raldevel.Graphics;
@@ -12,24 +13,18 @@ using Raldevel.Data.Upgrades;
 using Raldevel.Level;
 using Raldevel.Story;
 using Raldevel.Weapons;
-using Raldevel.Input;
 using Raldevel.Physics;
 using NFysics.Common;
 using Raldevel.World;
 using Raldevel.Units;
-using DordeRel.Util;
 using DordeRel.GUI;
 using Raldevel.Common;
 using DordeRel.Audio;
 using Raldevel.Player;
 using Raldevel.World.UpgradeWorld;
 using Raldevel.Gui.Upgrade;
-using Saviors.Saviors.Gui.Upgrade;
 using DordeRel.Graphics.Particles;
 using Raldevel.Gui.Popup;
-using DordeRel.Storage;
-using Saviors.Steam;
-using Raldevel.Common.Steam;
 using System.Linq;
 
 namespace Raldevel.Screen
@@ -170,7 +165,6 @@ namespace Raldevel.Screen
             catch (Exception)
             {
                 bw = 640; bh = 480;
-                throw;
             }
             float ratio = (float)bw / (float)bh;
             float t = (ratio - 1.6f) / ratio;

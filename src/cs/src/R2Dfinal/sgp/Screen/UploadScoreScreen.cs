@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Content;
 using DordeRel.Screen;
 using Raldevel.Gui.Popup;
 using DordeRel.Input;
-using Saviors.Steam;
-using Raldevel.Common.Steam;
 using DordeRel.GUI;
 
 namespace Raldevel.Screen

@@ -1,5 +1,4 @@
 using System.ServiceModel;
-using System.Windows.Forms.VisualStyles;
 using Microsoft.Xna.Framework; 
 using Microsoft.Xna.Framework.Content; 
 using Microsoft.Xna.Framework.Graphics; 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using Raldevel.Input;
 using DordeRel.Graphics;
 using DordeRel.GUI;
 using Raldevel.Data;
 using Microsoft.Xna.Framework;
-using Raldevel.Input;
 using Raldevel.Result;
 using Raldevel.Player;
 using Raldevel.Story;

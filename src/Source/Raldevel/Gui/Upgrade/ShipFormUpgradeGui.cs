@@ -5,7 +5,6 @@ using DordeRel.Graphics;
 using DordeRel.GUI;
 using Raldevel.Data;
 using Raldevel.Data.Upgrades;
-using Raldevel.Input;
 using Raldevel.Player;
 using Raldevel.Story;
 using Microsoft.Xna.Framework;

@@ -10,17 +10,12 @@ using DordeRel.GUI;
 using DordeRel.Input;
 
 using DordeRel.Graphics;
-using DordeRel.Game;
 using DordeRel.Audio;
 using DordeRel.Common;
 using Raldevel.Graphics;
-using DordeRel.Diagnostics;
 using Raldevel.Screen;
 using Raldevel.Story;
-using Raldevel.Game;
 using Raldevel.Player;
-using Raldevel.Enemies;
-using Raldevel.Projectiles;
 using Raldevel.Level;
 using Raldevel.Descriptions;
 using Raldevel.Result;

@@ -4,7 +4,6 @@ namespace Raldevel.Gui.Upgrade
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Content;
 	using Microsoft.Xna.Framework.Graphics;
-	using DordeRel.Graphics.PostProcessing;
 	using DordeRel.Input;
 	using DordeRel.GUI;
 	using Player;

@@ -7,7 +7,6 @@ using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Screen;
-using DordeRel.Xna;
 using Raldevel.Screen;
 using Raldevel.Story;
 using Saviors.Saviors.Common;

@@ -3,14 +3,52 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DordeRel.Common;
+using DordeRel.Screen;
 using Microsoft.Xna.Framework;
 using Raldevel.Data;
+using Raldevel.Result;
+using Raldevel.Screen;
+using Raldevel.Story;
 using Xunit;
 
 namespace Saviors.Tests
 {
     public class ScreensTests
     {
+        private static IMedalManagerService Medals
+        {
+            get
+            {
+                ScreenManager screens = TestGame.Screens;
+                if (Z.Services.GetService(typeof(IMedalManagerService)) == null)
+                    TestGame.Game.Components.Add(new MedalManager(TestGame.Game, screens));
+                return (IMedalManagerService)Z.Services.GetService(typeof(IMedalManagerService));
+            }
+        }
+
+        [Fact]
+        public void GainedMedalsPopUpOneAfterAnotherWithoutTakingTheFocus()
+        {
+            GameData.GetData.GameMode = GameModeEnum.Arcade;
+            ((MedalManager)Medals).ItemCollectCheck(ArcadeCollectorTier(1));
+            TestGame.Frames(1);
+
+            Assert.True(ResultManager.GetData.StateOfGame.HasMedalMedal(MedalType.ArcadeCollector, 1));
+            MedalPopupScreen popup = TestGame.Screens.GetScreens().OfType<MedalPopupScreen>().Single();
+            Assert.True(popup.IgnoreFocus);
+
+            TestGame.Frames(300);
+            MedalPopupScreen second = TestGame.Screens.GetScreens().OfType<MedalPopupScreen>().Single();
+            Assert.NotSame(popup, second);
+            TestGame.Frames(300);
+            Assert.Empty(TestGame.Screens.GetScreens().OfType<MedalPopupScreen>());
+        }
+
+        private static long ArcadeCollectorTier(int tier)
+        {
+            return MedalManager.ArcadeCollector[tier] + 1;
+        }
+
         [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {

@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DordeRel.Common;
 using DordeRel.Screen;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Raldevel.Data;
+using Raldevel.Gui.Popup;
 using Raldevel.Result;
 using Raldevel.Screen;
 using Raldevel.Story;
@@ -15,6 +18,37 @@ namespace Saviors.Tests
 {
     public class ScreensTests
     {
+        private static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static);
+
+        /// <summary>
+        /// Holds the key down for a frame and lets it go, as the keyboard of the game window reports it.
+        /// </summary>
+        private static void Press(Keys key)
+        {
+            setKeys.Invoke(null, new object[] { new List<Keys> { key } });
+            TestGame.Frames(1);
+            setKeys.Invoke(null, new object[] { new List<Keys>() });
+            TestGame.Frames(1);
+        }
+
+        private static T Top<T>() where T : GameScreen
+        {
+            return TestGame.Screens.GetScreens().OfType<T>().LastOrDefault();
+        }
+
+        [Fact]
+        public void WarningPopupRecordsTheChoiceAndCloses()
+        {
+            TutorialWarningScreen warning = new TutorialWarningScreen(TutorialWarningGui.TutorialWarningLayout.NoClear, false, TestGame.Game.Content);
+            TestGame.Screens.AddScreen(warning, null);
+            TestGame.Frames(15);
+
+            Press(Keys.Enter);
+            Assert.Equal(3, ResultManager.GetData.StateOfGame.NewGameWarningStatus);
+            TestGame.Frames(15);
+            Assert.Null(Top<TutorialWarningScreen>());
+        }
+
         private static IMedalManagerService Medals
         {
             get

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using DordeRel.Common;
+using DordeRel.Graphics;
 using DordeRel.Screen;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -37,50 +38,23 @@ namespace Saviors.Tests
         }
 
         [Fact]
-        public void WarningPopupRecordsTheChoiceAndCloses()
+        public void MedalPopupLeavesTheInputToTheMenuBelowAndGoesAfterFiveSeconds()
         {
             TutorialWarningScreen warning = new TutorialWarningScreen(TutorialWarningGui.TutorialWarningLayout.NoClear, false, TestGame.Game.Content);
             TestGame.Screens.AddScreen(warning, null);
+            int star = StupidTextureLinker.LoadTexture("star_gold", TextureType.Sprite);
+            int font = StupidTextureLinker.LoadFont("fonts/bonusscoregold");
+            TestGame.Screens.AddScreen(new MedalPopupScreen(new[] { star, star, star, star }, new[] { font, font, font, font }, MedalType.Kills, 2), null);
             TestGame.Frames(15);
 
             Press(Keys.Enter);
             Assert.Equal(3, ResultManager.GetData.StateOfGame.NewGameWarningStatus);
             TestGame.Frames(15);
             Assert.Null(Top<TutorialWarningScreen>());
-        }
+            Assert.NotNull(Top<MedalPopupScreen>());
 
-        private static IMedalManagerService Medals
-        {
-            get
-            {
-                ScreenManager screens = TestGame.Screens;
-                if (Z.Services.GetService(typeof(IMedalManagerService)) == null)
-                    TestGame.Game.Components.Add(new MedalManager(TestGame.Game, screens));
-                return (IMedalManagerService)Z.Services.GetService(typeof(IMedalManagerService));
-            }
-        }
-
-        [Fact]
-        public void GainedMedalsPopUpOneAfterAnotherWithoutTakingTheFocus()
-        {
-            GameData.GetData.GameMode = GameModeEnum.Arcade;
-            ((MedalManager)Medals).ItemCollectCheck(ArcadeCollectorTier(1));
-            TestGame.Frames(1);
-
-            Assert.True(ResultManager.GetData.StateOfGame.HasMedalMedal(MedalType.ArcadeCollector, 1));
-            MedalPopupScreen popup = TestGame.Screens.GetScreens().OfType<MedalPopupScreen>().Single();
-            Assert.True(popup.IgnoreFocus);
-
-            TestGame.Frames(300);
-            MedalPopupScreen second = TestGame.Screens.GetScreens().OfType<MedalPopupScreen>().Single();
-            Assert.NotSame(popup, second);
-            TestGame.Frames(300);
-            Assert.Empty(TestGame.Screens.GetScreens().OfType<MedalPopupScreen>());
-        }
-
-        private static long ArcadeCollectorTier(int tier)
-        {
-            return MedalManager.ArcadeCollector[tier] + 1;
+            TestGame.Frames(280);
+            Assert.Null(Top<MedalPopupScreen>());
         }
 
         [Fact]

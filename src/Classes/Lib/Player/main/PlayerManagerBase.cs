@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Collections;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
-using NFysics.CollisionDetection;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using Raldevel.Data;
 using Raldevel.Data.Upgrades;
 using Raldevel.Graphics;
-using Random = NFysics.Common.NRandom;
 using Raldevel.Level;
 using Raldevel.Shield;
 using Raldevel.World;
@@ -111,7 +109,7 @@ namespace Raldevel.Player
                     }
                     return new PlayerShip(new PlayerCombinationModel("playerships/aship03" + wusername, content, arsenic03, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship03", shieldType, userIndex);
                     case 1:
-                    if (playerColor == PlayerColor.None)
+                    if (playerColor == PlayerColor.Default)
                     {
                         playerColor = PlayerColor.Blue;
                     }

@@ -24,7 +24,6 @@ namespace Raldevel
             Services.AddService(typeof(ISteamService), new SteamService());
             HighScoreClient highScoreClient = new HighScoreClient();
             Services.AddService(typeof(IHighScoreClient), highScoreClient);
-            Services.AddService(typeof(IHighScoreServerService), new HighScoreServerService(highScoreClient));
 
             graphics = new GraphicsDeviceManager(this);
             ApplySettings();
@@ -40,6 +39,9 @@ namespace Raldevel
             Components.Add(new InputManager(this));
             screenManager = new ScreenManager(this);
             Components.Add(screenManager);
+            HighScoreServerService highScores = new HighScoreServerService(this, highScoreClient, screenManager);
+            Components.Add(highScores);
+            Services.AddService(typeof(IHighScoreServerService), highScores);
         }
 
         protected override void Initialize()

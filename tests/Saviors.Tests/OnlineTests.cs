@@ -13,6 +13,7 @@ using Raldevel.Gui.MainMenu;
 using Raldevel.Result;
 using Raldevel.Story;
 using Saviors.Saviors.Common;
+using Saviors.Saviors.Screen;
 using Xunit;
 
 namespace Saviors.Tests
@@ -83,11 +84,13 @@ namespace Saviors.Tests
                 string replayName = menu.Listed[6].ReplayFilePath;
                 string downloaded = ReplayRecord.PathDownloadedReplay + replayName;
                 loader.TryReplayDownload(replayName);
-                for (int wait = 0; wait < 100 && !(File.Exists(downloaded) && new FileInfo(downloaded).Length >= uploaded.Length); wait++)
+                for (int wait = 0; wait < 100 && !TestGame.Screens.GetScreens().OfType<ReplayConfirmationScreen>().Any(); wait++)
                 {
-                    Thread.Sleep(100);
+                    Thread.Sleep(50);
+                    TestGame.Frames(1);
                 }
                 Assert.Equal(uploaded, File.ReadAllBytes(downloaded));
+                TestGame.Screens.RemoveScreen(TestGame.Screens.GetScreens().OfType<ReplayConfirmationScreen>().Single());
                 File.Delete(downloaded);
             }
         }

@@ -4,27 +4,35 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
 using DordeRel.Common;
+using DordeRel.Screen;
 using Raldevel.Result;
+using Saviors.Saviors.Screen;
 
 namespace Saviors.Saviors.Common
 {
     /// <summary>
     /// Loads online high scores and replays in the background for the high-score screen, which
-    /// watches State: Started while loading, then Completed with ScoreData, or Faulted.
+    /// watches State: Started while loading, then Completed with ScoreData, or Faulted. A replay
+    /// chosen for download is offered for watching once it is on disk.
     /// </summary>
-    public class HighScoreServerService : IHighScoreServerService
+    public class HighScoreServerService : GameComponent, IHighScoreServerService
     {
         // Scores on one page of the server.
         private const int pageSize = 15;
 
         private readonly IHighScoreClient client;
+        private readonly ScreenManager screenManager;
         private ScoreData scoreData = new ScoreData();
         private int lastLoad;
+        private string replayToConfirm;
 
-        public HighScoreServerService(IHighScoreClient client)
+        public HighScoreServerService(Game game, IHighScoreClient client, ScreenManager screenManager)
+            : base(game)
         {
             this.client = client;
+            this.screenManager = screenManager;
         }
 
         /// <summary>
@@ -85,40 +93,62 @@ namespace Saviors.Saviors.Common
         /// </summary>
         public void DownloadReplayAsync(String replayFileName)
         {
+            Task.Run(() => Download(replayFileName));
+        }
+
+        /// <summary>
+        /// Downloads the replay unless it already is among the downloaded replays, then asks whether to watch it.
+        /// </summary>
+        public void TryReplayDownload(string replayFileName)
+        {
+            if (File.Exists(ReplayRecord.PathDownloadedReplay + replayFileName))
+            {
+                replayToConfirm = replayFileName;
+                return;
+            }
             Task.Run(() =>
             {
-                try
+                if (Download(replayFileName))
                 {
-                    byte[] replay = client.DownloadReplay(replayFileName);
-                    Directory.CreateDirectory(ReplayRecord.PathDownloadedReplay);
-                    File.WriteAllBytes(ReplayRecord.PathDownloadedReplay + replayFileName, replay);
-                }
-                catch (SystemException e)
-                {
-                    ZSerializer.WriteErrorFile(ZSerializer.GameSaveFolder + "connectionError.log", e);
+                    replayToConfirm = replayFileName;
                 }
             });
         }
 
-        /// <summary>
-        /// Downloads the replay unless it already is among the downloaded replays.
-        /// </summary>
-        public void TryReplayDownload(string replayFileName)
+        public override void Update(GameTime gameTime)
         {
-            if (!File.Exists(ReplayRecord.PathDownloadedReplay + replayFileName))
+            CreateScreen();
+        }
+
+        /// <summary>
+        /// Opens the question whether to watch the replay downloaded last, if it has not been asked yet.
+        /// </summary>
+        public void CreateScreen()
+        {
+            string replayName = Interlocked.Exchange(ref replayToConfirm, null);
+            if (replayName != null)
             {
-                DownloadReplayAsync(replayFileName);
+                screenManager.AddScreen(new ReplayConfirmationScreen(Game.Content, screenManager, replayName));
             }
         }
 
         /// <summary>
-        /// A new main menu starts with no scores loaded.
+        /// Writes the replay from the server into the downloaded replays folder; false when that failed.
         /// </summary>
-        public void CreateScreen()
+        private bool Download(string replayFileName)
         {
-            Interlocked.Increment(ref lastLoad);
-            scoreData = new ScoreData();
-            State = ScoreLoadStateEnum.None;
+            try
+            {
+                byte[] replay = client.DownloadReplay(replayFileName);
+                Directory.CreateDirectory(ReplayRecord.PathDownloadedReplay);
+                File.WriteAllBytes(ReplayRecord.PathDownloadedReplay + replayFileName, replay);
+                return true;
+            }
+            catch (SystemException e)
+            {
+                ZSerializer.WriteErrorFile(ZSerializer.GameSaveFolder + "connectionError.log", e);
+                return false;
+            }
         }
 
         /// <summary>

@@ -175,7 +175,7 @@ namespace Saviors.Tests
             public Server()
             {
                 string address = "http://localhost:" + FreePort() + "/HighScoreService/";
-                Service = new HighScoreService(Path.Combine(Path.GetTempPath(), "saviors-test-replays-" + Guid.NewGuid().ToString("N")));
+                Service = new HighScoreService(Path.Combine(ZSerializer.GameSaveFolder, "server-replays"));
                 host = new SoapHost(Service, address);
                 host.Start();
                 GlobalSettings.GetSettings.HighScoreServiceAddress = address;

@@ -5,6 +5,7 @@ using DordeRel.Common;
 using Microsoft.Xna.Framework;
 using NFysics.Common;
 using Raldevel.Data;
+using Raldevel.Weapons;
 using Xunit;
 
 namespace Saviors.Tests
@@ -14,6 +15,23 @@ namespace Saviors.Tests
         private static readonly Dictionary<int, string> Bosses = new Dictionary<int, string>
         {
             { 3, "boss01" }, { 7, "boss02" }, { 11, "boss03" }, { 14, "boss04" }, { 18, "finalboss" }
+        };
+
+        /// <summary>
+        /// The pattern files the weapons load.
+        /// </summary>
+        private static readonly string[] PatternFiles =
+        {
+            "bigbadshippattern", "bigrocketshippattern", "boss01handpattern", "boss01pattern", "boss01rocketpattern",
+            "boss02launcherpattern", "boss02pattern", "boss03bombpattern", "boss04plasmapattern", "boss04rearpattern",
+            "circleshippattern", "evilenemypattern", "fastshippattern", "finalbossarmorpatterns",
+            "finalbosscanisterpatterns", "finalbosshandpatterns", "finalbossinvisiblehandpatterns",
+            "finalbossrocketpatterns", "fireminiboss", "fireminibossturretgreen", "fireminibossturretpatterns",
+            "fireminibossturretviolet", "flameshippattern", "laserminibossplasma", "laserminibossturretpattern",
+            "lasershippattern", "machinaepatterns", "machinaeturretpattern", "minibosscannonturret1pattern",
+            "minibosscannonturret2pattern", "minibosswallpattern", "multilaserpattern", "rearshippattern",
+            "rocketloaderpattern", "rocketshippattern", "siderocketshippattern", "spamshippattern",
+            "strongshippattern", "threeshotpattern", "triangleturretpattern", "weakshippattern"
         };
 
         private static ZContentManager DataContent()
@@ -55,6 +73,33 @@ namespace Saviors.Tests
                     Assert.Single(events, e => e.EndLevel);
                 }
             }
+        }
+
+        [Fact]
+        public void EveryPatternFileLoadsGroupedBySequence()
+        {
+            ZContentManager content = DataContent();
+            foreach (string name in PatternFiles)
+            {
+                for (int difficulty = 1; difficulty <= 4; difficulty++)
+                {
+                    List<List<BulletPattern>> sequences = BulletPatternFactory.ReadPatterns(content, difficulty, name);
+                    for (int s = 0; s < sequences.Count; s++)
+                    {
+                        Assert.NotEmpty(sequences[s]);
+                        Assert.All(sequences[s], p =>
+                        {
+                            Assert.Equal(s, p.SequenceIndex);
+                            Assert.Equal(difficulty, p.Difficulty);
+                            Assert.True(p.BulletCount > 0 && p.TimeInterval > 0, name);
+                        });
+                    }
+                }
+            }
+            // The cached rows stay in degrees: a second read converts them only once.
+            Assert.Equal(BulletPatternFactory.ReadPatterns(content, 2, "multilaserpattern")[0][0].TargetAngle,
+                BulletPatternFactory.ReadPatterns(content, 2, "multilaserpattern")[0][0].TargetAngle);
+            Assert.Equal(MathHelper.ToRadians(20), BulletPatternFactory.ReadPatterns(content, 2, "multilaserpattern")[0][0].TargetAngle, 4);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using DordeRel.Common;
 using Raldevel.Data.Upgrades;
 using Raldevel.Result;
+using Raldevel.Weapons;
 
 namespace Raldevel.Story
 {
@@ -359,6 +360,14 @@ namespace Raldevel.Story
                 return 0;
             }
             return hitPoints <= arcadeBaseHull ? 1 : 1 + (int)Math.Ceiling(hitPoints - arcadeBaseHull);
+        }
+
+        /// <summary>
+        /// Gives an arcade ship one more life; a ship on its last hull gets its base hull back first.
+        /// </summary>
+        public static void AddArcadeLife(IDamageable ship)
+        {
+            ship.HitPoints = Math.Min(Math.Max(ship.HitPoints, arcadeBaseHull) + 1, ship.MaxHitPoints);
         }
 
         /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
+using DordeRel.Audio;
 using DordeRel.Common;
 using Microsoft.Xna.Framework;
 using Raldevel.Data.Upgrades;
@@ -269,6 +271,8 @@ namespace Saviors.Tests
             finally
             {
                 Z.Services.RemoveService(typeof(IMedalManagerService));
+                SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
+                SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
             }
         }
     }

@@ -362,6 +362,14 @@ namespace Raldevel.Story
         }
 
         /// <summary>
+        /// Gives an arcade ship one more life: a hull point above the base hull.
+        /// </summary>
+        public static void AddArcadeLife(Raldevel.Player.PlayerShip ship)
+        {
+            ship.HitPoints = Math.Max(ship.HitPoints, arcadeBaseHull) + 1;
+        }
+
+        /// <summary>
         /// Points for an extra life gained beyond the most lives; the given number of them were gained before.
         /// </summary>
         public static long GetArcadeLifeBonus(int bonusCount)

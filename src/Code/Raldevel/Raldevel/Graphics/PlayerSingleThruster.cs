@@ -1,4 +1,3 @@
-using NFysics.Math;
 
 namespace Raldevel.Graphics
 {

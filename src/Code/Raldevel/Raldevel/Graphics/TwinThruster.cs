@@ -4,7 +4,6 @@ using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Raldevel.Common;
-using NFysics.Math;
 
 namespace Raldevel.Graphics
 {

@@ -5,8 +5,6 @@ using DordeRel.Common;
 using DordeRel.Graphics;
 using NFysics;
 using NFysics.Common;
-using NFysics.Collision;
-using NFysics.Common.Queries;
 
 
 namespace Raldevel.Graphics{

@@ -130,6 +130,28 @@ namespace Saviors.Tests
             Assert.True(perks[3].Learned);
             Assert.Null(system.GetPerk(PerkTypeEnum.Speed1));
             Assert.Equal(new List<int> { (int)PerkTypeEnum.Ignoration }, system.TakenPerks);
+
+            GameData data = GameData.GetData;
+            GameModeEnum mode = data.GameMode;
+            int form = data.ShipIndex[1];
+            try
+            {
+                data.GameMode = GameModeEnum.StoryMode;
+                for (data.ShipIndex[1] = 0; data.ShipIndex[1] < 3; data.ShipIndex[1]++)
+                {
+                    List<Perk> tree = PerkFactory.GetPerkSystem(0).Perks;
+                    Assert.NotEmpty(tree);
+                    Assert.All(tree, perk => Assert.IsNotType<EmptyPerk>(perk));
+                    Assert.Equal(tree.Count, System.Linq.Enumerable.Count(System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Select(tree, perk => perk.Type))));
+                }
+                data.GameMode = GameModeEnum.Arcade;
+                Assert.Equal(PerkTypeEnum.RocketConstructionArcade, Assert.Single(PerkFactory.GetPerkSystem(0).Perks).Type);
+            }
+            finally
+            {
+                data.GameMode = mode;
+                data.ShipIndex[1] = form;
+            }
         }
 
         [Fact]
@@ -244,6 +266,14 @@ namespace Saviors.Tests
                 Assert.True(health.HasEventEnded(0, phased));
                 Assert.False(dual.HasEventEnded(10, phased));
                 Assert.True(dual.HasEventEnded(19, phased));
+
+                var final = (BossShip)new EnemyFactory(TestGame.Game.Content) { WorldService = stage }.CreateEnemy("finalboss", "", 0, 1, stage).Ship;
+                var finalAi = new EnemyAI(final);
+                finalAi.Update(Frame(0.01f), final);
+                Assert.Equal(1, stage.Phase);
+                final.HitPoints = final.MaxHitPoints * 0.7f;
+                finalAi.Update(Frame(0.01f), final);
+                Assert.Equal(2, stage.Phase);
             }
         }
 

@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Content;
 using DordeRel.Common;
 using Raldevel.Data.Upgrades;
 using Raldevel.Result;
+using Raldevel.Weapons;
 
 namespace Raldevel.Story
 {
@@ -362,11 +363,11 @@ namespace Raldevel.Story
         }
 
         /// <summary>
-        /// Gives an arcade ship one more life: a hull point above the base hull.
+        /// Gives an arcade ship one more life; a ship on its last hull gets its base hull back first.
         /// </summary>
-        public static void AddArcadeLife(Raldevel.Player.PlayerShip ship)
+        public static void AddArcadeLife(IDamageable ship)
         {
-            ship.HitPoints = Math.Max(ship.HitPoints, arcadeBaseHull) + 1;
+            ship.HitPoints = Math.Min(Math.Max(ship.HitPoints, arcadeBaseHull) + 1, ship.MaxHitPoints);
         }
 
         /// <summary>

@@ -255,6 +255,8 @@ namespace Raldevel.Units
                     break;
             }
 
+            if (mainGun != null)
+                mainGun.Update(zTime);
             SetFlash(zTime);
 
             if (InsideBox)

@@ -291,6 +291,16 @@ namespace Saviors.Tests
                 Assert.Equal(weak.MaxHitPoints * 0.3f, weak.ExplodingHealth, 3);
                 Assert.Equal(new[] { StoryRewardType.Points, StoryRewardType.Kill }, System.Linq.Enumerable.Select(weak.KillStoryEvent.Rewards, r => r.RewardType));
                 Assert.Null(weak.ExpiredStoryEvent);
+                StupidItemHolder.Start();
+                weak.InsideBox = true;
+                weak.Shooting = true;
+                weakShip.Warning.HasExpired = true;
+                for (int frame = 0; frame < 100; frame++)
+                {
+                    weak.Update(Frame(0.05f));
+                    weak.Shoot(Frame(0.05f));
+                }
+                Assert.InRange(stage.Enemies.Count, 4, 40);
 
                 Assert.Equal(0.075f, ((EnemyShip)factory.CreateEnemy("beamship", "", 0, 1, stage).Ship).MultiplierValue);
                 Assert.Equal(0.0375f, ((EnemyShip)factory.CreateEnemy("beamship", "rectangular maxspeed0 instantbeam", 0, 1, stage).Ship).MultiplierValue);

@@ -225,6 +225,17 @@ namespace Saviors.Tests
                 ship.Explosion.DamagingThis(target, ship);
                 Assert.Equal(health - 30 * 1.75f, target.HitPoints, 3);
 
+                StupidItemHolder.Start();
+                var scorer = new TestEnemy(1) { PointValue = 100 };
+                stage.ScoreMultiplier = 2;
+                foreach (float multiplier in new[] { 1.4f, 1.9f, 2.4f, 3.9f, 4.5f, 5.1f })
+                {
+                    stage.ExplosionMultiplier = multiplier;
+                    scorer.GiveExplosionPoints(0.5f, true);
+                }
+                Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, System.Linq.Enumerable.Select(stage.Enemies, text => ((Raldevel.Graphics.ScoreFloatingText)text).Font));
+                Assert.Equal(250, stage.BonusPoints);
+
                 int frames = 0;
                 while (ship.Update(Frame(0.05f)) && frames++ < 100) { }
                 Assert.True(ship.HasExpired);
@@ -539,7 +550,8 @@ namespace Saviors.Tests
             public long MaxTotalPoints { get; set; }
             public bool NoMiss { get; set; }
             public List<int> Bonuses = new List<int>();
-            public void RegisterBonus(int originalValue, int points, float multiplierValue) { Bonuses.Add(originalValue); }
+            public int BonusPoints;
+            public void RegisterBonus(int originalValue, int points, float multiplierValue) { Bonuses.Add(originalValue); BonusPoints = points; }
             public void RegisterItem(long points, float multiplierValue, int originalPoints) { }
             public void RegisterCancel(long points, float multiplierValue) { }
             public long MaxCancelPoints { get; set; }

@@ -72,6 +72,15 @@ namespace DordeRel.Common
             return result.ToString();
         }
 
+        /// <summary>
+        /// Wraps the text of the builder in place, as the string version does.
+        /// </summary>
+        public static void WrapText(StringBuilder text, int lineWidth, int maxLines)
+        {
+            string wrapped = WrapText(text.ToString(), lineWidth, maxLines);
+            text.Clear().Append(wrapped);
+        }
+
         private static bool AppendLine(StringBuilder result, string line, ref int lines, int maxLines)
         {
             if (lines >= maxLines)

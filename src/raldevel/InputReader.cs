@@ -7,8 +7,6 @@ namespace Raldevel
 	using NFysics.Common;
 	using Result;
 	using DordeRel.Common;
-	using DordeRel.Data;
-	using DordeRel.Graphics.Rendering;
 	using DordeRel.Input;
 	using Gui;
 	using Story;
@@ -274,7 +272,7 @@ namespace Raldevel
 
 		private void GetKeyboard(ref Vector2[] direction, int i)
 		{
-			KeyBoardPlayer playerKeyboard = inputService.Keyboard;
+			ZKeyboard playerKeyboard = inputService.Keyboard;
 			int keyboardIndex = i;
 			if (playerKeyboard.IsKeyPress(keyboardIndex, KeyAction.MoveUp))
 			{

@@ -9,6 +9,7 @@ using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Input;
 using Raldevel.Data;
 using Raldevel.Result;

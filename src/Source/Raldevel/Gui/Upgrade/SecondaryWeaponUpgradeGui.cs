@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DordeRel.Graphics;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using Raldevel.Data;
 using Microsoft.Xna.Framework;
 using Raldevel.Result;

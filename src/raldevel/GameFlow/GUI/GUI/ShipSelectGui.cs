@@ -7,6 +7,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Input;
 
 using DordeRel.Graphics;
@@ -425,7 +426,7 @@ namespace Raldevel.Gui.Upgrade
 					b.SelectedFont = this.buttonActiveFont;
 				}
 
-				this.buttons[this.buttons.Count - 1].Text = this.returnToMainMenu;
+				this.buttons[this.buttons.Count - 1].Text = returnToMainMenu;
 			}
 		}
 

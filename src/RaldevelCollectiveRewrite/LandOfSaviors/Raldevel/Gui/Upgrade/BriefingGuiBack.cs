@@ -2,6 +2,7 @@ using DordeRel.Common;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using DordeRel.GUI;
+using Alignment = DordeRel.GUI.Alignment;
 using DordeRel.Graphics;
 
 namespace Raldevel.Gui.Upgrade{

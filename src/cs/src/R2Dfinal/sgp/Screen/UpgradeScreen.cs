@@ -18,6 +18,7 @@ using NFysics.Common;
 using Raldevel.World;
 using Raldevel.Units;
 using DordeRel.GUI;
+using Alignment = DordeRel.Common.Alignment;
 using Raldevel.Common;
 using DordeRel.Audio;
 using Raldevel.Player;

@@ -10,6 +10,7 @@ namespace Raldevel.Gui.Upgrade
     using DordeRel.Common;
     using DordeRel.Graphics;
     using DordeRel.GUI;
+    using Alignment = DordeRel.GUI.Alignment;
     using DordeRel.Audio;
     using DordeRel.Input;
 

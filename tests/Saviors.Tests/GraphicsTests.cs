@@ -35,34 +35,76 @@ namespace Saviors.Tests
             Assert.False(glow.Update(Seconds(0)));
         }
 
+        /// <summary>
+        /// Runs the body with services of its own, so that the screens' services do not clash with the test's
+        /// </summary>
+        private static void WithOwnServices(Action<ZContentManager> body)
+        {
+            ZContentManager content = new ZContentManager(TestGame.Game.Services, "Content");
+            GameServiceContainer gameServices = Z.Services;
+            int maxParticles = DataModifier.MaxParticles;
+            Z.Services = new GameServiceContainer();
+            try
+            {
+                body(content);
+            }
+            finally
+            {
+                Z.Services = gameServices;
+                DataModifier.MaxParticles = maxParticles;
+            }
+        }
+
         [Fact]
         public void ParticleEngineDropsExpiredParticlesAndKeepsSystemsWithinTheCap()
         {
-            int maxParticles = DataModifier.MaxParticles;
-            DataModifier.MaxParticles = 5;
-            ParticleEngine engine = new ParticleEngine(new ZContentManager(TestGame.Game.Services, "Content"));
-            try
+            WithOwnServices(content =>
             {
+                DataModifier.MaxParticles = 5;
+                ParticleEngine engine = new ParticleEngine(content);
                 for (int i = 0; i < 8; i++)
                     engine.AddSpecialParticle(SpecialParticleType.Smoke, Vector3.Zero, Vector3.Up);
                 Assert.Equal(5, engine.ParticleCount);
 
-                DumbAlphaParticle shortLived = new DumbAlphaParticle(Vector3.Zero, ParticleType.Normal, Vector2.One, 0, 1f, Vector2.Zero);
-                DumbAlphaParticle longLived = new DumbAlphaParticle(Vector3.Zero, ParticleType.Important, Vector2.One, 0, 3f, Vector2.Zero);
-                engine.AddParticle(shortLived);
-                engine.AddParticle(longLived);
+                engine.AddParticle(new DumbAlphaParticle(Vector3.Zero, ParticleType.Normal, Vector2.One, 0, 1f, Vector2.Zero));
+                engine.AddParticle(new DumbAlphaParticle(Vector3.Zero, ParticleType.Important, Vector2.One, 0, 3f, Vector2.Zero));
                 Assert.Equal(7, engine.ParticleCount);
 
                 engine.Update(Seconds(2));
                 Assert.Equal(1, engine.ParticleCount);
                 engine.Update(Seconds(2));
                 Assert.Equal(0, engine.ParticleCount);
-            }
-            finally
-            {
                 engine.Dispose();
-                DataModifier.MaxParticles = maxParticles;
-            }
+            });
+        }
+
+        [Fact]
+        public void SceneDrawnThroughBloomReachesTheScreen()
+        {
+            WithOwnServices(content =>
+            {
+                GraphicsContainer container = new GraphicsContainer(Z.GraphicsDevice, null, content, true);
+                CameraManager cameras = new CameraManager();
+                ParticleEngine particles = new ParticleEngine(content);
+                cameras.Initialize();
+                particles.Initialize();
+                container.Initialize();
+                Vector2 offset;
+                int texture = StupidTextureLinker.LoadTexture("glow", TextureType.Particle, out offset);
+                DumbAlphaParticle red = new DumbAlphaParticle(Vector3.Zero, ParticleType.Normal, new Vector2(4), texture, 10f, offset);
+                red.Color = Color.Red;
+                particles.AddParticle(red);
+
+                container.Draw(new GameTime());
+                Rectangle screen = Z.GraphicsDevice.PresentationParameters.Bounds;
+                Color[] centre = new Color[1];
+                Z.GraphicsDevice.GetBackBufferData(new Rectangle(screen.Center.X, screen.Center.Y, 1, 1), centre, 0, 1);
+                Assert.Equal(Color.Red, new Color(centre[0].R, centre[0].G, centre[0].B));
+
+                particles.Dispose();
+                cameras.Dispose();
+                container.Dispose();
+            });
         }
 
         [Fact]

@@ -230,7 +230,7 @@ namespace DordeRel.Graphics.Particles
             spriteBatch.Begin(SpriteSortMode.Deferred, type == ParticleType.Additive ? BlendState.Additive : BlendState.NonPremultiplied);
             foreach (ParticleBase particle in particles)
             {
-                if (particle.ParticleType != type || particle.HasExpired)
+                if (particle.ParticleType != type)
                     continue;
 
                 Vector2 screen;

@@ -6,6 +6,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Graphics.PackedVector;
+using SkinnedModel;
 
 namespace DordeRel.Common
 {
@@ -16,6 +18,7 @@ namespace DordeRel.Common
     public class ZContentManager : ContentManager
     {
         private const int PlaceholderSize = 64;
+        private const float BoxHalfSize = 10f;
         private readonly Dictionary<string, object> assets = new Dictionary<string, object>();
 
         public ZContentManager(IServiceProvider serviceProvider, string rootDirectory)
@@ -77,7 +80,12 @@ namespace DordeRel.Common
             if (type == typeof(SpriteFont))
                 return CreateBoxFont(CreateWhiteTexture(Device));
             if (type == typeof(Model))
+            {
+                string declaration = Path.Combine(RootDirectory, name + ".skinned.xml");
+                if (File.Exists(declaration))
+                    return CreateSkinnedBoxModel(Device, (SkinnedModelDeclaration)ReadXml(typeof(SkinnedModelDeclaration), declaration));
                 return CreateBoxModel(Device);
+            }
             if (type == typeof(SoundEffect))
                 return new SoundEffect(new byte[2205 * 2], 22050, AudioChannels.Mono);
             if (type == typeof(Effect))
@@ -121,30 +129,73 @@ namespace DordeRel.Common
         /// </summary>
         private static Model CreateBoxModel(GraphicsDevice device)
         {
+            List<VertexPositionNormalTexture> vertices = BoxVertices();
+            Model model = CreateModel(device, vertices.ToArray(), new BasicEffect(device));
+            ((BasicEffect)model.Meshes[0].Effects[0]).EnableDefaultLighting();
+            return model;
+        }
+
+        /// <summary>
+        /// A box mesh bound to the first of the declared bones, drawn with a SkinnedEffect, whose tag is
+        /// the skinning data of a still skeleton with the declared animation clips.
+        /// </summary>
+        private static Model CreateSkinnedBoxModel(GraphicsDevice device, SkinnedModelDeclaration declared)
+        {
+            List<VertexPositionNormalTexture> box = BoxVertices();
+            SkinnedVertex[] vertices = new SkinnedVertex[box.Count];
+            for (int i = 0; i < box.Count; i++)
+                vertices[i] = new SkinnedVertex { Position = box[i].Position, Normal = box[i].Normal, TextureCoordinate = box[i].TextureCoordinate, BlendWeight = Vector4.UnitX };
+            SkinnedEffect effect = new SkinnedEffect(device);
+            effect.EnableDefaultLighting();
+            Model model = CreateModel(device, vertices, effect);
+
+            List<Matrix> pose = new List<Matrix>();
+            List<int> hierarchy = new List<int>();
+            List<Keyframe> keyframes = new List<Keyframe>();
+            for (int bone = 0; bone < declared.Bones; bone++)
+            {
+                pose.Add(Matrix.Identity);
+                hierarchy.Add(bone - 1);
+                keyframes.Add(new Keyframe(bone, TimeSpan.Zero, Matrix.Identity));
+            }
+            Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+            foreach (string clip in declared.Clips)
+                clips.Add(clip, new AnimationClip(TimeSpan.FromSeconds(1), keyframes));
+            model.Tag = new SkinningData(clips, pose, pose, hierarchy);
+            return model;
+        }
+
+        private static List<VertexPositionNormalTexture> BoxVertices()
+        {
             List<VertexPositionNormalTexture> vertices = new List<VertexPositionNormalTexture>();
-            List<short> indices = new List<short>();
             Vector3[] normals = { Vector3.Up, Vector3.Down, Vector3.Left, Vector3.Right, Vector3.Forward, Vector3.Backward };
-            const float half = 10f;
+            const float half = BoxHalfSize;
             foreach (Vector3 normal in normals)
             {
                 Vector3 side1 = new Vector3(normal.Y, normal.Z, normal.X);
                 Vector3 side2 = Vector3.Cross(normal, side1);
-                short first = (short)vertices.Count;
                 vertices.Add(new VertexPositionNormalTexture((normal - side1 - side2) * half, normal, new Vector2(0, 0)));
                 vertices.Add(new VertexPositionNormalTexture((normal - side1 + side2) * half, normal, new Vector2(0, 1)));
                 vertices.Add(new VertexPositionNormalTexture((normal + side1 + side2) * half, normal, new Vector2(1, 1)));
                 vertices.Add(new VertexPositionNormalTexture((normal + side1 - side2) * half, normal, new Vector2(1, 0)));
-                indices.AddRange(new short[] { first, (short)(first + 1), (short)(first + 2), first, (short)(first + 2), (short)(first + 3) });
             }
+            return vertices;
+        }
+
+        private static Model CreateModel<T>(GraphicsDevice device, T[] vertices, Effect effect) where T : struct, IVertexType
+        {
+            List<short> indices = new List<short>();
+            for (short first = 0; first < vertices.Length; first += 4)
+                indices.AddRange(new short[] { first, (short)(first + 1), (short)(first + 2), first, (short)(first + 2), (short)(first + 3) });
 
             ModelMeshPart part = new ModelMeshPart
             {
-                VertexBuffer = new VertexBuffer(device, typeof(VertexPositionNormalTexture), vertices.Count, BufferUsage.WriteOnly),
+                VertexBuffer = new VertexBuffer(device, typeof(T), vertices.Length, BufferUsage.WriteOnly),
                 IndexBuffer = new IndexBuffer(device, IndexElementSize.SixteenBits, indices.Count, BufferUsage.WriteOnly),
-                NumVertices = vertices.Count,
+                NumVertices = vertices.Length,
                 PrimitiveCount = indices.Count / 3
             };
-            part.VertexBuffer.SetData(vertices.ToArray());
+            part.VertexBuffer.SetData(vertices);
             part.IndexBuffer.SetData(indices.ToArray());
 
             ModelBone bone = new ModelBone { Name = "root", Index = 0, Transform = Matrix.Identity, ModelTransform = Matrix.Identity };
@@ -152,16 +203,47 @@ namespace DordeRel.Common
             {
                 Name = "box",
                 ParentBone = bone,
-                BoundingSphere = new BoundingSphere(Vector3.Zero, half * (float)Math.Sqrt(3))
+                BoundingSphere = new BoundingSphere(Vector3.Zero, BoxHalfSize * (float)Math.Sqrt(3))
             };
             bone.AddMesh(mesh);
-            BasicEffect effect = new BasicEffect(device);
-            effect.EnableDefaultLighting();
             part.Effect = effect;
 
             Model model = new Model(device, new List<ModelBone> { bone }, new List<ModelMesh> { mesh });
             model.Root = bone;
             return model;
+        }
+    }
+
+    /// <summary>
+    /// Declares a placeholder model as skinned: its bone count and animation clip names.
+    /// </summary>
+    public class SkinnedModelDeclaration
+    {
+        public int Bones;
+        public List<string> Clips;
+    }
+
+    /// <summary>
+    /// A vertex of a skinned placeholder mesh.
+    /// </summary>
+    public struct SkinnedVertex : IVertexType
+    {
+        public Vector3 Position;
+        public Vector3 Normal;
+        public Vector2 TextureCoordinate;
+        public Byte4 BlendIndices;
+        public Vector4 BlendWeight;
+
+        private static readonly VertexDeclaration declaration = new VertexDeclaration(
+            new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+            new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
+            new VertexElement(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
+            new VertexElement(32, VertexElementFormat.Byte4, VertexElementUsage.BlendIndices, 0),
+            new VertexElement(36, VertexElementFormat.Vector4, VertexElementUsage.BlendWeight, 0));
+
+        VertexDeclaration IVertexType.VertexDeclaration
+        {
+            get { return declaration; }
         }
     }
 }

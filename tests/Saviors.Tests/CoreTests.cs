@@ -97,6 +97,19 @@ namespace Saviors.Tests
             Assert.Throws<Microsoft.Xna.Framework.Content.ContentLoadException>(() => content.Load<List<int>>("data/absent"));
         }
 
+        [Fact]
+        public void DeclaredSkinnedPlaceholderAnimatesAndDraws()
+        {
+            DordeRel.Graphics.DoubleAnimatedModel legs = new DordeRel.Graphics.DoubleAnimatedModel(
+                "bossships/boss01legs", TestGame.Game.Content, DordeRel.Graphics.LightSettings.Default());
+            legs.SetAnimClip("walk", 1, false);
+            legs.UpdateAnimation(TimeSpan.FromSeconds(0.5));
+            legs.SetAnimClip("die", 0.5f, false);
+            legs.UpdateAnimation(TimeSpan.FromSeconds(0.5));
+            Assert.Equal(Matrix.Identity, legs.GetTransformedMatrix(12));
+            legs.Draw(new GameTime(), new DordeRel.Graphics.Camera());
+        }
+
         /// <summary>
         /// A built 1 x 1 red texture as the content pipeline writes it.
         /// </summary>

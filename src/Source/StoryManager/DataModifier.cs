@@ -108,7 +108,7 @@ namespace Raldevel.Story
         /// <summary>
         /// Most particles the particle engines may hold.
         /// </summary>
-        public static int MaxParticles { get; set; }
+        public static int MaxParticles { get; set; } = 2000;
 
         #region Game setup
 

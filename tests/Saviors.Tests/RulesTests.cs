@@ -5,6 +5,11 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
+using DordeRel.Graphics;
+using DordeRel.GUI;
+using NFysics.Common;
+using Raldevel.Gui;
+using Raldevel.Level;
 using Microsoft.Xna.Framework;
 using Raldevel.Data.Upgrades;
 using Raldevel.Result;
@@ -274,6 +279,81 @@ namespace Saviors.Tests
                 SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
                 SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
             }
+        }
+
+        [Fact]
+        public void StoryCountsKillsEndsTheGameWhenEveryShipIsLostOpensDoorsAndScores()
+        {
+            GameServiceContainer services = TestGame.Game.Services;
+            FakeStage stage = new FakeStage();
+            services.AddService(typeof(ILevelService), stage);
+            services.AddService(typeof(IGUIService), stage);
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            StoryManager story = new StoryManager();
+            try
+            {
+                GameData data = NewGame(GameModeEnum.Survival, true);
+                data.NextLevel = "level03";
+                data.Difficulty = 3;
+                story.Initialize();
+                long kills = ResultManager.GetData.StateOfGame.TotalKills;
+
+                story.UnitKilled(this, new StoryEventArgs(new StoryElement(new List<StoryReward> { new StoryReward(StoryRewardType.Points, 10), new StoryReward(StoryRewardType.Kill, 0) })));
+                story.UnitKilled(this, new StoryEventArgs(null));
+                Assert.Equal(1, story.KillCount);
+                Assert.Equal(kills + 1, ResultManager.GetData.StateOfGame.TotalKills);
+
+                StoryEventArgs door = new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.OpenDoor, 2)));
+                story.UnitKilled(this, door);
+                Assert.Equal(0, stage.Phase);
+                story.UnitKilled(this, door);
+                Assert.Equal(1, stage.Phase);
+
+                story.RegisterBonus(100, 100, 0.2f);
+                Assert.Equal(130, story.TotalScore);
+                Assert.Equal(1.5f, story.ScoreMultiplier);
+                story.RegisterBonus(100, 100, 1.5f);
+                Assert.Equal(5f, story.ScoreMultiplier);
+                Assert.Equal(4f, story.ExplosionMultiplier);
+                story.RegisterBonus(100, 100, 2f);
+                story.RegisterBonus(100, 100, 2f);
+                Assert.Equal(10f, story.ScoreMultiplier);
+                Assert.Equal(8f, story.ExplosionMultiplier);
+
+                StoryEventArgs shipLost = new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.Gameover, 2)));
+                story.UnitKilled(this, shipLost);
+                Assert.False(story.GameOver);
+                story.UnitKilled(this, shipLost);
+                Assert.True(story.GameOver);
+                Assert.Equal("Game Over!", stage.gameOver.Text);
+                Assert.Equal(story.TotalScore, data.Results.LevelScore[2]);
+            }
+            finally
+            {
+                story.Dispose();
+                services.RemoveService(typeof(IMedalManagerService));
+                services.RemoveService(typeof(ILevelService));
+                services.RemoveService(typeof(IGUIService));
+            }
+        }
+
+        private sealed class FakeStage : ILevelService, IGUIService
+        {
+            public CoordinateSystem Coordinates { get; } = new CoordinateSystem();
+            public Vector3 CurrentPosition { get; set; }
+            public Vector3 CurrentProgressSpeed { get; set; }
+            public Vector3 LastProgressSpeed { get; set; }
+            public int Phase { get; set; }
+            public float CurrentPhaseTime { get; set; }
+            public float EndTime { get; set; }
+            public void DrawAll(GameTime time, Camera cam) { }
+
+            public ZLabel levelCleared { get; } = new ZLabel(Rectangle.Empty, 0);
+            public ZLabel gameOver { get; } = new ZLabel(Rectangle.Empty, 0);
+            public ZBar BossHealth { get { return null; } }
+            public void SetBossHealth(float changePower, float value) { }
+            public void UpdateFps(float fps) { }
+            public void HideFps() { }
         }
     }
 }

@@ -5,14 +5,20 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Graphics;
 using DordeRel.GUI;
+using DordeRel.Graphics;
+using DordeRel.Graphics.Particles;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using NFysics;
 using NFysics.Common;
+using Raldevel.Common;
+using Raldevel.Data.Upgrades;
 using Raldevel.Gui;
 using Raldevel.Level;
-using Microsoft.Xna.Framework;
-using Raldevel.Data.Upgrades;
+using Raldevel.Player;
 using Raldevel.Result;
+using Raldevel.Shield;
 using Raldevel.Story;
 using Xunit;
 
@@ -337,8 +343,67 @@ namespace Saviors.Tests
             }
         }
 
-        private sealed class FakeStage : ILevelService, IGUIService
+        [Fact]
+        public void StageEndsOnceGivesSecondariesAfterBossesAndTheGameIsClearedAfterStage18()
         {
+            GameServiceContainer services = TestGame.Game.Services;
+            FakeStage stage = new FakeStage();
+            services.AddService(typeof(ILevelService), stage);
+            services.AddService(typeof(IGUIService), stage);
+            services.AddService(typeof(IRaldevelPlayerService), stage);
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            StoryManager story = new StoryManager();
+            try
+            {
+                GameData data = NewGame(GameModeEnum.StoryMode, false);
+                ContentManager content = TestGame.Game.Content;
+                BodyFactory.coordinates = stage.Coordinates;
+                new ParticleEngine(content);
+                StupidLinker.Initialize();
+                stage.Ships.Add(new PlayerShip(new StaticModel("playerships/aship01", content), new ShieldModel("shield", content, LightSettings.Default()),
+                    Vector3.Zero, new Shipform(), null, null, content, "ship01", ShieldTypeEnum.Normal, 0));
+                data.NextLevel = "level03";
+                story.Initialize();
+                int restarts = data.Results.Restarts;
+
+                story.LevelEnded(this, new StoryEventArgs(null));
+                story.LevelEnded(this, new StoryEventArgs(null));
+                Assert.True(story.StageCleared);
+                Assert.Equal(4, story.levelIndex);
+                Assert.Equal(restarts - 1, data.Results.Restarts);
+                for (int next = 4; next <= 19; next++)
+                {
+                    Assert.Equal(next == 4 || next == 8 || next == 12 || next == 15, data.NewSecondaryWeapons);
+                    Assert.Equal(next == 19, story.GameCleared);
+                    data.NewSecondaryWeapons = false;
+                    story.StageCleared = false;
+                    story.LevelEnded(this, new StoryEventArgs(null));
+                }
+            }
+            finally
+            {
+                story.Dispose();
+                services.RemoveService(typeof(IMedalManagerService));
+                services.RemoveService(typeof(ILevelService));
+                services.RemoveService(typeof(IGUIService));
+                services.RemoveService(typeof(IRaldevelPlayerService));
+                services.RemoveService(typeof(IParticle2DService));
+                StupidLinker.Close();
+            }
+        }
+
+        private sealed class FakeStage : ILevelService, IGUIService, IRaldevelPlayerService
+        {
+            public List<PlayerShip> Ships { get; } = new List<PlayerShip>();
+            public float CombinedTangentX { get; set; }
+            public float[] RevivalPercentage { get; set; }
+            public CollisionBodyOnCoordinates GetClosestPlayerBody(CollisionBodyOnCoordinates body) { return null; }
+            public CollisionBodyOnCoordinates GetBestPlayerBody(Vector3 position, Vector3 direction) { return null; }
+            public Vector3 GetPredictionDirection(CollisionBodyOnCoordinates body, float speed, float reduction, out float angle) { angle = 0; return Vector3.Zero; }
+            public void ResurrectShip(int index, float hullPercentage) { }
+            public void AddRocket(IZUpdateableExpiring rocket) { }
+            public void SetInput(Vector2 direction, Vector2? direction2, BitArray buttonData) { }
+
             public CoordinateSystem Coordinates { get; } = new CoordinateSystem();
             public Vector3 CurrentPosition { get; set; }
             public Vector3 CurrentProgressSpeed { get; set; }

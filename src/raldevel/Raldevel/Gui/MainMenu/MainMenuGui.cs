@@ -168,6 +168,8 @@ namespace Raldevel.Gui.MainMenu
 		public override void Selected()
 		{
 			buttons[0].Text = "ID: " + GlobalSettings.GetSettings.PlayerName;
+			buttons[1].Enabled = GameData.GetData.OldGameInProgress();
+			CreateContinueText();
 		}
 
 		protected override void SetTooltip()

@@ -1,10 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using DordeRel.Common;
+using DordeRel.Graphics;
+using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using NFysics.Common;
+using Raldevel.AI;
+using Raldevel.Common;
 using Raldevel.Data;
+using Raldevel.Level;
+using Raldevel.Story;
+using Raldevel.Units;
+using Raldevel.World;
 using Raldevel.Weapons;
 using Xunit;
 
@@ -112,6 +122,191 @@ namespace Saviors.Tests
                 Assert.NotEmpty(walls);
                 Assert.All(walls, w => Assert.True(w.Height > 0 && w.Width > 0 && (w.P1X != w.P2X || w.P1Z != w.P2Z), name));
             }
+        }
+
+        [Fact]
+        public void EveryStageSpawnsItsFirstPhaseAndEndsAsItsDataSays()
+        {
+            GameServiceContainer services = TestGame.Game.Services;
+            Recorder recorder = new Recorder();
+            services.AddService(typeof(IStoryManagerService), recorder);
+            services.AddService(typeof(IPatternFactoryService), new PatternFactory());
+            services.AddService(typeof(IUnitEngineService), recorder);
+            services.AddService(typeof(IWorldService), recorder);
+            new PhysicsEngineCoordinatedBox(services);
+            string nextLevel = GameData.GetData.NextLevel;
+            try
+            {
+                for (int run = 0; run < 19 * 4; run++)
+                {
+                    // Boss01 (level03) waits for a skinned placeholder of its legs in the content manager.
+                    if (run / 4 == 3)
+                        continue;
+                    GameData.GetData.NextLevel = "level" + ZLib.AddNulls((run / 4).ToString());
+                    GameData.GetData.Difficulty = run % 4 + 1;
+                    ZContentManager content = new ZContentManager(services, "Content");
+                    ParticleEngine particles = new ParticleEngine(content);
+                    services.AddService(typeof(IEnemyFactoryService), new EnemyFactory(content) { WorldService = recorder });
+                    int expected = content.Load<List<LevelWaves>>("levels/" + GameData.GetData.NextLevel + "/waves")
+                        .Where(w => w.Time < 10000 && w.FirstDifficulty <= GameData.GetData.Difficulty && GameData.GetData.Difficulty <= w.LastDifficulty)
+                        .Sum(w => w.AttackerAmount);
+                    LevelHandler level = new LevelHandler(content);
+                    recorder.Spawned.Clear();
+                    recorder.Ended = 0;
+                    try
+                    {
+                        // Every wave of the difficulty is built here, through the enemy and pattern factories.
+                        level.Initialize();
+                        StupidLinker.Initialize();
+                        level.LoadContent();
+                        for (int frame = 1; frame < 3000 && recorder.Ended == 0; frame++)
+                            level.Update(new ZGameTime(TimeSpan.FromSeconds(frame / 10.0).Ticks, TimeSpan.FromSeconds(0.1).Ticks));
+                    }
+                    finally
+                    {
+                        level.Dispose();
+                        particles.Dispose();
+                        services.RemoveService(typeof(IEnemyFactoryService));
+                        StupidLinker.Close();
+                    }
+                    // The first phase spawns all its ships; the tutorial and the boss stages do not end by time.
+                    Assert.True(expected == recorder.Spawned.Count, GameData.GetData.NextLevel + ": " + recorder.Spawned.Count + " of " + expected);
+                    Assert.Equal(run < 4 || Bosses.ContainsKey(run / 4) ? 0 : 1, recorder.Ended);
+                }
+            }
+            finally
+            {
+                services.RemoveService(typeof(IStoryManagerService));
+                services.RemoveService(typeof(IPatternFactoryService));
+                services.RemoveService(typeof(IUnitEngineService));
+                services.RemoveService(typeof(IWorldService));
+                services.RemoveService(typeof(IPhysicsService));
+                GameData.GetData.NextLevel = nextLevel;
+                GameData.GetData.Difficulty = 1;
+            }
+        }
+
+        /// <summary>
+        /// Records what the level hands over to the unit engine and the story.
+        /// </summary>
+        private class Recorder : IUnitEngineService, IStoryManagerService, IWorldService
+        {
+            public List<Enemy> Spawned = new List<Enemy>();
+            public List<string> Scenery = new List<string>();
+            public int Started, Ended;
+            public void AddEnemy(Enemy enemy) { Spawned.Add(enemy); }
+            public void RegisterShip(Ship ship) { }
+            public void RemoveRegisters(Ship ship) { }
+            public List<IZUpdateableExpiring> Enemies { get { return null; } }
+            public void AddBullet(IZUpdateableExpiring particle) { }
+            public bool GameOver { get { return false; } }
+            public bool StageCleared { get { return Ended > 0; } }
+            public long TotalScore { get; set; }
+            public long Points { get; set; }
+            public float ScoreMultiplier { get { return 1; } }
+            public float ChangePhaseValue { get; set; }
+            public void LevelStarted(object sender, StoryEventArgs e) { Started++; }
+            public void LevelEnded(object sender, StoryEventArgs e) { Ended++; }
+            public void UnitKilled(object sender, StoryEventArgs e) { }
+            public void GenerateWorldObject(string objectName, Vector3 position) { Scenery.Add(objectName); }
+            public float DistanceFromGameArea(Vector3 vector) { return 0; }
+            public LightSettings LightSettings { get { return LightSettings.Default(); } }
+            public Vector3 TopLeft { get { return new Vector3(-400, 0, -300); } }
+            public Vector3 TopRight { get { return new Vector3(400, 0, -300); } }
+            public Vector3 BottomLeft { get { return new Vector3(-400, 0, 300); } }
+            public Vector3 BottomRight { get { return new Vector3(400, 0, 300); } }
+        }
+
+        private static void WriteData<T>(string root, string name, List<T> data)
+        {
+            string path = Path.Combine(root, name + ".xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (FileStream stream = File.Create(path))
+                new XmlSerializer(typeof(List<T>)).Serialize(stream, data);
+        }
+
+        private static LevelWaves Wave(float time, float angle, int amount, int firstDifficulty, int lastDifficulty)
+        {
+            return new LevelWaves { Time = time, SpawnAngle = angle, MovementAngle = 180, AttackerAmount = amount, AttackerType = "phasechanger",
+                AttackerPattern = "spawndistance500", SpawnInterval = 0.5f, FirstDifficulty = firstDifficulty, LastDifficulty = lastDifficulty };
+        }
+
+        [Fact]
+        public void LevelSpawnsWavesByPhaseAndDifficultyAndEndsAtItsEndEvent()
+        {
+            GameServiceContainer services = TestGame.Game.Services;
+            string root = Path.Combine(Path.GetTempPath(), "saviors-stage-" + Environment.ProcessId);
+            WriteData(root, "levels/leveltest/waves", new List<LevelWaves>
+            {
+                Wave(1, 90, 2, 1, 4), Wave(1, 0, 1, 3, 4), Wave(10001, 0, 1, 1, 4)
+            });
+            WriteData(root, "levels/leveltest/events", new List<LevelEvents>
+            {
+                new LevelEvents { WorldMoveSpeed = new Vector3(0, 0, -100), ForwardVector = Vector3.Forward, UpVector = Vector3.Up },
+                new LevelEvents { Time = 10003, ForwardVector = Vector3.Forward, UpVector = Vector3.Up, EndLevel = true }
+            });
+            WriteData(root, "levels/leveltest/sounds", new List<LevelSounds> { new LevelSounds { Music = "zcity" } });
+            WriteData(root, "levels/leveltest/scene", new List<Levels>());
+
+            ZContentManager content = new ZContentManager(services, root);
+            Recorder recorder = new Recorder();
+            services.AddService(typeof(IStoryManagerService), recorder);
+            services.AddService(typeof(IEnemyFactoryService), new EnemyFactory(content));
+            services.AddService(typeof(IPatternFactoryService), new PatternFactory());
+            new PhysicsEngineCoordinatedBox(services);
+            string nextLevel = GameData.GetData.NextLevel;
+            GameData.GetData.NextLevel = "leveltest";
+            GameData.GetData.Difficulty = 2;
+            LevelHandler level = new LevelHandler(content);
+            try
+            {
+                level.Initialize();
+                StupidLinker.Initialize();
+                StupidLinker.UnitService = recorder;
+                level.LoadContent();
+                Assert.Equal(3f, level.EndTime);
+
+                int[] spawned = new int[10];
+                for (int frame = 1; frame < 100; frame++)
+                {
+                    if (frame == 50)
+                        level.Phase = 2;
+                    level.Update(new ZGameTime(TimeSpan.FromSeconds(frame / 10.0).Ticks, TimeSpan.FromSeconds(0.1).Ticks));
+                    if (frame % 5 == 0)
+                        spawned[frame / 10] = recorder.Spawned.Count;
+                }
+                // Phase 1 spawns the two ships of its all-difficulty wave, half a second apart, and not the
+                // hard-only wave; phase 2 spawns its wave a second after the phase began.
+                Assert.Equal(new[] { 0, 1, 2, 2, 2, 2, 3, 3, 3, 3 }, spawned);
+                Vector3 first = recorder.Spawned[0].Ship.CollisionBody.TangentPosition;
+                Vector3 third = recorder.Spawned[2].Ship.CollisionBody.TangentPosition;
+                Assert.True(Vector3.Distance(new Vector3(500, 0, 0), first) < 0.1f, first.ToString());
+                Assert.True(Vector3.Distance(new Vector3(0, 0, -500), third) < 0.1f, third.ToString());
+                // Phase 2 ends 3 seconds after it began.
+                Assert.Equal(1, recorder.Started);
+                Assert.Equal(1, recorder.Ended);
+                Assert.Equal(Vector3.Zero, level.CurrentProgressSpeed);
+            }
+            finally
+            {
+                level.Dispose();
+                services.RemoveService(typeof(IStoryManagerService));
+                services.RemoveService(typeof(IEnemyFactoryService));
+                services.RemoveService(typeof(IPatternFactoryService));
+                services.RemoveService(typeof(IPhysicsService));
+                StupidLinker.Close();
+                GameData.GetData.NextLevel = nextLevel;
+                GameData.GetData.Difficulty = 1;
+            }
+        }
+
+        [Fact]
+        public void RectangularSpawnsSitOnTheScreenEdges()
+        {
+            Assert.Equal(new Vector3(0, 0, -600), AttackerWave.RectangularizeSpawnPosition(new Vector3(0, 0, -800), 0, 800));
+            Assert.Equal(new Vector3(700, 0, 0), AttackerWave.RectangularizeSpawnPosition(new Vector3(800, 0, 0), MathHelper.PiOver2, 800));
+            Assert.Equal(new Vector3(-700, 0, 0), AttackerWave.RectangularizeSpawnPosition(new Vector3(-800, 0, 0), MathHelper.Pi * 1.5f, 800));
+            Assert.Equal(new Vector3(0, 0, 600), AttackerWave.RectangularizeSpawnPosition(new Vector3(0, 0, 800), MathHelper.Pi, 800));
         }
     }
 }

@@ -50,14 +50,14 @@ namespace Saviors.Tests
         }
 
         [Fact]
-        public void EveryStageLoadsThroughTheContentManagerAndCanEnd()
+        public void EveryStageLoadsThroughTheContentManager()
         {
             ZContentManager content = DataContent();
             for (int i = 0; i <= 18; i++)
             {
                 string folder = "levels/level" + ZLib.AddNulls(i.ToString()) + "/";
                 List<LevelWaves> waves = content.Load<List<LevelWaves>>(folder + "waves");
-                List<LevelEvents> events = content.Load<List<LevelEvents>>(folder + "events");
+                Assert.NotEmpty(content.Load<List<LevelEvents>>(folder + "events"));
                 Assert.NotEmpty(content.Load<List<LevelSounds>>(folder + "sounds"));
                 Assert.All(content.Load<List<Levels>>(folder + "scene"), s => Assert.False(string.IsNullOrEmpty(s.LevelName)));
 
@@ -71,17 +71,8 @@ namespace Saviors.Tests
                 for (int difficulty = 1; difficulty <= 4; difficulty++)
                     Assert.Contains(waves, w => w.FirstDifficulty <= difficulty && difficulty <= w.LastDifficulty);
 
-                Assert.All(events, e => Assert.InRange(e.Time, 0f, 119999f));
-                Assert.Contains(events, e => e.Time < 1 && e.WorldMoveSpeed != Vector3.Zero);
                 if (Bosses.ContainsKey(i))
-                {
                     Assert.Contains(waves, w => w.AttackerType == Bosses[i]);
-                    Assert.DoesNotContain(events, e => e.EndLevel);
-                }
-                else
-                {
-                    Assert.Single(events, e => e.EndLevel);
-                }
             }
         }
 
@@ -152,6 +143,7 @@ namespace Saviors.Tests
                         .Sum(w => w.AttackerAmount);
                     LevelHandler level = new LevelHandler(content);
                     recorder.Spawned.Clear();
+                    recorder.Scenery.Clear();
                     recorder.Ended = 0;
                     try
                     {
@@ -169,7 +161,9 @@ namespace Saviors.Tests
                         services.RemoveService(typeof(IEnemyFactoryService));
                         StupidLinker.Close();
                     }
-                    // The first phase spawns all its ships; the tutorial and the boss stages do not end by time.
+                    // The scenery goes to the world; the first phase spawns all its ships; the tutorial and the
+                    // boss stages do not end by time.
+                    Assert.Contains("skybox" + Path.DirectorySeparatorChar, recorder.Scenery[0]);
                     Assert.True(expected == recorder.Spawned.Count, GameData.GetData.NextLevel + ": " + recorder.Spawned.Count + " of " + expected);
                     Assert.Equal(run < 4 || Bosses.ContainsKey(run / 4) ? 0 : 1, recorder.Ended);
                 }

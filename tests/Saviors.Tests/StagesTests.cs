@@ -44,9 +44,9 @@ namespace Saviors.Tests
             "strongshippattern", "threeshotpattern", "triangleturretpattern", "weakshippattern"
         };
 
-        private static ZContentManager DataContent()
+        private static ZContentManager DataContent(GameServiceContainer services = null)
         {
-            return new ZContentManager(new GameServiceContainer(), "Content");
+            return new ZContentManager(services ?? new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));
         }
 
         [Fact]
@@ -118,16 +118,14 @@ namespace Saviors.Tests
         [Fact]
         public void EveryStageSpawnsItsFirstPhaseAndEndsAsItsDataSays()
         {
-            GameServiceContainer services = TestGame.Game.Services;
-            Recorder recorder = new Recorder();
-            services.AddService(typeof(IStoryManagerService), recorder);
-            services.AddService(typeof(IPatternFactoryService), new PatternFactory());
-            services.AddService(typeof(IUnitEngineService), recorder);
-            services.AddService(typeof(IWorldService), recorder);
-            new PhysicsEngineCoordinatedBox(services);
-            string nextLevel = GameData.GetData.NextLevel;
-            try
+            WithStageServices(services =>
             {
+                Recorder recorder = new Recorder();
+                services.AddService(typeof(IStoryManagerService), recorder);
+                services.AddService(typeof(IPatternFactoryService), new PatternFactory());
+                services.AddService(typeof(IUnitEngineService), recorder);
+                services.AddService(typeof(IWorldService), recorder);
+                new PhysicsEngineCoordinatedBox(services);
                 for (int run = 0; run < 19 * 4; run++)
                 {
                     // Boss01 (level03) waits for a skinned placeholder of its legs in the content manager.
@@ -135,7 +133,7 @@ namespace Saviors.Tests
                         continue;
                     GameData.GetData.NextLevel = "level" + ZLib.AddNulls((run / 4).ToString());
                     GameData.GetData.Difficulty = run % 4 + 1;
-                    ZContentManager content = new ZContentManager(services, "Content");
+                    ZContentManager content = DataContent(services);
                     ParticleEngine particles = new ParticleEngine(content);
                     services.AddService(typeof(IEnemyFactoryService), new EnemyFactory(content) { WorldService = recorder });
                     int expected = content.Load<List<LevelWaves>>("levels/" + GameData.GetData.NextLevel + "/waves")
@@ -159,7 +157,6 @@ namespace Saviors.Tests
                         level.Dispose();
                         particles.Dispose();
                         services.RemoveService(typeof(IEnemyFactoryService));
-                        StupidLinker.Close();
                     }
                     // The scenery goes to the world; the first phase spawns all its ships; the tutorial and the
                     // boss stages do not end by time.
@@ -167,16 +164,37 @@ namespace Saviors.Tests
                     Assert.True(expected == recorder.Spawned.Count, GameData.GetData.NextLevel + ": " + recorder.Spawned.Count + " of " + expected);
                     Assert.Equal(run < 4 || Bosses.ContainsKey(run / 4) ? 0 : 1, recorder.Ended);
                 }
+            });
+        }
+
+        /// <summary>
+        /// Runs a test in the game's services without the level's services, and puts back what it replaced.
+        /// </summary>
+        private static void WithStageServices(Action<GameServiceContainer> test)
+        {
+            GameServiceContainer services = Z.Services = TestGame.Game.Services;
+            Type[] types = { typeof(ILevelService), typeof(IStoryManagerService), typeof(IPatternFactoryService), typeof(IUnitEngineService),
+                typeof(IWorldService), typeof(IPhysicsService), typeof(IEnemyFactoryService), typeof(IParticle2DService) };
+            object[] saved = types.Select(t => services.GetService(t)).ToArray();
+            string nextLevel = GameData.GetData.NextLevel;
+            int difficulty = GameData.GetData.Difficulty;
+            try
+            {
+                foreach (Type type in types)
+                    services.RemoveService(type);
+                test(services);
             }
             finally
             {
-                services.RemoveService(typeof(IStoryManagerService));
-                services.RemoveService(typeof(IPatternFactoryService));
-                services.RemoveService(typeof(IUnitEngineService));
-                services.RemoveService(typeof(IWorldService));
-                services.RemoveService(typeof(IPhysicsService));
+                for (int i = 0; i < types.Length; i++)
+                {
+                    services.RemoveService(types[i]);
+                    if (saved[i] != null)
+                        services.AddService(types[i], saved[i]);
+                }
+                StupidLinker.Close();
                 GameData.GetData.NextLevel = nextLevel;
-                GameData.GetData.Difficulty = 1;
+                GameData.GetData.Difficulty = difficulty;
             }
         }
 
@@ -228,7 +246,6 @@ namespace Saviors.Tests
         [Fact]
         public void LevelSpawnsWavesByPhaseAndDifficultyAndEndsAtItsEndEvent()
         {
-            GameServiceContainer services = TestGame.Game.Services;
             string root = Path.Combine(Path.GetTempPath(), "saviors-stage-" + Environment.ProcessId);
             WriteData(root, "levels/leveltest/waves", new List<LevelWaves>
             {
@@ -242,18 +259,17 @@ namespace Saviors.Tests
             WriteData(root, "levels/leveltest/sounds", new List<LevelSounds> { new LevelSounds { Music = "zcity" } });
             WriteData(root, "levels/leveltest/scene", new List<Levels>());
 
-            ZContentManager content = new ZContentManager(services, root);
-            Recorder recorder = new Recorder();
-            services.AddService(typeof(IStoryManagerService), recorder);
-            services.AddService(typeof(IEnemyFactoryService), new EnemyFactory(content));
-            services.AddService(typeof(IPatternFactoryService), new PatternFactory());
-            new PhysicsEngineCoordinatedBox(services);
-            string nextLevel = GameData.GetData.NextLevel;
-            GameData.GetData.NextLevel = "leveltest";
-            GameData.GetData.Difficulty = 2;
-            LevelHandler level = new LevelHandler(content);
-            try
+            WithStageServices(services =>
             {
+                ZContentManager content = new ZContentManager(services, root);
+                Recorder recorder = new Recorder();
+                services.AddService(typeof(IStoryManagerService), recorder);
+                services.AddService(typeof(IEnemyFactoryService), new EnemyFactory(content));
+                services.AddService(typeof(IPatternFactoryService), new PatternFactory());
+                new PhysicsEngineCoordinatedBox(services);
+                GameData.GetData.NextLevel = "leveltest";
+                GameData.GetData.Difficulty = 2;
+                LevelHandler level = new LevelHandler(content);
                 level.Initialize();
                 StupidLinker.Initialize();
                 StupidLinker.UnitService = recorder;
@@ -280,18 +296,7 @@ namespace Saviors.Tests
                 Assert.Equal(1, recorder.Started);
                 Assert.Equal(1, recorder.Ended);
                 Assert.Equal(Vector3.Zero, level.CurrentProgressSpeed);
-            }
-            finally
-            {
-                level.Dispose();
-                services.RemoveService(typeof(IStoryManagerService));
-                services.RemoveService(typeof(IEnemyFactoryService));
-                services.RemoveService(typeof(IPatternFactoryService));
-                services.RemoveService(typeof(IPhysicsService));
-                StupidLinker.Close();
-                GameData.GetData.NextLevel = nextLevel;
-                GameData.GetData.Difficulty = 1;
-            }
+            });
         }
 
         [Fact]

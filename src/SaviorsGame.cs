@@ -5,6 +5,7 @@ using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Input;
 using DordeRel.Screen;
+using Raldevel.Screen;
 using Saviors.Saviors.Common;
 
 namespace Raldevel
@@ -50,6 +51,7 @@ namespace Raldevel
             Z.DisplayArea = GraphicsDevice.PresentationParameters.Bounds;
             StupidTextureLinker.Initialize(new ZContentManager(Services, "Content"));
             base.Initialize();
+            screenManager.AddScreen(new MainMenuScreen(Content), null);
         }
 
         /// <summary>

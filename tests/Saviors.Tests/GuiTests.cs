@@ -118,10 +118,12 @@ namespace Saviors.Tests
         public void MenuBrowsingWrapsSkipsDisabledItemsFollowsTheMouseAndPresses()
         {
             MenuInput input = MenuInput.Start();
-            GraphicsContainer container = new GraphicsContainer(TestGame.Game.GraphicsDevice, Batch);
+            GraphicsContainer container = Z.Services.GetService(typeof(IGraphicsContainerService)) == null
+                ? new GraphicsContainer(TestGame.Game.GraphicsDevice, Batch) : null;
             HelpMenu menu = new HelpMenu();
             menu.Initialize();
-            container.Dispose();
+            if (container != null)
+                container.Dispose();
             menu.Selected();
             menu.Draw(new GameTime(), null);
             Assert.True(menu.Buttons[0].Selected);

@@ -245,10 +245,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            // the main menu made the medal manager on the game's first start
+            TestGame.Frames(1);
+            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
             try
             {
-                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -270,7 +271,6 @@ namespace Saviors.Tests
             }
             finally
             {
-                Z.Services.RemoveService(typeof(IMedalManagerService));
                 SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
                 SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
             }

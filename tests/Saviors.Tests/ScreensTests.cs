@@ -5,10 +5,13 @@ using System.Linq;
 using System.Reflection;
 using DordeRel.Common;
 using DordeRel.Graphics;
+using DordeRel.GUI;
 using DordeRel.Screen;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Raldevel;
 using Raldevel.Data;
+using Raldevel.Gui.MainMenu;
 using Raldevel.Gui.Popup;
 using Raldevel.Result;
 using Raldevel.Screen;
@@ -37,6 +40,107 @@ namespace Saviors.Tests
             return TestGame.Screens.GetScreens().OfType<T>().LastOrDefault();
         }
 
+        private static object Field(object owner, Type type, string name)
+        {
+            return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// The menu that takes the keys now: the main menu's shown GUI or the popup's.
+        /// </summary>
+        private static InputUIManager ActiveMenu()
+        {
+            GameScreen top = TestGame.Screens.GetScreens().Last(s => !s.IgnoreFocus);
+            if (top is MainMenuScreen)
+                return (InputUIManager)Field(top, typeof(MainMenuScreen), "active");
+            return (InputUIManager)Field(top, typeof(ZMenuScreen), "gUIManager");
+        }
+
+        private static List<string> MenuTexts()
+        {
+            return ((List<ISelectableMenuItem>)Field(ActiveMenu(), typeof(InputUIManager), "menuItems"))
+                .OfType<CombinedButton>().Where(b => b.Visible).Select(b => b.Text).ToList();
+        }
+
+        /// <summary>
+        /// Moves down the shown menu to the button that reads the text and presses it.
+        /// </summary>
+        private static void Choose(string text)
+        {
+            for (int i = 0; i < 80; i++)
+            {
+                InputUIManager menu = ActiveMenu();
+                List<ISelectableMenuItem> items = (List<ISelectableMenuItem>)Field(menu, typeof(InputUIManager), "menuItems");
+                CombinedButton button = items[(int)Field(menu, typeof(InputUIManager), "selected")] as CombinedButton;
+                if (button != null && button.Selected && button.Text.StartsWith(text))
+                {
+                    Press(Keys.Enter);
+                    TestGame.Frames(2);
+                    return;
+                }
+                Press(Keys.Down);
+            }
+            Assert.Fail("no button " + text + " in " + string.Join(", ", MenuTexts()));
+        }
+
+        /// <summary>
+        /// Runs frames until a screen of the type is on top and loaded.
+        /// </summary>
+        private static T WaitFor<T>() where T : GameScreen
+        {
+            for (int i = 0; i < 600; i++)
+            {
+                GameScreen[] screens = TestGame.Screens.GetScreens();
+                if (screens.Length > 0 && screens.Last(s => !s.IgnoreFocus) is T && screens.Last(s => !s.IgnoreFocus).ScreenState == ScreenState.Active)
+                    return (T)screens.Last(s => !s.IgnoreFocus);
+                TestGame.Frames(1);
+            }
+            throw new Exception(typeof(T).Name + " never came; screens: " + string.Join(", ", TestGame.Screens.GetScreens().Select(s => s.GetType().Name)));
+        }
+
+        /// <summary>
+        /// A freshly loaded main menu for a player who has given a name.
+        /// </summary>
+        private static MainMenuScreen MainMenu(string name = "tester")
+        {
+            GlobalSettings.GetSettings.PlayerName = name;
+            LoadingScreen.Load(TestGame.Screens, false, null, new MainMenuScreen(TestGame.Game.Content));
+            return WaitFor<MainMenuScreen>();
+        }
+
+        [Fact]
+        public void MainMenuAsksTheNameUntilThePlayerHasGivenOne()
+        {
+            MainMenu("player");
+            Assert.IsType<PlayerNameSelector>(ActiveMenu());
+            Assert.NotNull(Z.Services.GetService(typeof(IMedalManagerService)));
+
+            MainMenu();
+            Assert.IsType<MainMenuGui>(ActiveMenu());
+        }
+
+        [Fact]
+        public void TutorialStartsFromNewGamePausesAndQuitsToTheMainMenu()
+        {
+            MainMenu();
+            Choose("New game");
+            Choose("Tutorial");
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level00", GameData.GetData.NextLevel);
+            Assert.Equal(GameModeEnum.Tutorial, GameData.GetData.GameMode);
+            TestGame.Frames(30);
+
+            Press(Keys.Escape);
+            WaitFor<PauseMenuScreen>();
+            Choose("Resume");
+            Assert.Same(stage, WaitFor<RaldevelGameScreen>());
+
+            Press(Keys.Escape);
+            WaitFor<PauseMenuScreen>();
+            Choose("Quit");
+            WaitFor<MainMenuScreen>();
+        }
+
         [Fact]
         public void MedalPopupLeavesTheInputToTheMenuBelowAndGoesAfterFiveSeconds()
         {
@@ -44,17 +148,18 @@ namespace Saviors.Tests
             TestGame.Screens.AddScreen(warning, null);
             int star = StupidTextureLinker.LoadTexture("star_gold", TextureType.Sprite);
             int font = StupidTextureLinker.LoadFont("fonts/bonusscoregold");
-            TestGame.Screens.AddScreen(new MedalPopupScreen(new[] { star, star, star, star }, new[] { font, font, font, font }, MedalType.Kills, 2), null);
-            TestGame.Frames(15);
+            MedalPopupScreen popup = new MedalPopupScreen(new[] { star, star, star, star }, new[] { font, font, font, font }, MedalType.Kills, 2);
+            TestGame.Screens.AddScreen(popup, null);
+            TestGame.Game.ResetElapsedTime();
 
             Press(Keys.Enter);
             Assert.Equal(3, ResultManager.GetData.StateOfGame.NewGameWarningStatus);
-            TestGame.Frames(15);
-            Assert.Null(Top<TutorialWarningScreen>());
-            Assert.NotNull(Top<MedalPopupScreen>());
-
-            TestGame.Frames(280);
-            Assert.Null(Top<MedalPopupScreen>());
+            Assert.Contains(popup, TestGame.Screens.GetScreens());
+            DateTime shown = DateTime.Now;
+            while (TestGame.Screens.GetScreens().Contains(popup) && (DateTime.Now - shown).TotalSeconds < 10)
+                TestGame.Frames(1);
+            Assert.InRange((DateTime.Now - shown).TotalSeconds, 4, 6);
+            Assert.DoesNotContain(warning, TestGame.Screens.GetScreens());
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using DordeRel.Screen;
 using Raldevel;
@@ -40,10 +41,19 @@ namespace Saviors.Tests
             get { return Game.Components.OfType<ScreenManager>().Single(); }
         }
 
+        /// <summary>
+        /// The graphics work other threads queue (a loading screen's worker), run after each frame as the game's own loop does.
+        /// </summary>
+        private static readonly MethodInfo runQueued = typeof(Microsoft.Xna.Framework.Game).Assembly
+            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
+            {
                 Game.RunOneFrame();
+                runQueued.Invoke(null, null);
+            }
         }
     }
 }

@@ -77,7 +77,7 @@ namespace DordeRel.Screen
         }
 
         /// <summary>
-        /// Runs once every component is loaded and every service registered; nothing to do by default.
+        /// Runs once every component has registered its service, before they initialize; nothing to do by default.
         /// </summary>
         protected virtual void Preload()
         { }
@@ -87,14 +87,14 @@ namespace DordeRel.Screen
             stageContent = new ZContentManager(Z.Services, "Content");
             Initialize();
             CreateComponents();
+            // the ships made in the components' Initialize already use what Preload links
+            Preload();
 
             gContainer.Initialize();
             foreach (ZComponent component in components)
                 component.Initialize();
             foreach (ZComponent component in components)
                 component.LoadContent();
-
-            Preload();
         }
 
         public override void UnloadContent()

@@ -63,7 +63,7 @@ namespace Raldevel.Player
         private void CreateShip()
         {
             ShieldModel lifePodShieldModel = null;
-            var cm = new ContentManager(Z.Services, "Content");
+            var cm = new ZContentManager(Z.Services, "Content");
 
             var allshps = DataModifier.GetAllShipForms(cm);
             var weap = DataModifier.GetAllWeapons(cm, false);

@@ -44,7 +44,12 @@ namespace Raldevel.World
             levelService = (ILevelService)Z.Services.GetService(typeof(ILevelService));
             cameraService = (ICameraService)Z.Services.GetService(typeof(ICameraService));
             graphicsService = (IGraphicsContainerService)Z.Services.GetService(typeof(IGraphicsContainerService));
-            cameraService.CurrentCamera.Update();
+            // the player manager places its camera only in its first Update, after it keeps the ships inside the play area
+            Camera cam = cameraService.CurrentCamera;
+            cam.Up = levelService.Coordinates.Forward;
+            cam.Position = levelService.CurrentPosition + levelService.Coordinates.Up * 700f - levelService.Coordinates.Forward * 125f;
+            cam.LookAt = levelService.CurrentPosition - levelService.Coordinates.Forward * 20;
+            cam.Update();
             UpdateGameArea();
         }
 

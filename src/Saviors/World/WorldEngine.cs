@@ -21,6 +21,7 @@ namespace Raldevel.World
         private ICameraService cameraService;
         private IGraphicsContainerService graphicsService;
         private readonly Vector3[] corners = new Vector3[4];
+        private readonly List<Wall> walls = new List<Wall>();
 
         /// <summary>
         /// The lights every model of the stage is lit with
@@ -50,6 +51,9 @@ namespace Raldevel.World
             cam.Position = levelService.CurrentPosition + levelService.Coordinates.Up * 700f - levelService.Coordinates.Forward * 125f;
             cam.LookAt = levelService.CurrentPosition - levelService.Coordinates.Forward * 20;
             cam.Update();
+            for (int i = 0; i < 4; i++)
+                walls.Add(new Wall(Vector3.Zero, Vector3.Zero, 0));
+            ((IPhysicsService)Z.Services.GetService(typeof(IPhysicsService))).SetWalls(walls);
             UpdateGameArea();
         }
 
@@ -137,6 +141,8 @@ namespace Raldevel.World
             corners[1] = points[0].X < points[1].X ? points[1] : points[0];
             corners[2] = points[2].X < points[3].X ? points[2] : points[3];
             corners[3] = points[2].X < points[3].X ? points[3] : points[2];
+            for (int i = 0; i < walls.Count; i++)
+                walls[i].Relocate(corners[i], corners[i == 0 ? 1 : i == 1 ? 3 : i == 3 ? 2 : 0]);
         }
     }
 }

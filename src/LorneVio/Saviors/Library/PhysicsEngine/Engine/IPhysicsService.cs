@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using NFysics.Bodies;
 
@@ -22,5 +23,10 @@ namespace NFysics.Common
 		/// Sets the center of the play area.
 		/// </summary>
 		void SetCenterPosition(Vector3 position);
+
+		/// <summary>
+		/// Sets the edges of the play area that decide which bodies are inside the box.
+		/// </summary>
+		void SetWalls(List<Wall> walls);
 	}
 }

@@ -5,6 +5,7 @@ using DordeRel.Common;
 using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Raldevel.Graphics;
 using Raldevel.Story;
 using SkinnedModel;
@@ -62,7 +63,7 @@ namespace Saviors.Tests
             {
                 DataModifier.MaxParticles = 5;
                 ParticleEngine engine = new ParticleEngine(content);
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < 225; i++)
                     engine.AddSpecialParticle(SpecialParticleType.Smoke, Vector3.Zero, Vector3.Up);
                 Assert.Equal(5, engine.ParticleCount);
 
@@ -167,6 +168,24 @@ namespace Saviors.Tests
             int important = sounds.RegisterImportantSounds("levelup");
             sounds.PlayImportantSound(important, 2f, 2f);
             Assert.Equal(SoundService.MaxVoices, sounds.Playing);
+        }
+
+        [Fact]
+        public void SoundsBeyondTheDevicesVoicesAreDropped()
+        {
+            SoundService sounds = new SoundService(TestGame.Game.Content);
+            int laser = sounds.RegisterSounds("laser");
+            System.Reflection.PropertyInfo available = typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.SoundEffectInstancePool")
+                .GetProperty("SoundsAvailable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            List<SoundEffectInstance> loops = new List<SoundEffectInstance>();
+            while ((bool)available.GetValue(null))
+            {
+                loops.Add(sounds.CreateLoopingInstance(laser));
+                loops[loops.Count - 1].Play();
+            }
+            sounds.PlaySound(laser, 1f);
+            Assert.Equal(0, sounds.Playing);
+            loops.ForEach(l => l.Dispose());
         }
 
         [Fact]

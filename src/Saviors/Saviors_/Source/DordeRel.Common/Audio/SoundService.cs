@@ -152,7 +152,15 @@ namespace DordeRel.Audio
             SoundEffectInstance instance = sounds[index].CreateInstance();
             instance.Volume = MathHelper.Clamp(volume * masterVolume * soundVolume, 0, 1);
             instance.Pan = MathHelper.Clamp(pan, -1, 1);
-            instance.Play();
+            try
+            {
+                instance.Play();
+            }
+            catch (InstancePlayLimitException)
+            {
+                instance.Dispose();
+                return;
+            }
             playing.Add(instance);
         }
     }

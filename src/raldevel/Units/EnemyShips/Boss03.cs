@@ -115,7 +115,7 @@ namespace Raldevel.Units.EnemyShips
                         for (int i = 0; i < beamSound.Count(); i++)
                         {
                             beams[i].Expired();
-                            beamSound[i].Stop();
+                            beamSound[i]?.Stop();
                         }
                 }
             }
@@ -346,7 +346,7 @@ namespace Raldevel.Units.EnemyShips
                     for (int i = 0; i < beamSound.Count(); i++)
                     {
                         beamSound[i] = Play3DSound(SoundOccurence.Attack);
-                        beamSound[i].Volume = 0f;
+                        beamSound[i]?.Volume = 0f;
                     }
 
                     break;
@@ -354,7 +354,7 @@ namespace Raldevel.Units.EnemyShips
 
             for (int i = 0; i < beamSound.Count(); i ++)
             {
-                beamSound[i].Volume = beams[i].SoundVolume * GlobalSettings.GetSettings.SoundVolume * gunVolume / 4f;
+                beamSound[i]?.Volume = beams[i].SoundVolume * GlobalSettings.GetSettings.SoundVolume * gunVolume / 4f;
             }
 
             for (int i = 0; i < beamDownTime.Count(); i ++)
@@ -410,7 +410,7 @@ namespace Raldevel.Units.EnemyShips
 
             foreach (SoundEffectInstance sound in beamSound)
             {
-                sound.Stop();
+                sound?.Stop();
             }
         }
 

@@ -163,6 +163,43 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void PauseMenuOffersWhatTheModeAllowsAndOpensSettingsSelected()
+        {
+            MainMenu();
+            var layouts = new (GameModeEnum mode, string level, string buttons)[]
+            {
+                (GameModeEnum.StoryMode, "level05", "Resume, Settings, Controls, Restart the level, Return to upgrade menu, Quit"),
+                (GameModeEnum.Arcade, "level05", "Resume, Settings, Controls, Restart the level, Restart game, Quit"),
+                (GameModeEnum.StoryMode, "level01", "Resume, Settings, Controls, Restart game, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.ScoreAttack, "level05", "Resume, Settings, Controls, Restart game, Quit"),
+                (GameModeEnum.Practise | GameModeEnum.Survival, "level05", "Resume, Settings, Controls, Restart the level, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.Replay, "level05", "Resume, Next Stage, Replay Stage, Previous Stage, Settings, Controls, Exit Replay"),
+            };
+            foreach (var layout in layouts)
+            {
+                GameData.GetData.GameMode = layout.mode;
+                GameData.GetData.NextLevel = layout.level;
+                PauseMenuScreen pause = new PauseMenuScreen(TestGame.Game.Content);
+                TestGame.Screens.AddScreen(pause, null);
+                TestGame.Frames(2);
+                Assert.Equal(layout.buttons, string.Join(", ", MenuTexts()));
+                TestGame.Screens.RemoveScreen(pause);
+            }
+
+            TestGame.Screens.AddScreen(new PauseMenuScreen(TestGame.Game.Content), null);
+            WaitFor<PauseMenuScreen>();
+            bool vsync = !GlobalSettings.GetSettings.VerticalSync;
+            GlobalSettings.GetSettings.VerticalSync = vsync;
+            Choose("Settings");
+            Assert.IsType<SettingsGui>(ActiveMenu());
+            Assert.Equal(vsync ? 1 : 0, ((ComboButton)Field(ActiveMenu(), typeof(SettingsGui), "vSyncButton")).Value);
+            GlobalSettings.GetSettings.VerticalSync = !vsync;
+            Press(Keys.Escape);
+            Choose("Resume");
+            WaitFor<MainMenuScreen>();
+        }
+
+        [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {
             ZContentManager content = new ZContentManager(new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));

@@ -200,6 +200,38 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void GameOverMenuOffersWhatTheModeAllowsAndQuitsToTheMainMenu()
+        {
+            MainMenuScreen menu = MainMenu();
+            var layouts = new (GameModeEnum mode, string level, string buttons)[]
+            {
+                (GameModeEnum.StoryMode, "level05", "Try Again, Return to upgrade menu, Quit"),
+                (GameModeEnum.Arcade, "level05", "Try Again, Restart game, Quit"),
+                (GameModeEnum.Survival, "level01", "Restart game, Quit"),
+                (GameModeEnum.Arcade | GameModeEnum.ScoreAttack, "level05", "Restart game, Quit"),
+                (GameModeEnum.Practise | GameModeEnum.Arcade, "level05", "Try Again, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.Replay, "level05", "Replay stage, Quit"),
+            };
+            GameOverScreen over = null;
+            foreach (var layout in layouts)
+            {
+                if (over != null)
+                    TestGame.Screens.RemoveScreen(over);
+                GameData.GetData.GameMode = layout.mode;
+                GameData.GetData.NextLevel = layout.level;
+                over = new GameOverScreen(TestGame.Game.Content);
+                TestGame.Screens.AddScreen(over, null);
+                TestGame.Frames(2);
+                Assert.Equal(layout.buttons, string.Join(", ", MenuTexts()));
+            }
+
+            WaitFor<GameOverScreen>();
+            Choose("Quit");
+            Assert.NotSame(menu, WaitFor<MainMenuScreen>());
+            Assert.DoesNotContain(over, TestGame.Screens.GetScreens());
+        }
+
+        [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {
             ZContentManager content = new ZContentManager(new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));

@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework.Input;
 using Raldevel;
 using Raldevel.Data;
 using Raldevel.Gui.MainMenu;
+using Raldevel.Gui.Upgrade;
 using Raldevel.Gui.Popup;
 using Raldevel.Result;
 using Raldevel.Screen;
@@ -53,6 +54,8 @@ namespace Saviors.Tests
             GameScreen top = TestGame.Screens.GetScreens().Last(s => !s.IgnoreFocus);
             if (top is MainMenuScreen)
                 return (InputUIManager)Field(top, typeof(MainMenuScreen), "active");
+            if (top is UpgradeScreen)
+                return ((List<UpgradeGui>)Field(top, typeof(UpgradeScreen), "active"))[0];
             return (InputUIManager)Field(top, typeof(ZMenuScreen), "gUIManager");
         }
 
@@ -229,6 +232,25 @@ namespace Saviors.Tests
             Choose("Quit");
             Assert.NotSame(menu, WaitFor<MainMenuScreen>());
             Assert.DoesNotContain(over, TestGame.Screens.GetScreens());
+        }
+
+        [Fact]
+        public void NewStoryGameGoesToPilotSelectAtTheChosenDifficulty()
+        {
+            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            MainMenu();
+            Choose("New game");
+            Choose("Story Mode");
+            Choose("Normal");
+            WaitFor<UpgradeScreen>();
+
+            Assert.Equal(GameModeEnum.StoryMode, GameData.GetData.GameMode);
+            Assert.Equal(2, GameData.GetData.Difficulty);
+            Assert.Equal("level01", GameData.GetData.NextLevel);
+            Assert.IsType<ShipSelectGui>(ActiveMenu());
+
+            // leaving unloads the upgrade screen's services before the menu registers its own
+            MainMenu();
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace DordeRel.Common
         public override T Load<T>(string assetName)
         {
             string name = assetName.Replace('\\', '/');
-            string path = Path.Combine(RootDirectory, name);
+            string path = Path.Combine(AppContext.BaseDirectory, RootDirectory, name);
             if (File.Exists(path + ".xnb"))
                 return base.Load<T>(name);
 
@@ -81,7 +81,7 @@ namespace DordeRel.Common
                 return CreateBoxFont(CreateWhiteTexture(Device));
             if (type == typeof(Model))
             {
-                string declaration = Path.Combine(RootDirectory, name + ".skinned.xml");
+                string declaration = Path.Combine(AppContext.BaseDirectory, RootDirectory, name + ".skinned.xml");
                 if (File.Exists(declaration))
                     return CreateSkinnedBoxModel(Device, (SkinnedModelDeclaration)ReadXml(typeof(SkinnedModelDeclaration), declaration));
                 return CreateBoxModel(Device);

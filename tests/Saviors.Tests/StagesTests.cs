@@ -128,9 +128,6 @@ namespace Saviors.Tests
                 new PhysicsEngineCoordinatedBox(services);
                 for (int run = 0; run < 19 * 4; run++)
                 {
-                    // Boss01 (level03) waits for a skinned placeholder of its legs in the content manager.
-                    if (run / 4 == 3)
-                        continue;
                     GameData.GetData.NextLevel = "level" + ZLib.AddNulls((run / 4).ToString());
                     GameData.GetData.Difficulty = run % 4 + 1;
                     ZContentManager content = DataContent(services);

@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
+using DordeRel.Screen;
 using DordeRel.GUI;
 using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
@@ -35,6 +36,16 @@ namespace Saviors.Tests
             data.Coop = coop;
             DataModifier.WipeGame();
             return data;
+        }
+
+        /// <summary>
+        /// Takes the medal manager the main menu made off the services, so that a test's own takes its place.
+        /// </summary>
+        private static IMedalManagerService SetAsideGameMedals()
+        {
+            IMedalManagerService gameMedals = (IMedalManagerService)TestGame.Game.Services.GetService(typeof(IMedalManagerService));
+            TestGame.Game.Services.RemoveService(typeof(IMedalManagerService));
+            return gameMedals;
         }
 
         [Fact]
@@ -256,11 +267,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            // the main menu made the medal manager on the game's first start
-            TestGame.Frames(1);
-            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
+            IMedalManagerService gameMedals = SetAsideGameMedals();
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
             try
             {
+                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -282,6 +293,8 @@ namespace Saviors.Tests
             }
             finally
             {
+                Z.Services.RemoveService(typeof(IMedalManagerService));
+                Z.Services.AddService(typeof(IMedalManagerService), gameMedals);
                 SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
                 SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
             }
@@ -294,6 +307,7 @@ namespace Saviors.Tests
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
+            IMedalManagerService gameMedals = SetAsideGameMedals();
             MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
             try
@@ -338,6 +352,7 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+                services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
             }
@@ -347,10 +362,14 @@ namespace Saviors.Tests
         public void StageEndsOnceGivesSecondariesAfterBossesAndTheGameIsClearedAfterStage18()
         {
             GameServiceContainer services = TestGame.Game.Services;
+            // the stage stands alone: the main menu's services go with it
+            foreach (GameScreen screen in TestGame.Screens.GetScreens())
+                TestGame.Screens.RemoveScreen(screen);
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
             services.AddService(typeof(IRaldevelPlayerService), stage);
+            IMedalManagerService gameMedals = SetAsideGameMedals();
             MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
             try
@@ -384,11 +403,13 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+                services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
                 services.RemoveService(typeof(IRaldevelPlayerService));
                 services.RemoveService(typeof(IParticle2DService));
                 StupidLinker.Close();
+                TestGame.Screens.AddScreen(new Raldevel.Screen.MainMenuScreen(TestGame.Game.Content), null);
             }
         }
 

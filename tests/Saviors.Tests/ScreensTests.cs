@@ -254,6 +254,30 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void ClearedGameIsTalliedSavedAndEndsAtTheCredits()
+        {
+            MainMenu();
+            GameData.GetData.GameMode = GameModeEnum.Survival;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level19";
+            GameData.GetData.Score = 1234567;
+            GameData.GetData.Results.AddLevelScore(18, 1234567, 0, 1, 5f);
+            LoadingScreen.Load(TestGame.Screens, false, null, new GameClearedScreen(TestGame.Game.Content));
+            WaitFor<GameClearedScreen>();
+
+            Press(Keys.Down);
+            for (int i = 0; i < 40 && Top<GameClearedScreen>() != null; i++)
+            {
+                Press(Keys.Enter);
+                TestGame.Frames(20);
+            }
+            WaitFor<MainMenuScreen>();
+            Assert.IsType<CreditsGui>(ActiveMenu());
+            Assert.Contains(ResultManager.GetData.ScoreResults, r => r.GameIndex == GameData.GetData.Results.GameIndex);
+            Assert.False(GameData.GetData.OldGameInProgress());
+        }
+
+        [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {
             ZContentManager content = new ZContentManager(new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));

@@ -1,3 +1,4 @@
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -5,12 +6,15 @@ using DordeRel.Common;
 using DordeRel.GUI;
 using DordeRel.Graphics;
 using DordeRel.Input;
+using DordeRel.Screen;
+using Raldevel.Result;
+using Raldevel.Story;
 using Alignment = DordeRel.GUI.Alignment;
 
 namespace Raldevel.Gui
 {
     /// <summary>
-    /// Asks whether to watch a downloaded replay; State tells the answer.
+    /// Asks whether to watch a downloaded replay; State tells the answer. Yes starts the replay from its first stage.
     /// </summary>
     public class ReplayConfirmation : InputUIManager
     {
@@ -64,6 +68,16 @@ namespace Raldevel.Gui
             if (yesButton.HandleInput(input, userIndex))
             {
                 State = ButtonState.Yes;
+                if (ReplayRecord.LoadFromFile(replayName, 1))
+                {
+                    GameData.GetData.Coop = ReplayRecord.CurrentReplay.Coop;
+                    GameData.GetData.NextLevel = "level01";
+                    GameData.GetData.Difficulty = ReplayRecord.CurrentReplay.StageReplays[0].Difficulty;
+                    GameData.GetData.GameMode = ReplayRecord.CurrentReplay.GameMode & GameModeEnum.Survival |
+                        ReplayRecord.CurrentReplay.GameMode & GameModeEnum.Arcade | GameModeEnum.Replay;
+                    LoadingScreen.Load(Z.Game.Components.OfType<ScreenManager>().First(), true, PlayerIndex.One,
+                        new RaldevelGameScreen(content));
+                }
             }
             else if (noButton.HandleInput(input, userIndex) || input.IsMenuCancel(userIndex))
             {

@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using NFysics;
 using NFysics.Common;
+using Raldevel;
 using Raldevel.Common;
 using Raldevel.Data.Upgrades;
 using Raldevel.Gui;
@@ -251,6 +252,27 @@ namespace Saviors.Tests
             Assert.Equal(2, ReplayRecord.CurrentReplay.StageReplays[0].Inputs.Count);
             Assert.Equal(ReplayRecord.CurrentReplay.GetAllBytes(), File.ReadAllBytes(file));
             Assert.False(ReplayRecord.LoadFromFile("absent.srpy", 0));
+
+            GameServiceContainer services = TestGame.Game.Services;
+            FakeStage stage = new FakeStage();
+            services.AddService(typeof(IPlayerService), stage);
+            services.AddService(typeof(IGUIService), stage);
+            try
+            {
+                data.GameMode = GameModeEnum.Survival | GameModeEnum.Replay;
+                InputReader reader = new InputReader();
+                reader.Initialize();
+                reader.Update(new ZGameTime(29, 1));
+                Assert.True(stage.Commands[4]);
+                Assert.Equal(Vector2.UnitX, stage.Direction);
+                reader.Update(new ZGameTime(30, 1));
+                Assert.False(stage.Commands[4]);
+            }
+            finally
+            {
+                services.RemoveService(typeof(IPlayerService));
+                services.RemoveService(typeof(IGUIService));
+            }
         }
 
         [Fact]
@@ -282,8 +304,7 @@ namespace Saviors.Tests
             finally
             {
                 Z.Services.RemoveService(typeof(IMedalManagerService));
-                SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
-                SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
+                WaitForSilence();
             }
         }
 
@@ -389,7 +410,17 @@ namespace Saviors.Tests
                 services.RemoveService(typeof(IRaldevelPlayerService));
                 services.RemoveService(typeof(IParticle2DService));
                 StupidLinker.Close();
+                WaitForSilence();
             }
+        }
+
+        /// <summary>
+        /// Lets the sounds a test started end, so that the game's sound service is left as it was.
+        /// </summary>
+        private static void WaitForSilence()
+        {
+            SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
+            SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
         }
 
         private sealed class FakeStage : ILevelService, IGUIService, IRaldevelPlayerService
@@ -402,7 +433,9 @@ namespace Saviors.Tests
             public Vector3 GetPredictionDirection(CollisionBodyOnCoordinates body, float speed, float reduction, out float angle) { angle = 0; return Vector3.Zero; }
             public void ResurrectShip(int index, float hullPercentage) { }
             public void AddRocket(IZUpdateableExpiring rocket) { }
-            public void SetInput(Vector2 direction, Vector2? direction2, BitArray buttonData) { }
+            public Vector2 Direction;
+            public BitArray Commands;
+            public void SetInput(Vector2 direction, Vector2? direction2, BitArray buttonData) { Direction = direction; Commands = new BitArray(buttonData); }
 
             public CoordinateSystem Coordinates { get; } = new CoordinateSystem();
             public Vector3 CurrentPosition { get; set; }

@@ -7,7 +7,6 @@ using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.GUI;
 using DordeRel.Graphics;
-using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using NFysics;
@@ -278,10 +277,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            // the main menu made the medal manager on the game's first start
+            TestGame.Frames(1);
+            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
             try
             {
-                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -303,7 +303,6 @@ namespace Saviors.Tests
             }
             finally
             {
-                Z.Services.RemoveService(typeof(IMedalManagerService));
                 WaitForSilence();
             }
         }
@@ -315,7 +314,9 @@ namespace Saviors.Tests
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            object gameMedals = services.GetService(typeof(IMedalManagerService));
+            services.RemoveService(typeof(IMedalManagerService));
+            new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
             try
             {
@@ -359,6 +360,8 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+                if (gameMedals != null)
+                    services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
             }
@@ -372,14 +375,15 @@ namespace Saviors.Tests
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
             services.AddService(typeof(IRaldevelPlayerService), stage);
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            object gameMedals = services.GetService(typeof(IMedalManagerService));
+            services.RemoveService(typeof(IMedalManagerService));
+            new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
             try
             {
                 GameData data = NewGame(GameModeEnum.StoryMode, false);
                 ContentManager content = TestGame.Game.Content;
                 BodyFactory.coordinates = stage.Coordinates;
-                new ParticleEngine(content);
                 StupidLinker.Initialize();
                 stage.Ships.Add(new PlayerShip(new StaticModel("playerships/aship01", content), new ShieldModel("shield", content, LightSettings.Default()),
                     Vector3.Zero, new Shipform(), null, null, content, "ship01", ShieldTypeEnum.Normal, 0));
@@ -405,11 +409,12 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+                if (gameMedals != null)
+                    services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
                 services.RemoveService(typeof(IRaldevelPlayerService));
-                services.RemoveService(typeof(IParticle2DService));
-                StupidLinker.Close();
+                StupidLinker.Initialize();
                 WaitForSilence();
             }
         }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
+using DordeRel.Screen;
 using DordeRel.GUI;
 using DordeRel.Graphics;
 using Microsoft.Xna.Framework;
@@ -35,6 +36,16 @@ namespace Saviors.Tests
             data.Coop = coop;
             DataModifier.WipeGame();
             return data;
+        }
+
+        /// <summary>
+        /// Takes the medal manager the main menu made off the services, so that a test's own takes its place.
+        /// </summary>
+        private static IMedalManagerService SetAsideGameMedals()
+        {
+            IMedalManagerService gameMedals = (IMedalManagerService)TestGame.Game.Services.GetService(typeof(IMedalManagerService));
+            TestGame.Game.Services.RemoveService(typeof(IMedalManagerService));
+            return gameMedals;
         }
 
         [Fact]
@@ -277,11 +288,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            // the main menu made the medal manager on the game's first start
-            TestGame.Frames(1);
-            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
+            IMedalManagerService gameMedals = SetAsideGameMedals();
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
             try
             {
+                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -303,7 +314,14 @@ namespace Saviors.Tests
             }
             finally
             {
+<<<<<<< HEAD
                 WaitForSilence();
+=======
+                Z.Services.RemoveService(typeof(IMedalManagerService));
+                Z.Services.AddService(typeof(IMedalManagerService), gameMedals);
+                SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
+                SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
+>>>>>>> screens
             }
         }
 
@@ -314,9 +332,14 @@ namespace Saviors.Tests
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
+<<<<<<< HEAD
             object gameMedals = services.GetService(typeof(IMedalManagerService));
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
+=======
+            IMedalManagerService gameMedals = SetAsideGameMedals();
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+>>>>>>> screens
             StoryManager story = new StoryManager();
             try
             {
@@ -360,8 +383,12 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+<<<<<<< HEAD
                 if (gameMedals != null)
                     services.AddService(typeof(IMedalManagerService), gameMedals);
+=======
+                services.AddService(typeof(IMedalManagerService), gameMedals);
+>>>>>>> screens
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
             }
@@ -371,13 +398,21 @@ namespace Saviors.Tests
         public void StageEndsOnceGivesSecondariesAfterBossesAndTheGameIsClearedAfterStage18()
         {
             GameServiceContainer services = TestGame.Game.Services;
+            // the stage stands alone: the main menu's services go with it
+            foreach (GameScreen screen in TestGame.Screens.GetScreens())
+                TestGame.Screens.RemoveScreen(screen);
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
             services.AddService(typeof(IRaldevelPlayerService), stage);
+<<<<<<< HEAD
             object gameMedals = services.GetService(typeof(IMedalManagerService));
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
+=======
+            IMedalManagerService gameMedals = SetAsideGameMedals();
+            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+>>>>>>> screens
             StoryManager story = new StoryManager();
             try
             {
@@ -409,6 +444,7 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
+<<<<<<< HEAD
                 if (gameMedals != null)
                     services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
@@ -416,6 +452,15 @@ namespace Saviors.Tests
                 services.RemoveService(typeof(IRaldevelPlayerService));
                 StupidLinker.Initialize();
                 WaitForSilence();
+=======
+                services.AddService(typeof(IMedalManagerService), gameMedals);
+                services.RemoveService(typeof(ILevelService));
+                services.RemoveService(typeof(IGUIService));
+                services.RemoveService(typeof(IRaldevelPlayerService));
+                services.RemoveService(typeof(IParticle2DService));
+                StupidLinker.Close();
+                TestGame.Screens.AddScreen(new Raldevel.Screen.MainMenuScreen(TestGame.Game.Content), null);
+>>>>>>> screens
             }
         }
 

@@ -195,6 +195,8 @@ namespace Saviors.Tests
             screens.RemoveScreen(medal);
             Assert.Empty(screens.GetScreens());
             Assert.Equal(1, next.Unloads);
+            // the game goes on from its main menu for the tests after
+            screens.AddScreen(new Raldevel.Screen.MainMenuScreen(TestGame.Game.Content), null);
         }
     }
 }

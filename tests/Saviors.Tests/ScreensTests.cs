@@ -278,6 +278,25 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void ContinueResumesTheSavedStoryGameAtItsUpgradeScreen()
+        {
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level05";
+            GameData.GetData.GameStarted = true;
+            GameData.GetData.SaveData();
+            GameData.GetData.NextLevel = "level01";
+
+            MainMenu();
+            Choose("Continue");
+            WaitFor<UpgradeScreen>();
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.IsType<UpgradeMainGui>(ActiveMenu());
+            MainMenu();
+        }
+
+        [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {
             ZContentManager content = new ZContentManager(new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));

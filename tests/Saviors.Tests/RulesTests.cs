@@ -7,6 +7,7 @@ using DordeRel.Audio;
 using DordeRel.Common;
 using DordeRel.GUI;
 using DordeRel.Graphics;
+using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using NFysics;
@@ -379,11 +380,14 @@ namespace Saviors.Tests
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
+            ParticleEngine particles = null;
             try
             {
                 GameData data = NewGame(GameModeEnum.StoryMode, false);
                 ContentManager content = TestGame.Game.Content;
                 BodyFactory.coordinates = stage.Coordinates;
+                if (services.GetService(typeof(IParticle2DService)) == null)
+                    particles = new ParticleEngine(content);
                 StupidLinker.Initialize();
                 stage.Ships.Add(new PlayerShip(new StaticModel("playerships/aship01", content), new ShieldModel("shield", content, LightSettings.Default()),
                     Vector3.Zero, new Shipform(), null, null, content, "ship01", ShieldTypeEnum.Normal, 0));
@@ -414,6 +418,8 @@ namespace Saviors.Tests
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
                 services.RemoveService(typeof(IRaldevelPlayerService));
+                if (particles != null)
+                    services.RemoveService(typeof(IParticle2DService));
                 StupidLinker.Initialize();
                 WaitForSilence();
             }

@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Screen;
 using DordeRel.GUI;
 using DordeRel.Graphics;
 using Microsoft.Xna.Framework;
@@ -36,16 +35,6 @@ namespace Saviors.Tests
             data.Coop = coop;
             DataModifier.WipeGame();
             return data;
-        }
-
-        /// <summary>
-        /// Takes the medal manager the main menu made off the services, so that a test's own takes its place.
-        /// </summary>
-        private static IMedalManagerService SetAsideGameMedals()
-        {
-            IMedalManagerService gameMedals = (IMedalManagerService)TestGame.Game.Services.GetService(typeof(IMedalManagerService));
-            TestGame.Game.Services.RemoveService(typeof(IMedalManagerService));
-            return gameMedals;
         }
 
         [Fact]
@@ -288,11 +277,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            IMedalManagerService gameMedals = SetAsideGameMedals();
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            // the main menu made the medal manager on the game's first start
+            TestGame.Frames(1);
+            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
             try
             {
-                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -314,14 +303,7 @@ namespace Saviors.Tests
             }
             finally
             {
-<<<<<<< HEAD
                 WaitForSilence();
-=======
-                Z.Services.RemoveService(typeof(IMedalManagerService));
-                Z.Services.AddService(typeof(IMedalManagerService), gameMedals);
-                SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
-                SpinWait.SpinUntil(() => sounds.Playing == 0, 1000);
->>>>>>> screens
             }
         }
 
@@ -332,14 +314,9 @@ namespace Saviors.Tests
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
-<<<<<<< HEAD
             object gameMedals = services.GetService(typeof(IMedalManagerService));
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
-=======
-            IMedalManagerService gameMedals = SetAsideGameMedals();
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
->>>>>>> screens
             StoryManager story = new StoryManager();
             try
             {
@@ -383,12 +360,8 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
-<<<<<<< HEAD
                 if (gameMedals != null)
                     services.AddService(typeof(IMedalManagerService), gameMedals);
-=======
-                services.AddService(typeof(IMedalManagerService), gameMedals);
->>>>>>> screens
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
             }
@@ -398,21 +371,13 @@ namespace Saviors.Tests
         public void StageEndsOnceGivesSecondariesAfterBossesAndTheGameIsClearedAfterStage18()
         {
             GameServiceContainer services = TestGame.Game.Services;
-            // the stage stands alone: the main menu's services go with it
-            foreach (GameScreen screen in TestGame.Screens.GetScreens())
-                TestGame.Screens.RemoveScreen(screen);
             FakeStage stage = new FakeStage();
             services.AddService(typeof(ILevelService), stage);
             services.AddService(typeof(IGUIService), stage);
             services.AddService(typeof(IRaldevelPlayerService), stage);
-<<<<<<< HEAD
             object gameMedals = services.GetService(typeof(IMedalManagerService));
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
-=======
-            IMedalManagerService gameMedals = SetAsideGameMedals();
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
->>>>>>> screens
             StoryManager story = new StoryManager();
             try
             {
@@ -444,7 +409,6 @@ namespace Saviors.Tests
             {
                 story.Dispose();
                 services.RemoveService(typeof(IMedalManagerService));
-<<<<<<< HEAD
                 if (gameMedals != null)
                     services.AddService(typeof(IMedalManagerService), gameMedals);
                 services.RemoveService(typeof(ILevelService));
@@ -452,15 +416,6 @@ namespace Saviors.Tests
                 services.RemoveService(typeof(IRaldevelPlayerService));
                 StupidLinker.Initialize();
                 WaitForSilence();
-=======
-                services.AddService(typeof(IMedalManagerService), gameMedals);
-                services.RemoveService(typeof(ILevelService));
-                services.RemoveService(typeof(IGUIService));
-                services.RemoveService(typeof(IRaldevelPlayerService));
-                services.RemoveService(typeof(IParticle2DService));
-                StupidLinker.Close();
-                TestGame.Screens.AddScreen(new Raldevel.Screen.MainMenuScreen(TestGame.Game.Content), null);
->>>>>>> screens
             }
         }
 

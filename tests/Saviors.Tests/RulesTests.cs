@@ -5,9 +5,9 @@ using System.IO;
 using System.Threading;
 using DordeRel.Audio;
 using DordeRel.Common;
-using DordeRel.Screen;
 using DordeRel.GUI;
 using DordeRel.Graphics;
+using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using NFysics;
@@ -36,16 +36,6 @@ namespace Saviors.Tests
             data.Coop = coop;
             DataModifier.WipeGame();
             return data;
-        }
-
-        /// <summary>
-        /// Takes the medal manager the main menu made off the services, so that a test's own takes its place.
-        /// </summary>
-        private static IMedalManagerService SetAsideGameMedals()
-        {
-            IMedalManagerService gameMedals = (IMedalManagerService)TestGame.Game.Services.GetService(typeof(IMedalManagerService));
-            TestGame.Game.Services.RemoveService(typeof(IMedalManagerService));
-            return gameMedals;
         }
 
         [Fact]
@@ -288,11 +278,11 @@ namespace Saviors.Tests
         [Fact]
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
-            IMedalManagerService gameMedals = SetAsideGameMedals();
-            MedalManager medals = new MedalManager(TestGame.Game, TestGame.Screens);
+            // the main menu made the medal manager on the game's first start
+            TestGame.Frames(1);
+            MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
             try
             {
-                medals.Initialize();
                 NewGame(GameModeEnum.Arcade, false);
                 StateOfGame state = ResultManager.GetData.StateOfGame;
                 state.MedalsEarned.Clear();
@@ -314,8 +304,6 @@ namespace Saviors.Tests
             }
             finally
             {
-                Z.Services.RemoveService(typeof(IMedalManagerService));
-                Z.Services.AddService(typeof(IMedalManagerService), gameMedals);
                 WaitForSilence();
             }
         }
@@ -392,11 +380,14 @@ namespace Saviors.Tests
             services.RemoveService(typeof(IMedalManagerService));
             new MedalManager(TestGame.Game, TestGame.Screens);
             StoryManager story = new StoryManager();
+            ParticleEngine particles = null;
             try
             {
                 GameData data = NewGame(GameModeEnum.StoryMode, false);
                 ContentManager content = TestGame.Game.Content;
                 BodyFactory.coordinates = stage.Coordinates;
+                if (services.GetService(typeof(IParticle2DService)) == null)
+                    particles = new ParticleEngine(content);
                 StupidLinker.Initialize();
                 stage.Ships.Add(new PlayerShip(new StaticModel("playerships/aship01", content), new ShieldModel("shield", content, LightSettings.Default()),
                     Vector3.Zero, new Shipform(), null, null, content, "ship01", ShieldTypeEnum.Normal, 0));
@@ -427,6 +418,8 @@ namespace Saviors.Tests
                 services.RemoveService(typeof(ILevelService));
                 services.RemoveService(typeof(IGUIService));
                 services.RemoveService(typeof(IRaldevelPlayerService));
+                if (particles != null)
+                    services.RemoveService(typeof(IParticle2DService));
                 StupidLinker.Initialize();
                 WaitForSilence();
             }

@@ -297,6 +297,24 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void ClearedStoryStageIsSavedAndLeadsToTheUpgradeScreen()
+        {
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+
+            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+            story.LevelEnded(stage, new StoryEventArgs(null));
+            WaitFor<UpgradeScreen>();
+            Assert.Equal("level02", GameData.GetData.NextLevel);
+            GameData.Reload();
+            Assert.Equal("level02", GameData.GetData.NextLevel);
+            MainMenu();
+        }
+
+        [Fact]
         public void EveryStoryStageAndTheEndingHaveABriefingForEachPilot()
         {
             ZContentManager content = new ZContentManager(new GameServiceContainer(), Path.Combine(AppContext.BaseDirectory, "Content"));

@@ -296,22 +296,40 @@ namespace Saviors.Tests
             MainMenu();
         }
 
+        /// <summary>
+        /// Starts the stage GameData names, ends it as its last event would, and runs until the stage is gone.
+        /// </summary>
+        private static void ClearStage()
+        {
+            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+            story.LevelEnded(stage, new StoryEventArgs(null));
+            for (int i = 0; i < 1200 && TestGame.Screens.GetScreens().Contains(stage); i++)
+                TestGame.Frames(1);
+        }
+
         [Fact]
-        public void ClearedStoryStageIsSavedAndLeadsToTheUpgradeScreen()
+        public void ClearedStageLeadsWhereItsModeGoes()
         {
             GlobalSettings.GetSettings.PlayerName = "tester";
             GameData.GetData.GameMode = GameModeEnum.StoryMode;
             DataModifier.WipeGame();
-            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
-            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
-
-            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
-            story.LevelEnded(stage, new StoryEventArgs(null));
+            ClearStage();
             WaitFor<UpgradeScreen>();
-            Assert.Equal("level02", GameData.GetData.NextLevel);
             GameData.Reload();
             Assert.Equal("level02", GameData.GetData.NextLevel);
-            MainMenu();
+
+            GameData.GetData.GameMode = GameModeEnum.Survival;
+            DataModifier.WipeGame();
+            ClearStage();
+            WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level02", GameData.GetData.NextLevel);
+
+            GameData.GetData.GameMode = GameModeEnum.Tutorial;
+            GameData.GetData.NextLevel = "level00";
+            ClearStage();
+            WaitFor<MainMenuScreen>();
         }
 
         [Fact]

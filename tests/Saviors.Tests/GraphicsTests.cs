@@ -153,6 +153,7 @@ namespace Saviors.Tests
         public void SoundServiceClampsVolumeAndPanAndKeepsImportantSounds()
         {
             SoundService sounds = (SoundService)TestGame.Game.Services.GetService(typeof(ISoundService));
+            System.Threading.SpinWait.SpinUntil(() => sounds.Playing == 0, 2000);
             int laser = sounds.RegisterSounds("laser");
             Assert.Equal(laser, sounds.RegisterSounds("laser"));
             Assert.Equal(-1, sounds.RegisterSounds(""));

@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework.Input;
 using Raldevel;
 using Raldevel.Data;
 using Raldevel.Gui.MainMenu;
+using Raldevel.Gui.Upgrade;
 using Raldevel.Gui.Popup;
 using Raldevel.Result;
 using Raldevel.Screen;
@@ -53,6 +54,8 @@ namespace Saviors.Tests
             GameScreen top = TestGame.Screens.GetScreens().Last(s => !s.IgnoreFocus);
             if (top is MainMenuScreen)
                 return (InputUIManager)Field(top, typeof(MainMenuScreen), "active");
+            if (top is UpgradeScreen)
+                return ((List<UpgradeGui>)Field(top, typeof(UpgradeScreen), "active"))[0];
             return (InputUIManager)Field(top, typeof(ZMenuScreen), "gUIManager");
         }
 
@@ -160,6 +163,173 @@ namespace Saviors.Tests
                 TestGame.Frames(1);
             Assert.InRange((DateTime.Now - shown).TotalSeconds, 4, 6);
             Assert.DoesNotContain(warning, TestGame.Screens.GetScreens());
+        }
+
+        [Fact]
+        public void PauseMenuOffersWhatTheModeAllowsAndOpensSettingsSelected()
+        {
+            MainMenu();
+            var layouts = new (GameModeEnum mode, string level, string buttons)[]
+            {
+                (GameModeEnum.StoryMode, "level05", "Resume, Settings, Controls, Restart the level, Return to upgrade menu, Quit"),
+                (GameModeEnum.Arcade, "level05", "Resume, Settings, Controls, Restart the level, Restart game, Quit"),
+                (GameModeEnum.StoryMode, "level01", "Resume, Settings, Controls, Restart game, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.ScoreAttack, "level05", "Resume, Settings, Controls, Restart game, Quit"),
+                (GameModeEnum.Practise | GameModeEnum.Survival, "level05", "Resume, Settings, Controls, Restart the level, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.Replay, "level05", "Resume, Next Stage, Replay Stage, Previous Stage, Settings, Controls, Exit Replay"),
+            };
+            foreach (var layout in layouts)
+            {
+                GameData.GetData.GameMode = layout.mode;
+                GameData.GetData.NextLevel = layout.level;
+                PauseMenuScreen pause = new PauseMenuScreen(TestGame.Game.Content);
+                TestGame.Screens.AddScreen(pause, null);
+                TestGame.Frames(2);
+                Assert.Equal(layout.buttons, string.Join(", ", MenuTexts()));
+                TestGame.Screens.RemoveScreen(pause);
+            }
+
+            TestGame.Screens.AddScreen(new PauseMenuScreen(TestGame.Game.Content), null);
+            WaitFor<PauseMenuScreen>();
+            bool vsync = !GlobalSettings.GetSettings.VerticalSync;
+            GlobalSettings.GetSettings.VerticalSync = vsync;
+            Choose("Settings");
+            Assert.IsType<SettingsGui>(ActiveMenu());
+            Assert.Equal(vsync ? 1 : 0, ((ComboButton)Field(ActiveMenu(), typeof(SettingsGui), "vSyncButton")).Value);
+            GlobalSettings.GetSettings.VerticalSync = !vsync;
+            Press(Keys.Escape);
+            Choose("Resume");
+            WaitFor<MainMenuScreen>();
+        }
+
+        [Fact]
+        public void GameOverMenuOffersWhatTheModeAllowsAndQuitsToTheMainMenu()
+        {
+            MainMenuScreen menu = MainMenu();
+            var layouts = new (GameModeEnum mode, string level, string buttons)[]
+            {
+                (GameModeEnum.StoryMode, "level05", "Try Again, Return to upgrade menu, Quit"),
+                (GameModeEnum.Arcade, "level05", "Try Again, Restart game, Quit"),
+                (GameModeEnum.Survival, "level01", "Restart game, Quit"),
+                (GameModeEnum.Arcade | GameModeEnum.ScoreAttack, "level05", "Restart game, Quit"),
+                (GameModeEnum.Practise | GameModeEnum.Arcade, "level05", "Try Again, Quit"),
+                (GameModeEnum.Survival | GameModeEnum.Replay, "level05", "Replay stage, Quit"),
+            };
+            GameOverScreen over = null;
+            foreach (var layout in layouts)
+            {
+                if (over != null)
+                    TestGame.Screens.RemoveScreen(over);
+                GameData.GetData.GameMode = layout.mode;
+                GameData.GetData.NextLevel = layout.level;
+                over = new GameOverScreen(TestGame.Game.Content);
+                TestGame.Screens.AddScreen(over, null);
+                TestGame.Frames(2);
+                Assert.Equal(layout.buttons, string.Join(", ", MenuTexts()));
+            }
+
+            WaitFor<GameOverScreen>();
+            Choose("Quit");
+            Assert.NotSame(menu, WaitFor<MainMenuScreen>());
+            Assert.DoesNotContain(over, TestGame.Screens.GetScreens());
+        }
+
+        [Fact]
+        public void NewStoryGameGoesToPilotSelectAtTheChosenDifficulty()
+        {
+            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            MainMenu();
+            Choose("New game");
+            Choose("Story Mode");
+            Choose("Normal");
+            WaitFor<UpgradeScreen>();
+
+            Assert.Equal(GameModeEnum.StoryMode, GameData.GetData.GameMode);
+            Assert.Equal(2, GameData.GetData.Difficulty);
+            Assert.Equal("level01", GameData.GetData.NextLevel);
+            Assert.IsType<ShipSelectGui>(ActiveMenu());
+
+            // leaving unloads the upgrade screen's services before the menu registers its own
+            MainMenu();
+        }
+
+        [Fact]
+        public void ClearedGameIsTalliedSavedAndEndsAtTheCredits()
+        {
+            MainMenu();
+            GameData.GetData.GameMode = GameModeEnum.Survival;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level19";
+            GameData.GetData.Score = 1234567;
+            GameData.GetData.Results.AddLevelScore(18, 1234567, 0, 1, 5f);
+            LoadingScreen.Load(TestGame.Screens, false, null, new GameClearedScreen(TestGame.Game.Content));
+            WaitFor<GameClearedScreen>();
+
+            Press(Keys.Down);
+            for (int i = 0; i < 40 && Top<GameClearedScreen>() != null; i++)
+            {
+                Press(Keys.Enter);
+                TestGame.Frames(20);
+            }
+            WaitFor<MainMenuScreen>();
+            Assert.IsType<CreditsGui>(ActiveMenu());
+            Assert.Contains(ResultManager.GetData.ScoreResults, r => r.GameIndex == GameData.GetData.Results.GameIndex);
+            Assert.False(GameData.GetData.OldGameInProgress());
+        }
+
+        [Fact]
+        public void ContinueResumesTheSavedStoryGameAtItsUpgradeScreen()
+        {
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level05";
+            GameData.GetData.GameStarted = true;
+            GameData.GetData.SaveData();
+            GameData.GetData.NextLevel = "level01";
+
+            MainMenu();
+            Choose("Continue");
+            WaitFor<UpgradeScreen>();
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.IsType<UpgradeMainGui>(ActiveMenu());
+            MainMenu();
+        }
+
+        /// <summary>
+        /// Starts the stage GameData names, ends it as its last event would, and runs until the stage is gone.
+        /// </summary>
+        private static void ClearStage()
+        {
+            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+            story.LevelEnded(stage, new StoryEventArgs(null));
+            for (int i = 0; i < 1200 && TestGame.Screens.GetScreens().Contains(stage); i++)
+                TestGame.Frames(1);
+        }
+
+        [Fact]
+        public void ClearedStageLeadsWhereItsModeGoes()
+        {
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            ClearStage();
+            WaitFor<UpgradeScreen>();
+            GameData.Reload();
+            Assert.Equal("level02", GameData.GetData.NextLevel);
+
+            GameData.GetData.GameMode = GameModeEnum.Survival;
+            DataModifier.WipeGame();
+            ClearStage();
+            WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level02", GameData.GetData.NextLevel);
+
+            GameData.GetData.GameMode = GameModeEnum.Tutorial;
+            GameData.GetData.NextLevel = "level00";
+            ClearStage();
+            WaitFor<MainMenuScreen>();
         }
 
         [Fact]

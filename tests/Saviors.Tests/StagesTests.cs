@@ -100,6 +100,8 @@ namespace Saviors.Tests
             // Boss04's AI switches its plasma launcher up to sequence 9 and its rear weapons up to 2.
             Assert.Equal(10, BulletPatternFactory.ReadPatterns(content, 4, "boss04plasmapattern").Count);
             Assert.Equal(3, BulletPatternFactory.ReadPatterns(content, 4, "boss04rearpattern").Count);
+            // Circle ships fly left on sequence 0 and "right" ones on sequence 1.
+            Assert.Equal(2, BulletPatternFactory.ReadPatterns(content, 4, "circleshippattern").Count);
             // Each of the final boss's four canisters starts its sequence at its own row.
             Assert.Equal(4, BulletPatternFactory.ReadPatterns(content, 4, "finalbosscanisterpatterns")[0].Count);
             // The cached rows stay in degrees: a second read converts them only once.

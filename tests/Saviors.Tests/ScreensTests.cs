@@ -132,6 +132,9 @@ namespace Saviors.Tests
             Assert.Equal("level00", GameData.GetData.NextLevel);
             Assert.Equal(GameModeEnum.Tutorial, GameData.GetData.GameMode);
             TestGame.Frames(30);
+            // The ship is kept inside a play area that has height from the first frame, and the physics gets its edges.
+            Assert.False(float.IsNaN(((Raldevel.Player.PlayerManager)Field(stage, typeof(RaldevelGameScreen), "playerManager")).Ships[0].Position.X));
+            Assert.Equal(4, ((System.Collections.IList)Field(Field(stage, typeof(RaldevelGameScreen), "physics"), typeof(NFysics.Common.PhysicsEngineCoordinatedBox), "walls")).Count);
 
             Press(Keys.Escape);
             WaitFor<PauseMenuScreen>();

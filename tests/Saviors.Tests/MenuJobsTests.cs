@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DordeRel.Common;
+using DordeRel.GUI;
+using DordeRel.Screen;
+using Microsoft.Xna.Framework.Input;
+using Raldevel;
+using Raldevel.Gui.MainMenu;
+using Raldevel.Screen;
+using Raldevel.Story;
+using Raldevel.Result;
+using Xunit;
+using static Saviors.Tests.ScreensTests;
+
+namespace Saviors.Tests
+{
+    /// <summary>
+    /// The main menu's own jobs, run from the main menu through the screens as the game joins them.
+    /// </summary>
+    public class MenuJobsTests
+    {
+        private static BaseMainMenuGui Shown()
+        {
+            return (BaseMainMenuGui)Field(Top<MainMenuScreen>(), typeof(MainMenuScreen), "active");
+        }
+
+        [Fact]
+        public void HelpPagesAndCreditsOpenAndGoBack()
+        {
+            MainMenu();
+            Choose("Help");
+            foreach (string page in new[] { "Story Gameplay", "Survival Gameplay", "Arcade Gameplay" })
+            {
+                Choose(page);
+                Assert.IsNotType<HelpSelectGui>(Shown());
+                Press(Keys.Escape);
+                Assert.IsType<HelpSelectGui>(Shown());
+            }
+            Choose("Credits");
+            Assert.IsType<CreditsGui>(Shown());
+            Choose("Back");
+            Assert.IsType<HelpSelectGui>(Shown());
+            Choose("Back");
+            Assert.IsType<MainMenuGui>(Shown());
+        }
+
+        [Fact]
+        public void LocalScoresListARecordedScore()
+        {
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            GameData.GetData.Results.PlayerName = "scorer";
+            GameData.GetData.Results.AddLevelScore(1, 4242, 0, 1, 1f);
+            ResultManager.GetData.AddScore(GameData.GetData.Results);
+            MainMenu();
+            Choose("Game results");
+            Choose("Local Scores");
+            Assert.IsType<ScoresGui>(Shown());
+            List<ZLabel> names = (List<ZLabel>)Field(Shown(), typeof(ScoresGui), "nameLabels");
+            Assert.Contains(names, l => l.Text == "scorer");
+        }
+
+        [Fact]
+        public void MedalsAndStatsShowAGainedMedal()
+        {
+            MainMenu();
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            IMedalManagerService medals = (IMedalManagerService)Z.Services.GetService(typeof(IMedalManagerService));
+            medals.ScoreCheck(long.MaxValue);
+            Assert.True(ResultManager.GetData.StateOfGame.HasMedalMedal(MedalType.StoryScore, 0));
+            Choose("Game results");
+            Choose("Medals");
+            Assert.IsType<MedalsMenu>(Shown());
+            Press(Keys.Right);
+            ZLabel[] stats = (ZLabel[])Field(Shown(), typeof(MedalsMenu), "statLabels");
+            Assert.DoesNotContain("Medals: 0/", stats[0].Text);
+        }
+    }
+}

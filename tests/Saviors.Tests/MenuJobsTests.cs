@@ -76,5 +76,34 @@ namespace Saviors.Tests
             ZLabel[] stats = (ZLabel[])Field(Shown(), typeof(MedalsMenu), "statLabels");
             Assert.DoesNotContain("Medals: 0/", stats[0].Text);
         }
+
+        [Fact]
+        public void ReboundKeyIsSaved()
+        {
+            Keys[] keys = GlobalSettings.GetSettings.BindKeys.ToArray(), keys2 = GlobalSettings.GetSettings.BindKeys2.ToArray();
+            MainMenu();
+            Choose("Controls");
+            Assert.IsType<ControlSetupGui>(Shown());
+            // the button under the pointer is the one selected, as in the game
+            Press(Keys.Enter);
+            Press(Keys.I);
+            GlobalSettings.Reload();
+            Assert.Contains(Keys.I, GlobalSettings.GetSettings.BindKeys.Concat(GlobalSettings.GetSettings.BindKeys2));
+            GlobalSettings.GetSettings.BindKeys = keys;
+            GlobalSettings.GetSettings.BindKeys2 = keys2;
+            GlobalSettings.GetSettings.SaveSettings();
+        }
+
+        [Fact]
+        public void ExitEndsTheGame()
+        {
+            MainMenu();
+            Press(Keys.Escape);
+            Press(Keys.Enter);
+            object platform = Field(TestGame.Game, typeof(Microsoft.Xna.Framework.Game), "Platform");
+            FieldInfo exiting = platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(1, exiting.GetValue(platform));
+            exiting.SetValue(platform, 0);
+        }
     }
 }

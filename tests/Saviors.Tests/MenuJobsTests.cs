@@ -105,5 +105,35 @@ namespace Saviors.Tests
             Assert.Equal(1, exiting.GetValue(platform));
             exiting.SetValue(platform, 0);
         }
+
+        [Fact]
+        public void SavedReplayPlaysAStageAndChangesSpeed()
+        {
+            MainMenu("replayer");
+            GameData.GetData.GameMode = GameModeEnum.Survival | GameModeEnum.ScoreAttack;
+            DataModifier.WipeGame();
+            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
+            WaitFor<RaldevelGameScreen>();
+            TestGame.Frames(30);
+            // the game ended in its first stage, as the story manager records a game over
+            GameData.GetData.Results.AddLevelScore(1, 100, 0, GameData.GetData.Difficulty, 1f);
+            ReplayRecord.CurrentReplay.FinalizeReplay(GameData.GetData.Results);
+            ReplayRecord.CurrentReplay.SaveReplay(GameData.GetData.Results);
+
+            MainMenu("replayer");
+            Choose("Game results");
+            Choose("Replays");
+            Choose("replayer_survival");
+            Assert.IsType<ReplayStageSelect>(Shown());
+            Choose("Stage 1:");
+            WaitFor<RaldevelGameScreen>();
+            Assert.True(GameData.GetData.IsReplay());
+            System.TimeSpan normal = TestGame.Game.TargetElapsedTime;
+            Press(GlobalSettings.GetSettings.BindKeys[5]);
+            Assert.True(TestGame.Game.TargetElapsedTime < normal);
+            Press(GlobalSettings.GetSettings.BindKeys[6]);
+            Assert.True(TestGame.Game.TargetElapsedTime > normal);
+            MainMenu();
+        }
     }
 }

@@ -72,8 +72,8 @@ namespace Saviors.Tests
             Choose("Game results");
             Choose("Medals");
             Assert.IsType<MedalsMenu>(Shown());
-            Press(Keys.Right);
             ZLabel[] stats = (ZLabel[])Field(Shown(), typeof(MedalsMenu), "statLabels");
+            Assert.StartsWith("Medals: ", stats[0].Text);
             Assert.DoesNotContain("Medals: 0/", stats[0].Text);
         }
 

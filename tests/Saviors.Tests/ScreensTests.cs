@@ -28,7 +28,7 @@ namespace Saviors.Tests
         /// <summary>
         /// Holds the key down for a frame and lets it go, as the keyboard of the game window reports it.
         /// </summary>
-        private static void Press(Keys key)
+        internal static void Press(Keys key)
         {
             setKeys.Invoke(null, new object[] { new List<Keys> { key } });
             TestGame.Frames(1);
@@ -36,12 +36,12 @@ namespace Saviors.Tests
             TestGame.Frames(1);
         }
 
-        private static T Top<T>() where T : GameScreen
+        internal static T Top<T>() where T : GameScreen
         {
             return TestGame.Screens.GetScreens().OfType<T>().LastOrDefault();
         }
 
-        private static object Field(object owner, Type type, string name)
+        internal static object Field(object owner, Type type, string name)
         {
             return type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
@@ -49,7 +49,7 @@ namespace Saviors.Tests
         /// <summary>
         /// The menu that takes the keys now: the main menu's shown GUI or the popup's.
         /// </summary>
-        private static InputUIManager ActiveMenu()
+        internal static InputUIManager ActiveMenu()
         {
             GameScreen top = TestGame.Screens.GetScreens().Last(s => !s.IgnoreFocus);
             if (top is MainMenuScreen)
@@ -59,7 +59,7 @@ namespace Saviors.Tests
             return (InputUIManager)Field(top, typeof(ZMenuScreen), "gUIManager");
         }
 
-        private static List<string> MenuTexts()
+        internal static List<string> MenuTexts()
         {
             return ((List<ISelectableMenuItem>)Field(ActiveMenu(), typeof(InputUIManager), "menuItems"))
                 .OfType<CombinedButton>().Where(b => b.Visible).Select(b => b.Text).ToList();
@@ -68,7 +68,7 @@ namespace Saviors.Tests
         /// <summary>
         /// Moves down the shown menu to the button that reads the text and presses it.
         /// </summary>
-        private static void Choose(string text)
+        internal static void Choose(string text)
         {
             for (int i = 0; i < 80; i++)
             {
@@ -89,7 +89,7 @@ namespace Saviors.Tests
         /// <summary>
         /// Runs frames until a screen of the type is on top and loaded.
         /// </summary>
-        private static T WaitFor<T>() where T : GameScreen
+        internal static T WaitFor<T>() where T : GameScreen
         {
             for (int i = 0; i < 600; i++)
             {
@@ -104,7 +104,7 @@ namespace Saviors.Tests
         /// <summary>
         /// A freshly loaded main menu for a player who has given a name.
         /// </summary>
-        private static MainMenuScreen MainMenu(string name = "tester")
+        internal static MainMenuScreen MainMenu(string name = "tester")
         {
             GlobalSettings.GetSettings.PlayerName = name;
             LoadingScreen.Load(TestGame.Screens, false, null, new MainMenuScreen(TestGame.Game.Content));
@@ -299,7 +299,7 @@ namespace Saviors.Tests
         /// <summary>
         /// Starts the stage GameData names, ends it as its last event would, and runs until the stage is gone.
         /// </summary>
-        private static void ClearStage()
+        internal static void ClearStage()
         {
             LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
             RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();

@@ -37,7 +37,7 @@ namespace DordeRel.GUI
 		/// </summary>
 		public string Text
 		{
-			get { return label.Text; }
+			get { return label == null ? string.Empty : label.Text; }
 			set { label.Text = value; }
 		}
 

@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
 using DordeRel.Common;
+using DordeRel.Input;
 using DordeRel.Screen;
 using Microsoft.Xna.Framework.Input;
 using Raldevel;
+using Raldevel.Gui.MainMenu;
 using Raldevel.Gui.Upgrade;
 using Raldevel.Result;
 using Raldevel.Screen;
@@ -22,6 +24,7 @@ namespace Saviors.Tests
         public void NewArcadeAndSurvivalGamesReachTheFirstStageThroughShipSelect()
         {
             ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            ResultManager.GetData.StateOfGame.LastCoop = false;
             foreach (var mode in new[] { ("Arcade", GameModeEnum.Arcade), ("Survival", GameModeEnum.Survival), ("Story Mode", GameModeEnum.StoryMode) })
             {
                 MainMenu();
@@ -43,6 +46,34 @@ namespace Saviors.Tests
                 Assert.Equal(1, GameData.GetData.ShipIndex[1]);
                 TestGame.Frames(30);
             }
+            MainMenu();
+        }
+
+        [Fact]
+        public void TwoPlayerCoopPicksAControllerAndAShipForEachPlayerAndReachesTheStage()
+        {
+            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            ResultManager.GetData.StateOfGame.LastCoop = true;
+            MainMenu();
+            Choose("New game");
+            Choose("Arcade");
+            Choose("Normal");
+            Assert.True(GameData.GetData.Coop);
+            Assert.IsType<ControllerSelectGui>(ActiveMenu());
+            Keys[] one = GlobalSettings.GetSettings.BindKeys, two = GlobalSettings.GetSettings.BindKeys2;
+            Press(one[(int)KeyAction.Fire]);
+            Press(two[(int)KeyAction.Fire]);
+            Assert.Equal(Controller.KeyBoard, GlobalSettings.GetSettings.ActiveController[1]);
+
+            WaitFor<UpgradeScreen>();
+            Press(two[(int)KeyAction.MoveDown]);
+            Press(one[(int)KeyAction.Fire]);
+            Press(two[(int)KeyAction.Fire]);
+            WaitFor<RaldevelGameScreen>();
+            // both start on the last ship; the second player moved one down
+            Assert.Equal(GameData.GetData.ShipIndex[1] + 1, GameData.GetData.ShipIndex[2]);
+            TestGame.Frames(30);
+            ResultManager.GetData.StateOfGame.LastCoop = false;
             MainMenu();
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using DordeRel.Common;
+using DordeRel.GUI;
 using DordeRel.Input;
 using DordeRel.Screen;
 using Microsoft.Xna.Framework.Input;
@@ -74,6 +75,28 @@ namespace Saviors.Tests
             Assert.Equal(GameData.GetData.ShipIndex[1] + 1, GameData.GetData.ShipIndex[2]);
             TestGame.Frames(30);
             ResultManager.GetData.StateOfGame.LastCoop = false;
+            MainMenu();
+        }
+
+        [Fact]
+        public void PracticeStartsTheChosenStage()
+        {
+            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            MainMenu();
+            Choose("New game");
+            Choose("Practice");
+            InputUIManager menu = ActiveMenu();
+            Assert.IsType<PractiseModeMenu>(menu);
+            // the stage combo is the fifth item, after Start, Back, the mode and the difficulty
+            while ((int)Field(menu, typeof(InputUIManager), "selected") != 4)
+                Press(Keys.Down);
+            for (int i = 0; i < 4; i++)
+                Press(Keys.Right);
+            Choose("Start");
+            WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.True(GameData.GetData.GameMode.HasFlag(GameModeEnum.Practise));
+            TestGame.Frames(30);
             MainMenu();
         }
     }

@@ -302,7 +302,7 @@ namespace Saviors.Tests
         /// <summary>
         /// Starts the stage GameData names, ends it as its last event would, and runs until the stage is gone.
         /// </summary>
-        private static void ClearStage()
+        internal static void ClearStage()
         {
             LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
             RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();

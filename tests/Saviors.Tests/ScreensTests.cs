@@ -23,6 +23,11 @@ namespace Saviors.Tests
 {
     public class ScreensTests
     {
+        public ScreensTests()
+        {
+            TestGame.Reset();
+        }
+
         private static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.NonPublic | BindingFlags.Static);
 
         /// <summary>

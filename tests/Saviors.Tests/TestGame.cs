@@ -3,8 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using DordeRel.Common;
+using DordeRel.Input;
 using DordeRel.Screen;
 using Raldevel;
+using Raldevel.Common;
+using Raldevel.Result;
+using Raldevel.Story;
 
 namespace Saviors.Tests
 {
@@ -46,6 +51,24 @@ namespace Saviors.Tests
         /// </summary>
         private static readonly MethodInfo runQueued = typeof(Microsoft.Xna.Framework.Game).Assembly
             .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+
+        /// <summary>
+        /// Leaves the game as a player who has seen every new-game warning finds it between jobs:
+        /// no screen, no saved game, one player, both on the keyboard.
+        /// </summary>
+        public static void Reset()
+        {
+            foreach (GameScreen screen in Screens.GetScreens())
+                Screens.RemoveScreen(screen);
+            foreach (string save in Directory.GetFiles(ZSerializer.GameSaveFolder, "*.sav"))
+                File.Delete(save);
+            GameData.Reload();
+            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
+            ResultManager.GetData.StateOfGame.GameClearedOrPractise = true;
+            ResultManager.GetData.StateOfGame.LastCoop = false;
+            StupidLinker.CoopContinued = false;
+            GlobalSettings.GetSettings.ActiveController = new[] { Controller.KeyBoard, Controller.KeyBoard };
+        }
 
         public static void Frames(int count)
         {

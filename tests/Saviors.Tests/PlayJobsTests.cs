@@ -1,0 +1,200 @@
+using System;
+using System.Linq;
+using DordeRel.Common;
+using DordeRel.GUI;
+using DordeRel.Input;
+using DordeRel.Screen;
+using Microsoft.Xna.Framework.Input;
+using Raldevel;
+using Raldevel.Gui;
+using Raldevel.Gui.MainMenu;
+using Raldevel.Gui.Upgrade;
+using Raldevel.Result;
+using Raldevel.Screen;
+using Raldevel.Story;
+using Xunit;
+using static Saviors.Tests.ScreensTests;
+
+namespace Saviors.Tests
+{
+    /// <summary>
+    /// The in-play jobs, each run from the main menu through the screens the game joins.
+    /// </summary>
+    public class PlayJobsTests
+    {
+        public PlayJobsTests()
+        {
+            TestGame.Reset();
+        }
+
+        [Fact]
+        public void NewArcadeAndSurvivalGamesReachTheFirstStageThroughShipSelect()
+        {
+            foreach (var mode in new[] { ("Arcade", GameModeEnum.Arcade), ("Survival", GameModeEnum.Survival), ("Story Mode", GameModeEnum.StoryMode) })
+            {
+                MainMenu();
+                Choose("New game");
+                Choose(mode.Item1);
+                Choose("Normal");
+                WaitFor<UpgradeScreen>();
+                Assert.IsType<ShipSelectGui>(ActiveMenu());
+                Assert.Equal(mode.Item2, GameData.GetData.GameMode);
+                if (mode.Item2 == GameModeEnum.StoryMode)
+                {
+                    // the pilots' portraits are buttons without a label
+                    Assert.Equal(", , , Back to main menu", string.Join(", ", MenuTexts()));
+                    break;
+                }
+                Choose("B-1");
+                WaitFor<RaldevelGameScreen>();
+                Assert.Equal("level01", GameData.GetData.NextLevel);
+                Assert.Equal(1, GameData.GetData.ShipIndex[1]);
+                TestGame.Frames(30);
+            }
+            MainMenu();
+        }
+
+        [Fact]
+        public void TwoPlayerCoopPicksAControllerAndAShipForEachPlayerAndReachesTheStage()
+        {
+            ResultManager.GetData.StateOfGame.LastCoop = true;
+            MainMenu();
+            Choose("New game");
+            Choose("Arcade");
+            Choose("Normal");
+            Assert.True(GameData.GetData.Coop);
+            Assert.IsType<ControllerSelectGui>(ActiveMenu());
+            Keys[] one = GlobalSettings.GetSettings.BindKeys, two = GlobalSettings.GetSettings.BindKeys2;
+            Press(one[(int)KeyAction.Fire]);
+            Press(two[(int)KeyAction.Fire]);
+            Assert.Equal(Controller.KeyBoard, GlobalSettings.GetSettings.ActiveController[1]);
+
+            WaitFor<UpgradeScreen>();
+            Press(two[(int)KeyAction.MoveDown]);
+            Press(one[(int)KeyAction.Fire]);
+            Press(two[(int)KeyAction.Fire]);
+            WaitFor<RaldevelGameScreen>();
+            // both start on the last ship; the second player moved one down
+            Assert.Equal(GameData.GetData.ShipIndex[1] + 1, GameData.GetData.ShipIndex[2]);
+            TestGame.Frames(30);
+            MainMenu();
+        }
+
+        [Fact]
+        public void PracticeStartsTheChosenStage()
+        {
+            MainMenu();
+            Choose("New game");
+            Choose("Practice");
+            InputUIManager menu = ActiveMenu();
+            Assert.IsType<PractiseModeMenu>(menu);
+            // the stage combo is the fifth item, after Start, Back, the mode and the difficulty
+            while ((int)Field(menu, typeof(InputUIManager), "selected") != 4)
+                Press(Keys.Down);
+            ComboButton stageCombo = (ComboButton)((System.Collections.Generic.List<ISelectableMenuItem>)Field(menu, typeof(InputUIManager), "menuItems"))[4];
+            for (int i = 0; i < 20 && stageCombo.Value != 4; i++)
+                Press(Keys.Right);
+            Choose("Start");
+            WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.True(GameData.GetData.GameMode.HasFlag(GameModeEnum.Practise));
+            TestGame.Frames(30);
+            MainMenu();
+        }
+
+        /// <summary>
+        /// Saves a game of the mode at stage 5 with the score and continues it from the main menu.
+        /// </summary>
+        private static void ContinueAtStageFive(GameModeEnum mode, long score)
+        {
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GameData.GetData.GameMode = mode;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level05";
+            GameData.GetData.GameStarted = true;
+            GameData.GetData.Score = score;
+            GameData.GetData.PlayerCharacter = 1;
+            GameData.GetData.Coop = false;
+            GameData.GetData.SaveData();
+            MainMenu();
+            Choose("Continue");
+        }
+
+        private static RaldevelGameScreen Pause(string choice)
+        {
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            TestGame.Frames(30);
+            Press(Keys.Escape);
+            WaitFor<PauseMenuScreen>();
+            Choose(choice);
+            return stage;
+        }
+
+        [Fact]
+        public void PauseMenuRestartsTheLevelOrTheGameOrReturnsToTheUpgrades()
+        {
+            ContinueAtStageFive(GameModeEnum.StoryMode, 500);
+            WaitFor<UpgradeScreen>();
+            Choose("Mission Briefing");
+            object briefing = Field(WaitFor<MissionBriefingScreen>(), typeof(MissionBriefingScreen), "mainGui");
+            MenuTextButton start = (MenuTextButton)Field(briefing, typeof(MissionBriefingGui), "startButton");
+            for (int i = 0; i < 10 && !start.Selected; i++)
+                Press(Keys.Down);
+            Press(Keys.Enter);
+            WaitFor<RaldevelGameScreen>();
+            GameData.GetData.Score = 9999;
+            RaldevelGameScreen stage = Pause("Restart the level");
+            Assert.NotSame(stage, WaitFor<RaldevelGameScreen>());
+            Assert.Equal(500, GameData.GetData.Score);
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+
+            Pause("Return to upgrade menu");
+            WaitFor<UpgradeScreen>();
+            Assert.IsType<UpgradeMainGui>(ActiveMenu());
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+
+            ContinueAtStageFive(GameModeEnum.Arcade, 500);
+            Pause("Restart game");
+            WaitFor<RaldevelGameScreen>();
+            Assert.Equal("level01", GameData.GetData.NextLevel);
+            Assert.Equal(0, GameData.GetData.Score);
+            MainMenu();
+        }
+
+        [Fact]
+        public void ScoreAttackEndsWithTheSaveReplayQuestionAndYesSavesTheReplay()
+        {
+            MainMenu("attacker");
+            Choose("Score attack");
+            Choose("Survival");
+            Choose("Normal");
+            WaitFor<UpgradeScreen>();
+            Choose("A-1");
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            Assert.True(GameData.GetData.GameMode.HasFlag(GameModeEnum.ScoreAttack));
+            TestGame.Frames(30);
+
+            // the last ship is lost
+            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+            story.UnitKilled(stage, new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.Gameover, 1))));
+            UploadScoreScreen upload = WaitFor<UploadScoreScreen>();
+            // no score server answers here: the upload is turned down when it asks
+            DateTime asked = DateTime.Now;
+            while (Top<SaveReplayScreen>() == null && (DateTime.Now - asked).TotalSeconds < 120)
+            {
+                string no = MenuTexts().FirstOrDefault(t => t == "Cancel" || t == "No");
+                if (no != null)
+                    Choose(no);
+                else
+                    TestGame.Frames(10);
+            }
+            WaitFor<SaveReplayScreen>();
+            Assert.Equal("Yes, No", string.Join(", ", MenuTexts()));
+            Choose("Yes");
+            WaitFor<GameOverScreen>();
+            Assert.StartsWith(ZSerializer.GameSaveFolder, ReplayRecord.PathReplay);
+            Assert.Single(System.IO.Directory.GetFiles(ReplayRecord.PathReplay, "attacker_survival_*"));
+            MainMenu();
+        }
+    }
+}

@@ -170,6 +170,7 @@ namespace Saviors.Tests
         [Fact]
         public void ScreensAreAddedRemovedAndLoadingHandsOver()
         {
+            TestGame.Reset();
             ScreenManager screens = TestGame.Screens;
             CountingScreen below = new CountingScreen(false);
             CountingScreen popup = new CountingScreen(true);

@@ -83,13 +83,15 @@ namespace Saviors.Tests
             TestGame.Frames(2);
             MedalPopupScreen popup = Top<MedalPopupScreen>();
             Assert.NotNull(popup);
+            bool granted;
+            Steamworks.SteamUserStats.GetAchievement("StoryScore1", out granted);
+            Assert.True(granted);
             Choose("Game results");
             Choose("Medals");
             Assert.IsType<MedalsMenu>(Shown());
             ZLabel[] stats = (ZLabel[])Field(Shown(), typeof(MedalsMenu), "statLabels");
             Assert.StartsWith("Medals: ", stats[0].Text);
             Assert.DoesNotContain("Medals: 0/", stats[0].Text);
-            TestGame.Screens.RemoveScreen(popup);
         }
 
         [Fact]

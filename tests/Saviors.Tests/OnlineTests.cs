@@ -9,8 +9,11 @@ using DordeRel.Common;
 using HighScoreServer;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using DordeRel.GUI;
+using Raldevel.Gui;
 using Raldevel.Gui.MainMenu;
 using Raldevel.Result;
+using Raldevel;
 using Raldevel.Story;
 using Saviors.Saviors.Common;
 using Saviors.Saviors.Screen;
@@ -90,7 +93,15 @@ namespace Saviors.Tests
                     TestGame.Frames(1);
                 }
                 Assert.Equal(uploaded, File.ReadAllBytes(downloaded));
-                TestGame.Screens.RemoveScreen(TestGame.Screens.GetScreens().OfType<ReplayConfirmationScreen>().Single());
+                // yes, watch it: its first stage plays as a replay
+                ReplayConfirmationScreen question = TestGame.Screens.GetScreens().OfType<ReplayConfirmationScreen>().Single();
+                MenuTextButton yes = (MenuTextButton)ScreensTests.Field(ScreensTests.Field(question, typeof(ReplayConfirmationScreen), "replayGui"), typeof(ReplayConfirmation), "yesButton");
+                for (int i = 0; i < 4 && !yes.Selected; i++)
+                    ScreensTests.Press(Microsoft.Xna.Framework.Input.Keys.Down);
+                ScreensTests.Press(Microsoft.Xna.Framework.Input.Keys.Enter);
+                ScreensTests.WaitFor<RaldevelGameScreen>();
+                Assert.True(GameData.GetData.IsReplay());
+                ScreensTests.MainMenu();
                 File.Delete(downloaded);
             }
         }
@@ -139,6 +150,10 @@ namespace Saviors.Tests
             score.ShipIndex = 2;
             score.AddLevelScore(1, totalScore, 0, difficulty, 1.5f);
             score.GameEnded();
+            GameData.GetData.GameMode = survivalAttack;
+            DataModifier.WipeGame();
+            ReplayRecord.CurrentReplay.InsertStageReplay(1, difficulty, 1);
+            ReplayRecord.CurrentReplay.InsertInput(new InputRecord { Fps = 60 });
             ReplayRecord.CurrentReplay.FinalizeReplay(score);
             return ReplayRecord.CurrentReplay.GetAllBytes();
         }
@@ -167,7 +182,7 @@ namespace Saviors.Tests
         /// <summary>
         /// The stand-in server on a free port, set as the game's service address.
         /// </summary>
-        private sealed class Server : IDisposable
+        internal sealed class Server : IDisposable
         {
             public readonly HighScoreService Service;
             private readonly SoapHost host;

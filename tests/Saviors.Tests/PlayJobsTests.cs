@@ -162,39 +162,49 @@ namespace Saviors.Tests
         }
 
         [Fact]
-        public void ScoreAttackEndsWithTheSaveReplayQuestionAndYesSavesTheReplay()
+        public void ScoreAttackEndsByUploadingTheScoreAndSavingTheReplay()
         {
-            MainMenu("attacker");
-            Choose("Score attack");
-            Choose("Survival");
-            Choose("Normal");
-            WaitFor<UpgradeScreen>();
-            Choose("A-1");
-            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
-            Assert.True(GameData.GetData.GameMode.HasFlag(GameModeEnum.ScoreAttack));
-            TestGame.Frames(30);
-
-            // the last ship is lost
-            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
-            story.UnitKilled(stage, new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.Gameover, 1))));
-            UploadScoreScreen upload = WaitFor<UploadScoreScreen>();
-            // no score server answers here: the upload is turned down when it asks
-            DateTime asked = DateTime.Now;
-            while (Top<SaveReplayScreen>() == null && (DateTime.Now - asked).TotalSeconds < 120)
+            using (OnlineTests.Server server = new OnlineTests.Server())
             {
-                string no = MenuTexts().FirstOrDefault(t => t == "Cancel" || t == "No");
-                if (no != null)
-                    Choose(no);
-                else
-                    TestGame.Frames(10);
+                MainMenu("attacker");
+                Choose("Score attack");
+                Choose("Survival");
+                Choose("Normal");
+                WaitFor<UpgradeScreen>();
+                Choose("A-1");
+                RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+                Assert.True(GameData.GetData.GameMode.HasFlag(GameModeEnum.ScoreAttack));
+                TestGame.Frames(30);
+
+                // the last ship is lost
+                StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+                story.UnitKilled(stage, new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.Gameover, 1))));
+                WaitFor<UploadScoreScreen>();
+                Answer("Yes");
+                Answer("OK");
+                WaitFor<SaveReplayScreen>();
+                Assert.Equal("Yes, No", string.Join(", ", MenuTexts()));
+                Choose("Yes");
+                WaitFor<GameOverScreen>();
+
+                int pages, rank;
+                Assert.Contains(server.Service.GetHighScores(out pages, out rank, false, (int)(GameModeEnum.Survival | GameModeEnum.ScoreAttack), -1, 0, 0, 1, ""),
+                    score => score.Name == "attacker");
+                Assert.StartsWith(ZSerializer.GameSaveFolder, ReplayRecord.PathReplay);
+                Assert.Single(System.IO.Directory.GetFiles(ReplayRecord.PathReplay, "attacker_survival_*"));
+                MainMenu();
             }
-            WaitFor<SaveReplayScreen>();
-            Assert.Equal("Yes, No", string.Join(", ", MenuTexts()));
-            Choose("Yes");
-            WaitFor<GameOverScreen>();
-            Assert.StartsWith(ZSerializer.GameSaveFolder, ReplayRecord.PathReplay);
-            Assert.Single(System.IO.Directory.GetFiles(ReplayRecord.PathReplay, "attacker_survival_*"));
-            MainMenu();
+        }
+
+        /// <summary>
+        /// Waits for the upload question's button, which comes when the server has answered, and presses it.
+        /// </summary>
+        private static void Answer(string button)
+        {
+            DateTime asked = DateTime.Now;
+            while (!MenuTexts().Contains(button) && (DateTime.Now - asked).TotalSeconds < 60)
+                TestGame.Frames(10);
+            Choose(button);
         }
     }
 }

@@ -11,7 +11,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Raldevel;
 using Raldevel.Data;
+using Raldevel.Gui;
 using Raldevel.Gui.MainMenu;
+using Raldevel.Level;
+using Raldevel.Units;
+using DordeRel.Input;
 using Raldevel.Gui.Upgrade;
 using Raldevel.Gui.Popup;
 using Raldevel.Result;
@@ -150,6 +154,33 @@ namespace Saviors.Tests
             WaitFor<PauseMenuScreen>();
             Choose("Quit");
             WaitFor<MainMenuScreen>();
+        }
+
+        [Fact]
+        public void TutorialFightLeadsToTheNextLessonOnceItsAttackersAreGone()
+        {
+            MainMenu();
+            Choose("New game");
+            Choose("Tutorial");
+            WaitFor<RaldevelGameScreen>();
+            TutorialGui tutorial = (TutorialGui)Z.Services.GetService(typeof(ITutorialGui));
+            ILevelService level = (ILevelService)Z.Services.GetService(typeof(ILevelService));
+            // the pilot hears each lesson out and presses fire, up to the first fight
+            for (int i = 0; i < 3000 && (int)Field(tutorial, typeof(TutorialGui), "stage") < 7; i++)
+                Press(GlobalSettings.GetSettings.BindKeys[(int)KeyAction.Fire]);
+            Assert.Equal(3, level.Phase);
+
+            IUnitEngineService units = (IUnitEngineService)Z.Services.GetService(typeof(IUnitEngineService));
+            for (int i = 0; i < 3000 && level.Phase == 3; i++)
+            {
+                foreach (Enemy enemy in units.Enemies.OfType<Enemy>())
+                    enemy.Ship.HitPoints = 0;
+                TestGame.Frames(1);
+            }
+            Assert.Equal(4, level.Phase);
+            TestGame.Frames(2);
+            Assert.Equal(8, (int)Field(tutorial, typeof(TutorialGui), "stage"));
+            MainMenu();
         }
 
         [Fact]

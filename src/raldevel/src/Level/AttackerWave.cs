@@ -66,6 +66,15 @@ namespace Raldevel.Level
 		}
 
 		/// <summary>
+		/// Lets each attacker, once gone, count toward opening the door to the level's next phase.
+		/// </summary>
+		public void OpenDoor(int attackersToGo)
+		{
+			foreach (Enemy enemy in this.enemies)
+				enemy.Ship.ExpiredStoryEvent = new StoryElement(new StoryReward(StoryRewardType.OpenDoor, attackersToGo));
+		}
+
+		/// <summary>
 		/// Updates the wave to spawn attackers as soon as the updatetime exceedes the automatic spawn timer
 		/// </summary>
 		public void Update(float zTime, Vector3 cPos)

@@ -316,6 +316,8 @@ namespace Raldevel.Level
 																	w.AttackerType,
 																	w.AttackerPattern,
 																	w.SpawnInterval));
+					if (w.OpenDoor > 0)
+						this.waves[matchingPhase][this.waves[matchingPhase].Count - 1].OpenDoor(w.OpenDoor);
 				}
 			}
 

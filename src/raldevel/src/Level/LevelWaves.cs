@@ -49,5 +49,10 @@ namespace Raldevel.Data
         /// Represents the highest difficulty the wave is spawned on.
         /// </summary>
         public int LastDifficulty;
+
+        /// <summary>
+        /// Represents how many attackers of the phase must be gone to open the door to the next phase; 0 opens none.
+        /// </summary>
+        public int OpenDoor;
     }
 }

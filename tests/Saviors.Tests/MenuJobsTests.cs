@@ -55,6 +55,30 @@ namespace Saviors.Tests
         }
 
         [Fact]
+        public void PlayerIdChangedFromTheMenuBringsThatPlayersSavedGame()
+        {
+            GlobalSettings.GetSettings.PlayerName = "testerAA";
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level05";
+            GameData.GetData.GameStarted = true;
+            GameData.GetData.SaveData();
+            MainMenu();
+            Assert.Equal("level01", GameData.GetData.NextLevel);
+            Choose("ID:");
+            Assert.IsType<PlayerNameSelector>(Shown());
+            // the name so far gets the first letter twice, then Accept
+            foreach (Keys key in new[] { Keys.Right, Keys.Left, Keys.Enter, Keys.Enter, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Right, Keys.Right, Keys.Right, Keys.Enter })
+                Press(key);
+            Assert.IsType<MainMenuGui>(Shown());
+            Assert.Equal("testerAA", GlobalSettings.GetSettings.PlayerName);
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.Contains("ID: testerAA", MenuTexts());
+            GlobalSettings.GetSettings.PlayerName = "tester";
+            GlobalSettings.GetSettings.SaveSettings();
+        }
+
+        [Fact]
         public void LocalScoresListARecordedScore()
         {
             // the menu opens on single-player story scores, the best fifteen

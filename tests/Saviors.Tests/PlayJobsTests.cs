@@ -120,6 +120,19 @@ namespace Saviors.Tests
             Choose("Continue");
         }
 
+        /// <summary>
+        /// Opens the mission briefing from the upgrade menu and starts the mission.
+        /// </summary>
+        private static void StartMission()
+        {
+            Choose("Mission Briefing");
+            object briefing = Field(WaitFor<MissionBriefingScreen>(), typeof(MissionBriefingScreen), "mainGui");
+            MenuTextButton start = (MenuTextButton)Field(briefing, typeof(MissionBriefingGui), "startButton");
+            for (int i = 0; i < 10 && !start.Selected; i++)
+                Press(Keys.Down);
+            Press(Keys.Enter);
+        }
+
         private static RaldevelGameScreen Pause(string choice)
         {
             RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
@@ -135,12 +148,7 @@ namespace Saviors.Tests
         {
             ContinueAtStageFive(GameModeEnum.StoryMode, 500);
             WaitFor<UpgradeScreen>();
-            Choose("Mission Briefing");
-            object briefing = Field(WaitFor<MissionBriefingScreen>(), typeof(MissionBriefingScreen), "mainGui");
-            MenuTextButton start = (MenuTextButton)Field(briefing, typeof(MissionBriefingGui), "startButton");
-            for (int i = 0; i < 10 && !start.Selected; i++)
-                Press(Keys.Down);
-            Press(Keys.Enter);
+            StartMission();
             WaitFor<RaldevelGameScreen>();
             GameData.GetData.Score = 9999;
             RaldevelGameScreen stage = Pause("Restart the level");
@@ -158,6 +166,23 @@ namespace Saviors.Tests
             WaitFor<RaldevelGameScreen>();
             Assert.Equal("level01", GameData.GetData.NextLevel);
             Assert.Equal(0, GameData.GetData.Score);
+            MainMenu();
+        }
+
+        [Fact]
+        public void GameOverTryAgainPlaysTheStageAgainFromItsStart()
+        {
+            ContinueAtStageFive(GameModeEnum.Arcade, 500);
+            RaldevelGameScreen stage = WaitFor<RaldevelGameScreen>();
+            TestGame.Frames(30);
+            GameData.GetData.Score = 9999;
+            StoryManager story = (StoryManager)Field(stage, typeof(RaldevelGameScreen), "storyManager");
+            story.UnitKilled(stage, new StoryEventArgs(new StoryElement(new StoryReward(StoryRewardType.Gameover, 1))));
+            WaitFor<GameOverScreen>();
+            Choose("Try Again");
+            Assert.NotSame(stage, WaitFor<RaldevelGameScreen>());
+            Assert.Equal("level05", GameData.GetData.NextLevel);
+            Assert.Equal(500, GameData.GetData.Score);
             MainMenu();
         }
 

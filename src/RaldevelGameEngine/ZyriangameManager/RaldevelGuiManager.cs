@@ -669,7 +669,7 @@ namespace Raldevel.Gui
 				if (arcade)
 				{
 					if (GameData.GetData.NextLevelIndex > 0)
-						avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000, 99.99f) + 0.00001, 2);
+						avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000d, 99.99f) + 0.00001, 2);
 					else
 						avgMulti -= 10;
 				}
@@ -835,7 +835,7 @@ namespace Raldevel.Gui
 				if (arcade)
 				{
 					if (GameData.GetData.NextLevelIndex > 0)
-						avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000, 99.99f) + 0.00001, 2);
+						avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000d, 99.99f) + 0.00001, 2);
 					else
 						avgMulti -= 10;
 				}
@@ -869,7 +869,7 @@ namespace Raldevel.Gui
 			{
 				var avgMulti = storyService.MultiplierAverage;
 				if (GameData.GetData.NextLevelIndex > 0)
-					avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000, 99.99f) + 0.00001, 2);
+					avgMulti -= (float)Math.Round(Math.Min(10 + GameData.GetData.ItemValue / 65000d, 99.99f) + 0.00001, 2);
 				else
 					avgMulti -= 10;
 

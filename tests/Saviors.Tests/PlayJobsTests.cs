@@ -103,9 +103,9 @@ namespace Saviors.Tests
         }
 
         /// <summary>
-        /// Saves a game of the mode at stage 5 with the score and continues it from the main menu.
+        /// Saves a game of the mode at stage 5 with the score (and what else the job gives the save) and continues it from the main menu.
         /// </summary>
-        private static void ContinueAtStageFive(GameModeEnum mode, long score)
+        private static void ContinueAtStageFive(GameModeEnum mode, long score, Action<GameData> save = null)
         {
             GlobalSettings.GetSettings.PlayerName = "tester";
             GameData.GetData.GameMode = mode;
@@ -115,6 +115,7 @@ namespace Saviors.Tests
             GameData.GetData.Score = score;
             GameData.GetData.PlayerCharacter = 1;
             GameData.GetData.Coop = false;
+            save?.Invoke(GameData.GetData);
             GameData.GetData.SaveData();
             MainMenu();
             Choose("Continue");
@@ -158,6 +159,61 @@ namespace Saviors.Tests
             WaitFor<RaldevelGameScreen>();
             Assert.Equal("level01", GameData.GetData.NextLevel);
             Assert.Equal(0, GameData.GetData.Score);
+            MainMenu();
+        }
+
+        [Fact]
+        public void UpgradeMenuChangesTheWeaponsAndTakesAPerkForTheNextMission()
+        {
+            // an A-1 Mk 3 carries three front and two side weapons; stage 5 gives two secondaries
+            ContinueAtStageFive(GameModeEnum.StoryMode, 500, data =>
+            {
+                data.ShipIndex[0] = 2;
+                data.AvailablePerks[0] = 1;
+                data.SecondaryWeapon[0] = data.OriginalSecondaryWeapon[0] = "rocket";
+            });
+            WaitFor<UpgradeScreen>();
+            GameData game = GameData.GetData;
+            int main = game.MainWeaponIndex[1], rear = game.RearWeaponIndex[1];
+
+            // each weapon list opens on the weapon carried; down and enter take the next one
+            Choose("Front Weapon");
+            Assert.IsType<MainGunUpgradeGui>(ActiveMenu());
+            Press(Keys.Down);
+            Press(Keys.Enter);
+            Assert.NotEqual(main, game.MainWeaponIndex[1]);
+
+            Choose("Side Weapon");
+            Assert.IsType<RearWeaponUpgradeGui>(ActiveMenu());
+            Press(Keys.Down);
+            Press(Keys.Enter);
+            Assert.NotEqual(rear, game.RearWeaponIndex[1]);
+
+            Choose("Secondary Weapon");
+            Assert.IsType<SecondaryWeaponUpgradeGui>(ActiveMenu());
+            Press(Keys.Down);
+            Press(Keys.Enter);
+            Assert.Equal("swarm", game.SecondaryWeapon[0]);
+
+            // the tree opens on Back; down leads to the first perk of the first line
+            Choose("Perks");
+            Assert.IsType<PerkTreeGui>(ActiveMenu());
+            Press(Keys.Down);
+            Press(Keys.Enter);
+            Press(Keys.Escape);
+            Assert.Equal((0, 1), (game.AvailablePerks[0], game.PerksTaken1.Count));
+
+            var chosen = (game.MainWeaponIndex[1], game.RearWeaponIndex[1], "swarm", game.PerksTaken1[0]);
+            Choose("Mission Briefing");
+            object briefing = Field(WaitFor<MissionBriefingScreen>(), typeof(MissionBriefingScreen), "mainGui");
+            MenuTextButton start = (MenuTextButton)Field(briefing, typeof(MissionBriefingGui), "startButton");
+            for (int i = 0; i < 10 && !start.Selected; i++)
+                Press(Keys.Down);
+            Press(Keys.Enter);
+            WaitFor<RaldevelGameScreen>();
+            TestGame.Frames(30);
+            game = GameData.GetData;
+            Assert.Equal(chosen, (game.MainWeaponIndex[1], game.RearWeaponIndex[1], game.SecondaryWeapon[0], game.PerksTaken1.Single()));
             MainMenu();
         }
 

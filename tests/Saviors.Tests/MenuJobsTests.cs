@@ -57,12 +57,7 @@ namespace Saviors.Tests
         [Fact]
         public void PlayerIdChangedFromTheMenuBringsThatPlayersSavedGame()
         {
-            GlobalSettings.GetSettings.PlayerName = "testerAA";
-            GameData.GetData.GameMode = GameModeEnum.StoryMode;
-            DataModifier.WipeGame();
-            GameData.GetData.NextLevel = "level05";
-            GameData.GetData.GameStarted = true;
-            GameData.GetData.SaveData();
+            SaveGameAtStageFive("testerAA", GameModeEnum.StoryMode);
             MainMenu();
             Assert.Equal("level01", GameData.GetData.NextLevel);
             Choose("ID:");

@@ -107,16 +107,13 @@ namespace Saviors.Tests
         /// </summary>
         private static void ContinueAtStageFive(GameModeEnum mode, long score, Action<GameData> save = null)
         {
-            GlobalSettings.GetSettings.PlayerName = "tester";
-            GameData.GetData.GameMode = mode;
-            DataModifier.WipeGame();
-            GameData.GetData.NextLevel = "level05";
-            GameData.GetData.GameStarted = true;
-            GameData.GetData.Score = score;
-            GameData.GetData.PlayerCharacter = 1;
-            GameData.GetData.Coop = false;
-            save?.Invoke(GameData.GetData);
-            GameData.GetData.SaveData();
+            SaveGameAtStageFive("tester", mode, data =>
+            {
+                data.Score = score;
+                data.PlayerCharacter = 1;
+                data.Coop = false;
+                save?.Invoke(data);
+            });
             MainMenu();
             Choose("Continue");
         }

@@ -316,15 +316,24 @@ namespace Saviors.Tests
             Assert.False(GameData.GetData.OldGameInProgress());
         }
 
-        [Fact]
-        public void ContinueResumesTheSavedStoryGameAtItsUpgradeScreen()
+        /// <summary>
+        /// Saves the player's started game of the mode at stage 5, with what else the job gives the save.
+        /// </summary>
+        internal static void SaveGameAtStageFive(string player, GameModeEnum mode, Action<GameData> save = null)
         {
-            GlobalSettings.GetSettings.PlayerName = "tester";
-            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            GlobalSettings.GetSettings.PlayerName = player;
+            GameData.GetData.GameMode = mode;
             DataModifier.WipeGame();
             GameData.GetData.NextLevel = "level05";
             GameData.GetData.GameStarted = true;
+            save?.Invoke(GameData.GetData);
             GameData.GetData.SaveData();
+        }
+
+        [Fact]
+        public void ContinueResumesTheSavedStoryGameAtItsUpgradeScreen()
+        {
+            SaveGameAtStageFive("tester", GameModeEnum.StoryMode);
             GameData.GetData.NextLevel = "level01";
 
             MainMenu();

@@ -8,12 +8,17 @@ using DordeRel.Graphics;
 using DordeRel.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using NFysics.Common;
+using DordeRel.Screen;
+using Raldevel;
 using Raldevel.AI;
 using Raldevel.Common;
 using Raldevel.Data;
 using Raldevel.Level;
+using Raldevel.Player;
+using Raldevel.Screen;
 using Raldevel.Story;
 using Raldevel.Units;
+using Raldevel.Units.EnemyShips;
 using Raldevel.World;
 using Raldevel.Weapons;
 using Xunit;
@@ -169,6 +174,31 @@ namespace Saviors.Tests
                     Assert.Equal(run < 4 || Bosses.ContainsKey(run / 4) ? 0 : 1, recorder.Ended);
                 }
             });
+        }
+
+        [Fact]
+        public void BossThatWaitsInItsFirstPhaseComesInsideThePlayAreaAndTheStageWaitsForItsFight()
+        {
+            TestGame.Reset();
+            ScreensTests.MainMenu();
+            GameData.GetData.GameMode = GameModeEnum.StoryMode;
+            DataModifier.WipeGame();
+            GameData.GetData.NextLevel = "level14";
+            LoadingScreen.Load(TestGame.Screens, true, null, new RaldevelGameScreen(TestGame.Game.Content));
+            RaldevelGameScreen stage = ScreensTests.WaitFor<RaldevelGameScreen>();
+            PlayerManager players = (PlayerManager)ScreensTests.Field(stage, typeof(RaldevelGameScreen), "playerManager");
+            IUnitEngineService units = (IUnitEngineService)Z.Services.GetService(typeof(IUnitEngineService));
+            // Boss 04 does not move in its first phase; it comes 14 s in, and a ship left outside goes after 10 s
+            Boss04 boss = null;
+            for (int frame = 0; frame < 60 * 30 && TestGame.Screens.GetScreens().Contains(stage); frame++)
+            {
+                players.Ships[0].HitPoints = players.Ships[0].MaxHitPoints;
+                TestGame.Frames(1);
+                boss = boss ?? units.Enemies.OfType<Enemy>().Select(e => e.Ship).OfType<Boss04>().FirstOrDefault();
+            }
+            Assert.True(boss.InsideBox && !boss.HasExpired);
+            Assert.Contains(stage, TestGame.Screens.GetScreens());
+            ScreensTests.MainMenu();
         }
 
         /// <summary>

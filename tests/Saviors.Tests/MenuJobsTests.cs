@@ -78,7 +78,6 @@ namespace Saviors.Tests
         {
             // the menu opens on single-player story scores, the best fifteen
             GameData.GetData.GameMode = GameModeEnum.StoryMode;
-            GameData.GetData.Coop = false;
             DataModifier.WipeGame();
             GameData.GetData.Results.PlayerName = "scorer";
             GameData.GetData.Score = 999999999999;

@@ -111,7 +111,6 @@ namespace Saviors.Tests
             {
                 data.Score = score;
                 data.PlayerCharacter = 1;
-                data.Coop = false;
                 save?.Invoke(data);
             });
             MainMenu();

@@ -276,7 +276,6 @@ namespace Saviors.Tests
         [Fact]
         public void NewStoryGameGoesToPilotSelectAtTheChosenDifficulty()
         {
-            ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
             MainMenu();
             Choose("New game");
             Choose("Story Mode");

@@ -7,7 +7,6 @@ using DordeRel.Common;
 using DordeRel.Input;
 using DordeRel.Screen;
 using Raldevel;
-using Raldevel.Common;
 using Raldevel.Result;
 using Raldevel.Story;
 
@@ -66,7 +65,6 @@ namespace Saviors.Tests
             ResultManager.GetData.StateOfGame.NewGameWarningStatus = 4;
             ResultManager.GetData.StateOfGame.GameClearedOrPractise = true;
             ResultManager.GetData.StateOfGame.LastCoop = false;
-            StupidLinker.CoopContinued = false;
             GlobalSettings.GetSettings.ActiveController = new[] { Controller.KeyBoard, Controller.KeyBoard };
         }
 

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Graphics.PackedVector;
 using SkinnedModel;
+using StbTrueTypeSharp;
 
 namespace DordeRel.Common
 {
@@ -19,6 +20,9 @@ namespace DordeRel.Common
     {
         private const int PlaceholderSize = 64;
         private const float BoxHalfSize = 10f;
+        private const string PlaceholderFontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+        private const float PlaceholderFontHeight = 28f;
+        private const int PlaceholderFontTextureSize = 512;
         private readonly Dictionary<string, object> assets = new Dictionary<string, object>();
 
         public ZContentManager(IServiceProvider serviceProvider, string rootDirectory)
@@ -76,9 +80,13 @@ namespace DordeRel.Common
         private object CreatePlaceholder(Type type, string name)
         {
             if (type == typeof(Texture2D) || type == typeof(Texture))
-                return CreateWhiteTexture(Device);
+                return CreateFlatTexture(Device, NameColour(name));
             if (type == typeof(SpriteFont))
-                return CreateBoxFont(CreateWhiteTexture(Device));
+            {
+                if (File.Exists(PlaceholderFontFile))
+                    return CreateBakedFont(Device, File.ReadAllBytes(PlaceholderFontFile));
+                return CreateBoxFont(CreateFlatTexture(Device, Color.White));
+            }
             if (type == typeof(Model))
             {
                 string declaration = Path.Combine(AppContext.BaseDirectory, RootDirectory, name + ".skinned.xml");
@@ -93,14 +101,68 @@ namespace DordeRel.Common
             throw new ContentLoadException("No content file for " + name + " (" + type.Name + ")");
         }
 
-        private static Texture2D CreateWhiteTexture(GraphicsDevice device)
+        private static Texture2D CreateFlatTexture(GraphicsDevice device, Color colour)
         {
             Texture2D texture = new Texture2D(device, PlaceholderSize, PlaceholderSize);
             Color[] pixels = new Color[PlaceholderSize * PlaceholderSize];
             for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = Color.White;
+                pixels[i] = colour;
             texture.SetData(pixels);
             return texture;
+        }
+
+        /// <summary>
+        /// One light colour derived from the asset name, half transparent and premultiplied as SpriteBatch's
+        /// default blend expects, so that different assets (a button's states) can be told apart.
+        /// </summary>
+        private static Color NameColour(string name)
+        {
+            uint hash = 2166136261;
+            foreach (char c in name)
+                hash = (hash ^ c) * 16777619;
+            return new Color(64 + (int)(hash % 192), 64 + (int)(hash / 192 % 192), 64 + (int)(hash / 192 / 192 % 192)) * 0.5f;
+        }
+
+        /// <summary>
+        /// A font of the characters the box font has, rasterized from a TrueType file at one size.
+        /// </summary>
+        private static SpriteFont CreateBakedFont(GraphicsDevice device, byte[] ttf)
+        {
+            const int size = PlaceholderFontTextureSize;
+            const char first = ' ';
+            byte[] bitmap = new byte[size * size];
+            StbTrueType.stbtt_bakedchar[] baked = new StbTrueType.stbtt_bakedchar['ÿ' - first + 1];
+            StbTrueType.stbtt_BakeFontBitmap(ttf, 0, PlaceholderFontHeight, bitmap, size, size, first, baked.Length, baked);
+
+            Color[] pixels = new Color[bitmap.Length];
+            for (int i = 0; i < bitmap.Length; i++)
+                pixels[i] = new Color(bitmap[i], bitmap[i], bitmap[i], bitmap[i]);
+            Texture2D texture = new Texture2D(device, size, size);
+            texture.SetData(pixels);
+
+            float ascent = 0, descent = 0;
+            foreach (StbTrueType.stbtt_bakedchar glyph in baked)
+            {
+                ascent = Math.Max(ascent, -glyph.yoff);
+                descent = Math.Max(descent, glyph.yoff + glyph.y1 - glyph.y0);
+            }
+            int baseline = (int)Math.Ceiling(ascent);
+
+            List<Rectangle> bounds = new List<Rectangle>();
+            List<Rectangle> cropping = new List<Rectangle>();
+            List<char> characters = new List<char>();
+            List<Vector3> kerning = new List<Vector3>();
+            for (char c = first; c <= 'ÿ'; c++)
+            {
+                if (c > '~' && c < '¡')
+                    continue;
+                StbTrueType.stbtt_bakedchar glyph = baked[c - first];
+                characters.Add(c);
+                bounds.Add(new Rectangle(glyph.x0, glyph.y0, glyph.x1 - glyph.x0, glyph.y1 - glyph.y0));
+                cropping.Add(new Rectangle((int)Math.Round(glyph.xoff), baseline + (int)Math.Round(glyph.yoff), glyph.x1 - glyph.x0, glyph.y1 - glyph.y0));
+                kerning.Add(new Vector3(0, glyph.xadvance, 0));
+            }
+            return new SpriteFont(texture, bounds, cropping, characters, baseline + (int)Math.Ceiling(descent), 0, kerning, '?');
         }
 
         /// <summary>

@@ -100,7 +100,8 @@ namespace Saviors.Tests
                 Rectangle screen = Z.GraphicsDevice.PresentationParameters.Bounds;
                 Color[] centre = new Color[1];
                 Z.GraphicsDevice.GetBackBufferData(new Rectangle(screen.Center.X, screen.Center.Y, 1, 1), centre, 0, 1);
-                Assert.Equal(Color.Red, new Color(centre[0].R, centre[0].G, centre[0].B));
+                Assert.True(centre[0].R > 0);
+                Assert.Equal(0, centre[0].G + centre[0].B);
 
                 particles.Dispose();
                 cameras.Dispose();

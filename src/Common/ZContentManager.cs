@@ -124,14 +124,15 @@ namespace DordeRel.Common
         }
 
         /// <summary>
-        /// A font of the characters the box font has, rasterized from a TrueType file at one size.
+        /// A font of the placeholder characters, rasterized from a TrueType file at one size.
         /// </summary>
         private static SpriteFont CreateBakedFont(GraphicsDevice device, byte[] ttf)
         {
             const int size = PlaceholderFontTextureSize;
-            const char first = ' ';
+            List<char> characters = PlaceholderCharacters();
+            char first = characters[0];
             byte[] bitmap = new byte[size * size];
-            StbTrueType.stbtt_bakedchar[] baked = new StbTrueType.stbtt_bakedchar['ÿ' - first + 1];
+            StbTrueType.stbtt_bakedchar[] baked = new StbTrueType.stbtt_bakedchar[characters[characters.Count - 1] - first + 1];
             StbTrueType.stbtt_BakeFontBitmap(ttf, 0, PlaceholderFontHeight, bitmap, size, size, first, baked.Length, baked);
 
             Color[] pixels = new Color[bitmap.Length];
@@ -150,14 +151,10 @@ namespace DordeRel.Common
 
             List<Rectangle> bounds = new List<Rectangle>();
             List<Rectangle> cropping = new List<Rectangle>();
-            List<char> characters = new List<char>();
             List<Vector3> kerning = new List<Vector3>();
-            for (char c = first; c <= 'ÿ'; c++)
+            foreach (char c in characters)
             {
-                if (c > '~' && c < '¡')
-                    continue;
                 StbTrueType.stbtt_bakedchar glyph = baked[c - first];
-                characters.Add(c);
                 bounds.Add(new Rectangle(glyph.x0, glyph.y0, glyph.x1 - glyph.x0, glyph.y1 - glyph.y0));
                 cropping.Add(new Rectangle((int)Math.Round(glyph.xoff), baseline + (int)Math.Round(glyph.yoff), glyph.x1 - glyph.x0, glyph.y1 - glyph.y0));
                 kerning.Add(new Vector3(0, glyph.xadvance, 0));
@@ -172,18 +169,29 @@ namespace DordeRel.Common
         {
             List<Rectangle> bounds = new List<Rectangle>();
             List<Rectangle> cropping = new List<Rectangle>();
-            List<char> characters = new List<char>();
+            List<char> characters = PlaceholderCharacters();
             List<Vector3> kerning = new List<Vector3>();
-            for (char c = ' '; c <= 'ÿ'; c++)
+            foreach (char c in characters)
             {
-                if (c > '~' && c < '¡')
-                    continue;
-                characters.Add(c);
                 bounds.Add(c == ' ' ? Rectangle.Empty : new Rectangle(0, 0, 8, 14));
                 cropping.Add(new Rectangle(0, 2, 8, 14));
                 kerning.Add(new Vector3(1, 8, 1));
             }
             return new SpriteFont(texture, bounds, cropping, characters, 18, 0, kerning, '?');
+        }
+
+        /// <summary>
+        /// The printable characters of the placeholder fonts: ASCII and Latin-1.
+        /// </summary>
+        private static List<char> PlaceholderCharacters()
+        {
+            List<char> characters = new List<char>();
+            for (char c = ' '; c <= 'ÿ'; c++)
+            {
+                if (c <= '~' || c >= '¡')
+                    characters.Add(c);
+            }
+            return characters;
         }
 
         /// <summary>

@@ -279,6 +279,7 @@ namespace Saviors.Tests
         public void MedalIsGainedOnceAtItsThresholdAndShownOnce()
         {
             // the main menu made the medal manager on the game's first start
+            TestGame.Reset();
             TestGame.Frames(1);
             MedalManager medals = (MedalManager)Z.Services.GetService(typeof(IMedalManagerService));
             try

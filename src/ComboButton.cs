@@ -150,6 +150,7 @@ namespace DordeRel.GUI
             SelectSoundPlayed = false;
             Selected = false;
             leftDown = false; rightDown = false;
+            lastDirection = 0; currentDirection = 0; time = 0;
             leftButton.Pressed = false; rightButton.Pressed = false;
         }
 

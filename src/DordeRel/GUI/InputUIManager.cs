@@ -53,7 +53,7 @@ namespace DordeRel.GUI
 		/// </summary>
 		public virtual void HandleInput(IInputService input, int userIndex)
 		{
-			if (input.IsMenuUp(userIndex) || input.IsMenuDown(userIndex))
+			if (menuItems.Count > 0 && (input.IsMenuUp(userIndex) || input.IsMenuDown(userIndex)))
 			{
 				int direction = input.IsMenuDown(userIndex) ? 1 : -1;
 				int originalItem = selected;

@@ -186,7 +186,7 @@ namespace DordeRel.Graphics
         /// <param name="elapsedGameTime">the time since the last call</param>
         public void UpdateAnimation(TimeSpan elapsedGameTime)
         {
-            timeSinceLastUpdateActive += ZMath.TimeMultiply(elapsedGameTime, activeData.Speed);
+            timeSinceLastUpdateActive += activeData != null ? ZMath.TimeMultiply(elapsedGameTime, activeData.Speed) : elapsedGameTime;
             if(fadeOutData != null)
             {
                 timeSinceLastUpdateFadeOut += ZMath.TimeMultiply(elapsedGameTime, fadeOutData.Speed);

@@ -37,7 +37,7 @@ namespace NFysics.Bodies.Acceleration_models
             {
                 if (!OrientationUpdated)
                 {
-                    orientation = Matrix.CreateFromYawPitchRoll(-YawAngle, PitchAngle, RollAngle) * ExtendedOrientation;
+                    orientationYaw = Matrix.CreateFromYawPitchRoll(-YawAngle, PitchAngle, RollAngle) * ExtendedOrientation;
                     OrientationUpdated = true;
                 }
                 return orientationYaw;

@@ -18,7 +18,7 @@ namespace NFysics
         public CollisionBodyAdvanced(BaseAccelModel accelModel, CoordinateSystem coordinateSystem)
             :base(accelModel, coordinateSystem)
         {
-            AccelModel = new AdvancedSpaceModel();
+            AccelModel = accelModel ?? new AdvancedSpaceModel();
             BaseAccelModel = AccelModel as BaseAccelModel;
         }
 

@@ -51,7 +51,7 @@ namespace NFysics.Bodies.Acceleration_models
             else
             {
                 float breakDistance = SpeedLenght / MaxDecel;
-                speedModifier = ZMath.KeepInsideBounds((targetPosition - currentPosition + SpeedVector * breakDistance).Length() / 150f, 0f, 1f);
+                speedModifier = ZMath.KeepInsideBounds((targetPosition - currentPosition - SpeedVector * breakDistance).Length() / 150f, 0f, 1f);
                 if (float.IsNaN(speedModifier))
                 {
                     speedModifier = 0f;

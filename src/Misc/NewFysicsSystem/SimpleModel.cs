@@ -150,7 +150,7 @@ namespace NFysics.Bodies.Acceleration_models {
             RollAngle = 0f;
             PitchAngle = 0f;
 
-            speedVector = Vector3.Zero;
+            SpeedVector = Vector3.Zero;
             Direction = Vector3.Zero;
 
 

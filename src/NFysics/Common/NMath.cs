@@ -489,8 +489,18 @@ namespace NFysics.Common
             v[0].Z = (float) (((-b + Math.Sqrt(sqrt)))/(2*a));
             v[1].Z = (float) (((-b - Math.Sqrt(sqrt)))/(2*a));
 
-            v[0].X = (float) (-1 * ((m*v[0].Z) + b2) / yDivX);
-            v[1].X = (float) (-1 * ((m*v[1].Z) + b2) / yDivX);
+            if (yDivX != 0)
+            {
+                v[0].X = (float) (-1 * ((m*v[0].Z) + b2) / yDivX);
+                v[1].X = (float) (-1 * ((m*v[1].Z) + b2) / yDivX);
+            }
+            else
+            {
+                double h = rSquared - (l2.Z - center.Z) * (l2.Z - center.Z);
+                if (h < 0) return;
+                v[0].X = (float) (center.X + Math.Sqrt(h));
+                v[1].X = (float) (center.X - Math.Sqrt(h));
+            }
 
             d = FlatDistanceSquared(l1, v[0]);
             float d0 = FlatDistanceSquared(l1, v[1]);
@@ -531,8 +541,18 @@ namespace NFysics.Common
             V[0].Z = (float)(((-b + Math.Sqrt(sqrt))) / (2 * a));
             V[1].Z = (float)(((-b - Math.Sqrt(sqrt))) / (2 * a));
 
-            V[0].X = (float)(-1 * ((m * V[0].Z) + b2) / yDivX);
-            V[1].X = (float)(-1 * ((m * V[1].Z) + b2) / yDivX);
+            if (yDivX != 0)
+            {
+                V[0].X = (float)(-1 * ((m * V[0].Z) + b2) / yDivX);
+                V[1].X = (float)(-1 * ((m * V[1].Z) + b2) / yDivX);
+            }
+            else
+            {
+                double h = rSquared - (l2.Z - center.Z) * (l2.Z - center.Z);
+                if (h < 0) return;
+                V[0].X = (float)(center.X + Math.Sqrt(h));
+                V[1].X = (float)(center.X - Math.Sqrt(h));
+            }
 
             collision1 = V[1];
             collision2 = V[0];

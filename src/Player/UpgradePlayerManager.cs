@@ -127,6 +127,7 @@ namespace Raldevel.Player
             {
                 formData = formDatas[shipType][shipChoice[1]];
                 Perks.PerkSystem ps2 = Perks.PerkFactory.GetPerkSystem(1);
+                weaponAdd = 0;
                 if (ps2.GetPerk(PerkTypeEnum.SideWeaponFirePower1) != null)
                     weaponAdd = 1;
 
@@ -137,7 +138,7 @@ namespace Raldevel.Player
 
                 ships.Add(GetShip(formData, positions[1], null, rearWeapondata,
                                   shipType, shipChoice[1],
-                                  shield, PlayerColor.Red, ps.ShieldType, 1));
+                                  shield, PlayerColor.Red, ps2.ShieldType, 1));
 
                 ships[1].PerkSystem = ps2;
                 ships[1].PerkSystem.HandlePerks(ships[1]);

@@ -214,6 +214,7 @@ namespace Raldevel.Gui.MainMenu {
                 pageButton.MaxValue = 0;
                 pageButton.Value = 0;
                 lastPageValue = 0;
+                selfScore = false;
                 FilterChanged();
             }
 

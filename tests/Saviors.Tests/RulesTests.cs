@@ -220,6 +220,12 @@ namespace Saviors.Tests
             Assert.Equal(score.GameIndex + 1, read.NextId);
             Assert.Equal(StoryUnlocks.MultiRocket, read.StateOfGame.Unlocks & StoryUnlocks.MultiRocket);
             Assert.True(read.StateOfGame.HasMedalMedal(MedalType.ArcadeScore, 1));
+
+            File.WriteAllBytes(ZSerializer.GameSaveFolder + "scores.dat", new byte[] { 1, 2, 3 });
+            File.Delete(ZSerializer.GameSaveFolder + "scores.bak");
+            var readFromFile = typeof(ResultManager).GetMethod("ReadFromFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            Assert.Empty(((ResultManager)readFromFile.Invoke(null, null)).ScoreResults);
+            ResultManager.SaveScores();
         }
 
         [Fact]

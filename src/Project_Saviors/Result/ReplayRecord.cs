@@ -335,7 +335,14 @@ namespace Raldevel.Result
                 }
                 catch (Exception)
                 {
-                    manager = (ResultManager)DordeRel.Common.ZSerializer.ReadEncryptedFile(fileNameBackup2, typeof(ResultManager), yy, yy2);
+                    try
+                    {
+                        manager = (ResultManager)DordeRel.Common.ZSerializer.ReadEncryptedFile(fileNameBackup2, typeof(ResultManager), yy, yy2);
+                    }
+                    catch (Exception)
+                    {
+                        manager = new ResultManager();
+                    }
                 }
             }
             else if (File.Exists(fileName))
@@ -346,7 +353,14 @@ namespace Raldevel.Result
                 }
                 catch (Exception)
                 {
-                    manager = (ResultManager)DordeRel.Common.ZSerializer.ReadEncryptedFile(fileNameBackup, typeof(ResultManager), yy, yy2);
+                    try
+                    {
+                        manager = (ResultManager)DordeRel.Common.ZSerializer.ReadEncryptedFile(fileNameBackup, typeof(ResultManager), yy, yy2);
+                    }
+                    catch (Exception)
+                    {
+                        manager = new ResultManager();
+                    }
                 }
                 try
                 {

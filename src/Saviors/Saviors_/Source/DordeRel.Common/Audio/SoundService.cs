@@ -49,6 +49,9 @@ namespace DordeRel.Audio
                 catch (NoAudioHardwareException)
                 {
                 }
+                catch (ContentLoadException)
+                {
+                }
                 sounds.Add(sound);
                 index = sounds.Count - 1;
                 indices.Add(soundName, index);

@@ -139,6 +139,10 @@ namespace Saviors.Saviors.Common
         {
             try
             {
+                if (Path.GetFileName(replayFileName) != replayFileName || replayFileName == "..")
+                {
+                    return false;
+                }
                 byte[] replay = client.DownloadReplay(replayFileName);
                 Directory.CreateDirectory(ReplayRecord.PathDownloadedReplay);
                 File.WriteAllBytes(ReplayRecord.PathDownloadedReplay + replayFileName, replay);

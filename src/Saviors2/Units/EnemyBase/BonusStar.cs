@@ -187,7 +187,7 @@ namespace Raldevel.Units.EnemyBase
             if (outsideTimeSpent > BonusStar.OutsideTimeAlive)
                 HasExpired = true;
 
-            if (bonusReduceTime > bonusReduceTimer && BonusType >= 0 && !Decayed)
+            if (bonusReduceTime > bonusReduceTimer && BonusType > 0 && !Decayed)
             {
                 bonusReduceTime = 0;
                 Decayed = true;

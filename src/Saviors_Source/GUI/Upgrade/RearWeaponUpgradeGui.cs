@@ -44,6 +44,7 @@ namespace Raldevel.Gui.Upgrade
 
         protected override void AcceptChanges()
         {
+            GameData.GetData.OriginalRearWeaponIndex[0] = GameData.GetData.RearWeaponIndex[0];
             GameData.GetData.OriginalRearWeaponIndex[1] = GameData.GetData.RearWeaponIndex[1];
         }
 
@@ -69,6 +70,7 @@ namespace Raldevel.Gui.Upgrade
         {
             GameData.GetData.NewRearWeapons = false;
 
+            GameData.GetData.RearWeaponIndex[0] = GameData.GetData.OriginalRearWeaponIndex[0];
             GameData.GetData.RearWeaponIndex[1] = GameData.GetData.OriginalRearWeaponIndex[1];
 
             base.GoBack();

@@ -498,7 +498,7 @@ namespace Raldevel.Units.EnemyShips
         protected override DifficultyProperty Easy(ContentManager content)
         {
             idleTime = 1.65f;
-            engineFlames[0] = new EnergyWeapon(1, 1, flameBurstInterval, content, "", this, BulletData(3))
+            engineFlames[0] = new EnergyWeapon(1, 1, flameBurstInterval, content, "", this, BulletData(1))
             {
                 BulletCount = flameBulletCount,
                 FiringMode = FiringMode.behind,
@@ -509,7 +509,7 @@ namespace Raldevel.Units.EnemyShips
                 NormalSpeed = new SpeedData(0.8f * 1000, 10 * 1000, 10 * 1000, 1),
                 AdditiveBlend = true,
             };
-            engineFlames[1] = new EnergyWeapon(1, 1, flameBurstInterval, content, "", this, BulletData(3))
+            engineFlames[1] = new EnergyWeapon(1, 1, flameBurstInterval, content, "", this, BulletData(1))
             {
                 BulletCount = flameBulletCount,
                 FiringMode = FiringMode.behind,

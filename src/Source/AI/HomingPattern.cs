@@ -87,7 +87,7 @@ namespace Raldevel.AI
                 }
                 else
                 {
-                    ship.CollisionBody.Direction = (target - ship.Position);
+                    ship.CollisionBody.Direction = ship.CollisionBody.Coordinates.RotateToPlane(target - ship.Position);
                 }
             }
         }

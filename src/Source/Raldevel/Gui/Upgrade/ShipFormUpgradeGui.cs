@@ -210,6 +210,8 @@ namespace Raldevel.Gui.Upgrade
             }
             if (revertButton.HandleInput(input, userIndex))
             {
+                GameData.GetData.AvailablePerks[0] -= ShipTier;
+                GameData.GetData.AvailablePerks[1] -= ShipTier;
                 ShipTier = 0;
                 ShipIndex = GameData.GetData.ShipIndex[1];
                 RemoveShipButtons();

@@ -8,7 +8,7 @@ namespace Raldevel.World
     public class WorldShaderedObject : DrawableObject
     {
         public BoundingSphere Sphere;
-        private readonly Vector3 position;
+        private Vector3 position;
 
         public WorldShaderedObject(Vector3 position, string modelname, ContentManager content)
         {
@@ -30,6 +30,8 @@ namespace Raldevel.World
 
         public void Move(Vector3 position)
         {
+            this.Sphere.Center += position - this.position;
+            this.position = position;
             this.model.UpdatePosition(position);
         }
 

@@ -245,7 +245,6 @@ namespace Raldevel.Physics
                         position = pos;
                         resultIndex = f;
                         totalDistance = distance;
-                        break;
                     }
                 }
             }

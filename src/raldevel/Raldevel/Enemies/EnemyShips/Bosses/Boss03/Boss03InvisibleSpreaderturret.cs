@@ -39,7 +39,7 @@ namespace Raldevel.Units.Others
 
         public void EquipWeapon(int index)
         {
-            (this.mainGun as RocketPatternWeapon).Sequence = index;
+            (this.mainGun as PatternWeapon).Sequence = index;
         }
 
         protected override void SetCoordinates()

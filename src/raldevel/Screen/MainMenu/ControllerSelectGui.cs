@@ -170,6 +170,8 @@ namespace Raldevel.Gui.MainMenu
 
                         StupidLinker.CoopFlag = false;
                         this.playerOneInitialized = false;
+                        this.player1KeyboardIndex = null;
+                        this.player2KeyboardIndex = null;
 
                         if (StupidLinker.CoopContinued)
                         {

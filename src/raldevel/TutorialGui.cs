@@ -786,7 +786,7 @@ namespace Raldevel.Gui
 				this.hlText.PosTopLeft = new Vector2(0.6f, this.fireModeHighLight.PosTopLeft.Y + 0.06f);
 				this.hlText.PosBotRight = new Vector2(1.0f, this.fireModeHighLight.PosBotRight.Y - 0.04f);
 			}
-			else if (Stage < 23)
+			else if (Stage < 24)
 			{
 				this.hlText.PosTopLeft = new Vector2(0.5f, this.rocketHighLight.PosTopLeft.Y + 0.04f);
 				this.hlText.PosBotRight = new Vector2(0.95f, this.rocketHighLight.PosBotRight.Y - 0.02f);

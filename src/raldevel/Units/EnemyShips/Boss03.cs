@@ -112,10 +112,10 @@ namespace Raldevel.Units.EnemyShips
 
                 if (value)
                 {
-                        for (int i = 0; i < beamSound.Count(); i++)
+                        for (int i = 0; i < beams.Count; i++)
                         {
                             beams[i].Expired();
-                            beamSound[i]?.Stop();
+                            if (i < beamSound.Length) beamSound[i]?.Stop();
                         }
                 }
             }

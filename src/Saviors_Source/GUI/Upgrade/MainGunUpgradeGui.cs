@@ -39,6 +39,7 @@ namespace Raldevel.Gui.Upgrade
 
         protected override void AcceptChanges()
         {
+                GameData.GetData.OriginalMainWeaponIndex[0] = GameData.GetData.MainWeaponIndex[0];
                 GameData.GetData.OriginalMainWeaponIndex[1] = GameData.GetData.MainWeaponIndex[1];
         }
 
@@ -70,6 +71,7 @@ namespace Raldevel.Gui.Upgrade
         {
             GameData.GetData.NewMainWeapons = false;
 
+            GameData.GetData.MainWeaponIndex[0] = GameData.GetData.OriginalMainWeaponIndex[0];
             GameData.GetData.MainWeaponIndex[1] = GameData.GetData.OriginalMainWeaponIndex[1];
 
             base.GoBack();

@@ -71,8 +71,8 @@ namespace Saviors.Tests
 
             WaitFor<UpgradeScreen>();
             Press(two[(int)KeyAction.MoveDown]);
-            Press(one[(int)KeyAction.Fire]);
             Press(two[(int)KeyAction.Fire]);
+            Press(one[(int)KeyAction.Fire]);
             WaitFor<RaldevelGameScreen>();
             // both start on the last ship; the second player moved one down
             Assert.Equal(GameData.GetData.ShipIndex[1] + 1, GameData.GetData.ShipIndex[2]);

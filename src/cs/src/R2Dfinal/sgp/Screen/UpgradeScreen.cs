@@ -259,7 +259,7 @@ namespace Raldevel.Screen
                     case UpgradeMenuPosition.StartMission:
                         if (GameData.GetData.Coop && active[(i + 1) % 2].MenuPosition != UpgradeMenuPosition.StartMission) break;
                         Start();
-                        break;
+                        return;
                     case UpgradeMenuPosition.GoMainMenu:
                         GoMenu();
                         break;

@@ -26,10 +26,10 @@ namespace Raldevel.Units.EnemyShips
 
         public EnemyShip Owner
         {
-            get { return az; }
-            set { az = value; }
+            get { return ownerShip; }
+            set { ownerShip = value; }
         }
-        protected EnemyShip az;
+        protected EnemyShip ownerShip;
 
         public int PointValue { get; set; }
         public float MultiplierValue { get; set; }

@@ -40,7 +40,7 @@ namespace Raldevel.Units.Others
 		protected override DifficultyProperty Easy(ContentManager content)
 		{
 			return new DifficultyProperty(999999,
-										  new EnergyWeapon(1f, 1, 1f, content, this.gunSound, az, BulletData())
+										  new EnergyWeapon(1f, 1, 1f, content, this.gunSound, ownerShip, BulletData())
 										      {
 													  BulletCount = 1,
 										          NormalSpeed = new SpeedData(300, 1000, 1000, 1),
@@ -51,7 +51,7 @@ namespace Raldevel.Units.Others
 		protected override DifficultyProperty Normal(ContentManager content)
 		{
 			return new DifficultyProperty(999999,
-										  new EnergyWeapon(1f, 1, 0.6f, content, this.gunSound, az, BulletData())
+										  new EnergyWeapon(1f, 1, 0.6f, content, this.gunSound, ownerShip, BulletData())
 										      {
 													  BulletCount = 1,
 										          NormalSpeed = new SpeedData(350, 1000, 1000, 1),
@@ -62,7 +62,7 @@ namespace Raldevel.Units.Others
 		protected override DifficultyProperty Hard(ContentManager content)
 		{
 			return new DifficultyProperty(999999,
-										  new EnergyWeapon(1f, 1, 0.4f, content, this.gunSound, az, BulletData())
+										  new EnergyWeapon(1f, 1, 0.4f, content, this.gunSound, ownerShip, BulletData())
 										      {
 													  BulletCount = 1,
 										          NormalSpeed = new SpeedData(375, 1000, 1000, 1),
@@ -73,7 +73,7 @@ namespace Raldevel.Units.Others
 		protected override DifficultyProperty Insane(ContentManager content)
 		{
 			return new DifficultyProperty(999999,
-										  new EnergyWeapon(0.3f, 2, 0.8f, content, this.gunSound, az, BulletData())
+										  new EnergyWeapon(0.3f, 2, 0.8f, content, this.gunSound, ownerShip, BulletData())
 										      {
 													  AngleSpread = MathHelper.ToRadians(65),
 										          BulletCount = 3,

@@ -66,7 +66,7 @@ namespace Raldevel.Units.Others
 
         public override void InflictDamage(float damageValue, Vector3 contactPosition)
         {
-            this.az.InflictDamage(damageValue, contactPosition);
+            this.ownerShip.InflictDamage(damageValue, contactPosition);
         }
 
 
@@ -99,9 +99,9 @@ namespace Raldevel.Units.Others
             }
             else
             {
-                Vector3 position = this.az.CollisionBody.Position;
+                Vector3 position = this.ownerShip.CollisionBody.Position;
                 position += Vector3.Transform(new Vector3(0, 0, -BlasterPushValue * 10), CollisionBody.Orientation);
-                this.CollisionBody.Coordinates.Update(position, this.az.CollisionBody.Orientation);
+                this.CollisionBody.Coordinates.Update(position, this.ownerShip.CollisionBody.Orientation);
                 this.CollisionBody.UpdatePosition();
             }
         }

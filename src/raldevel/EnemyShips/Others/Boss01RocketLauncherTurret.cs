@@ -59,7 +59,7 @@ namespace Raldevel.Units.Others
         protected override void SetCoordinates()
         {
             ILevelService ls = (ILevelService)Z.Services.GetService(typeof(ILevelService));
-            this.CollisionBody.Coordinates.Update(this.az.CollisionBody.Position + LiftVector3 + PositionVector3, ls.Coordinates.Orientation);
+            this.CollisionBody.Coordinates.Update(this.ownerShip.CollisionBody.Position + LiftVector3 + PositionVector3, ls.Coordinates.Orientation);
             this.CollisionBody.UpdatePosition();
         }
 

@@ -24,7 +24,7 @@ namespace Raldevel.Units.Others
         protected BaseTurret(ZModel model, int difficulty, ContentManager content, EnemyShip owner, float angleTarget, float angleMaxRotate) :
             base(model, difficulty, content)
         {
-            this.az = owner;
+            this.ownerShip = owner;
             if (this.mainGun != null)
             {
                 this.mainGun.Owner = owner.Id;
@@ -53,18 +53,18 @@ namespace Raldevel.Units.Others
         public override bool Update(ZGameTime zTime)
         {
             if (!this.CanRegisterKill)
-                flash = az.flash;
+                flash = ownerShip.flash;
 
-            if (az.Killed && this.hitPoints >= 0)
+            if (ownerShip.Killed && this.hitPoints >= 0)
             {
                 HitPoints = -1;
             }
-            if (az.State == ShipState.Smoking)
+            if (ownerShip.State == ShipState.Smoking)
                 State = ShipState.Smoking;
 
-            if (az.HasExpired)
+            if (ownerShip.HasExpired)
                 this.HasExpired = true;
-            Visible = az.Visible;
+            Visible = ownerShip.Visible;
 
             if (this.Shooting && !this.Owner.Shooting && !(this.Owner is BossShip))
                 this.Shooting = false;
@@ -78,7 +78,7 @@ namespace Raldevel.Units.Others
 
         protected virtual void SetCoordinates()
         {
-            this.CollisionBody.Coordinates.Update(this.az.CollisionBody.Position, this.az.CollisionBody.Orientation);
+            this.CollisionBody.Coordinates.Update(this.ownerShip.CollisionBody.Position, this.ownerShip.CollisionBody.Orientation);
             this.CollisionBody.UpdatePosition();
         }
 

@@ -45,7 +45,7 @@ namespace Raldevel.Units.Others
 
         protected override void SetCoordinates()
         {
-            CollisionBody.Coordinates.Update(az.CollisionBody.Position + LiftVector3 + PositionVector3,
+            CollisionBody.Coordinates.Update(ownerShip.CollisionBody.Position + LiftVector3 + PositionVector3,
                 ref directionMatrix);
             CollisionBody.UpdatePosition();
 
@@ -64,7 +64,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Easy(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                            new RocketPatternWeapon(content, "minirocketlaunch", az,
+                            new RocketPatternWeapon(content, "minirocketlaunch", ownerShip,
                                 BulletPatternFactory.ReadPatterns(content, 1, patternFileName),
                                 CreateRocketData()));
         }
@@ -72,7 +72,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Normal(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new RocketPatternWeapon(content, "minirocketlaunch", az,
+                new RocketPatternWeapon(content, "minirocketlaunch", ownerShip,
                     BulletPatternFactory.ReadPatterns(content, 2, patternFileName),
                     CreateRocketData()));
         }
@@ -80,7 +80,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Hard(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                            new RocketPatternWeapon(content, "minirocketlaunch", az,
+                            new RocketPatternWeapon(content, "minirocketlaunch", ownerShip,
                                 BulletPatternFactory.ReadPatterns(content, 3, patternFileName),
                                 CreateRocketData()));
         }
@@ -88,7 +88,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Insane(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                            new RocketPatternWeapon(content, "minirocketlaunch", az,
+                            new RocketPatternWeapon(content, "minirocketlaunch", ownerShip,
                                 BulletPatternFactory.ReadPatterns(content, 4, patternFileName),
                                 CreateRocketData()));
         }

@@ -61,7 +61,7 @@ namespace Raldevel.Units.Others
 
                 if(timePassed >= WaitTime)
                     mainGun = tempGun;
-                if(mainGun != null && az.HitPoints / az.MaxHitPoints < 0.4f)
+                if(mainGun != null && ownerShip.HitPoints / ownerShip.MaxHitPoints < 0.4f)
                 {
                     if (CollisionBody.YawAngle > MathHelper.Pi)
                         (mainGun as PatternWeapon).Sequence = 1;

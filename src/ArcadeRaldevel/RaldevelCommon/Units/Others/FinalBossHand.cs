@@ -34,7 +34,7 @@ namespace Raldevel.Units.Others
                 left = true;
                 (mainGun as PatternWeapon).Sequence = 1;
             }
-            az = owner;
+            ownerShip = owner;
             if (mainGun != null)
             {
                 mainGun.Owner = owner.Id;
@@ -120,22 +120,22 @@ namespace Raldevel.Units.Others
         {
             if (Attached)
             {
-                flash = az.flash;
-                if (az.Killed && hitPoints >= 0)
+                flash = ownerShip.flash;
+                if (ownerShip.Killed && hitPoints >= 0)
                 {
                     HitPoints = -1;
                 }
-                if (az.State == ShipState.Smoking)
+                if (ownerShip.State == ShipState.Smoking)
                 {
                     State = ShipState.Smoking;
                 }
 
-                if (az.HasExpired)
+                if (ownerShip.HasExpired)
                 {
                     HasExpired = true;
                 }
 
-                Visible = az.Visible;
+                Visible = ownerShip.Visible;
 
                 if (Shooting && !Owner.Shooting && !(Owner is BossShip))
                 {
@@ -179,7 +179,7 @@ namespace Raldevel.Units.Others
 
         protected virtual void SetCoordinates()
         {
-            CollisionBody.Coordinates.Update(az.CollisionBody.Position, az.CollisionBody.Orientation);
+            CollisionBody.Coordinates.Update(ownerShip.CollisionBody.Position, ownerShip.CollisionBody.Orientation);
             CollisionBody.UpdatePosition();
         }
 
@@ -199,7 +199,7 @@ namespace Raldevel.Units.Others
             }
 
      
-            CollisionBody = BodyFactory.SwapToAdvancedBody(CollisionBody, az.CollisionBody.YawAngle);
+            CollisionBody = BodyFactory.SwapToAdvancedBody(CollisionBody, ownerShip.CollisionBody.YawAngle);
 
             CollisionBody.SetSpeeds(new SpeedData(50, 0, 0, 20, 0, 0));
             CollisionBody.Mass = 40000;
@@ -208,11 +208,11 @@ namespace Raldevel.Units.Others
             CollisionBody.InstantAccel();
             
 
-            CollisionBody.AddToIgnore(az.Id);
+            CollisionBody.AddToIgnore(ownerShip.Id);
             CollisionBody.Owner = Id;
             mainGun.Owner = Id;
             mainGun.BulletAlignment = DordeRel.Common.Alignment.InvulnerableEnemy;
-            az = null;
+            ownerShip = null;
 
             if (left)
             {
@@ -238,7 +238,7 @@ namespace Raldevel.Units.Others
         {
             if (Attached)
             {
-                az.InflictDamage(damageValue, contactPosition);
+                ownerShip.InflictDamage(damageValue, contactPosition);
             }
             else
                 base.InflictDamage(damageValue, contactPosition);

@@ -61,7 +61,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Easy(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 0.75f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 0.75f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(400f),
@@ -72,7 +72,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Normal(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 0.5f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 0.5f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(450f),
@@ -83,7 +83,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Hard(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 0.35f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 0.35f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(550f),
@@ -94,7 +94,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Insane(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(0.17f, 2, 0.35f, content, gunSound, az, BulletData())
+                new EnergyWeapon(0.17f, 2, 0.35f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(650f),

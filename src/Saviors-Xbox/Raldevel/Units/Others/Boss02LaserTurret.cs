@@ -52,7 +52,7 @@ namespace Raldevel.Units.Others
 
         public override void OnRegisterKill(StoryEventArgs e)
         {
-            (az as Boss02).TurretKilled();
+            (ownerShip as Boss02).TurretKilled();
 
             base.OnRegisterKill(e);
         }
@@ -61,7 +61,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Easy(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 1.8f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 1.8f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(300f),
@@ -72,7 +72,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Normal(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 1.4f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 1.4f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(375f),
@@ -83,7 +83,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Hard(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(1f, 1, 1.0f, content, gunSound, az, BulletData())
+                new EnergyWeapon(1f, 1, 1.0f, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(450f),
@@ -94,7 +94,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Insane(ContentManager content)
         {
             return new DifficultyProperty(baseHealth,
-                new EnergyWeapon(0.6f, 6, 1, content, gunSound, az, BulletData())
+                new EnergyWeapon(0.6f, 6, 1, content, gunSound, ownerShip, BulletData())
                         {
                             BulletCount = 1,
                             NormalSpeed = new SpeedData(520f),

@@ -152,7 +152,7 @@ namespace Raldevel.Units.Others
 
         public override bool Update(ZGameTime zTime)
         {
-            if(phase == 1 && az.HitPoints < az.MaxHitPoints * 0.6f)
+            if(phase == 1 && ownerShip.HitPoints < ownerShip.MaxHitPoints * 0.6f)
             {
                 if (!phase2Loaded)
                 {
@@ -167,7 +167,7 @@ namespace Raldevel.Units.Others
                     (mainGun as PatternWeapon).Sequence = 2;
                 }
             }
-            else if (phase == 2 && az.HitPoints < az.MaxHitPoints * 0.3f)
+            else if (phase == 2 && ownerShip.HitPoints < ownerShip.MaxHitPoints * 0.3f)
             {
                 if (!phase3Loaded)
                 {
@@ -217,7 +217,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Easy(ContentManager content)
         {
             return new DifficultyProperty(9999999,
-                            new PatternWeapon(content, gunSound, az, 
+                            new PatternWeapon(content, gunSound, ownerShip, 
                                 BulletPatternFactory.ReadPatterns(content, 1, "boss02pattern"),
                                 CreateBulletData(1)));
         }
@@ -225,7 +225,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Normal(ContentManager content)
         {
             return new DifficultyProperty(9999999,
-                new PatternWeapon(content, gunSound, az, 
+                new PatternWeapon(content, gunSound, ownerShip, 
                     BulletPatternFactory.ReadPatterns(content, 2, "boss02pattern"),
                     CreateBulletData(2)));
         }
@@ -233,7 +233,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Hard(ContentManager content)
         {
             return new DifficultyProperty(9999999,
-                new PatternWeapon(content, gunSound, az, 
+                new PatternWeapon(content, gunSound, ownerShip, 
                     BulletPatternFactory.ReadPatterns(content, 3, "boss02pattern"),
                     CreateBulletData(3)));
         }
@@ -241,7 +241,7 @@ namespace Raldevel.Units.Others
         protected override DifficultyProperty Insane(ContentManager content)
         {
             return new DifficultyProperty(9999999,
-                new PatternWeapon(content, gunSound, az, 
+                new PatternWeapon(content, gunSound, ownerShip, 
                     BulletPatternFactory.ReadPatterns(content, 4, "boss02pattern"),
                     CreateBulletData(4)));
         }

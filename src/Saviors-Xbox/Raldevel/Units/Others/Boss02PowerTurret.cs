@@ -46,7 +46,7 @@ namespace Raldevel.Units.Others
 
         public override void OnRegisterKill(StoryEventArgs e)
         {
-            (az as Boss02).TurretKilled();
+            (ownerShip as Boss02).TurretKilled();
 
             base.OnRegisterKill(e);
         }

@@ -45,7 +45,7 @@ namespace Raldevel.Units.Others
         protected override void SetCoordinates()
         {
             CollisionBody.Coordinates.Update(
-                az.CollisionBody.Position + LiftVector3 + PositionVector3,
+                ownerShip.CollisionBody.Position + LiftVector3 + PositionVector3,
                 ref directionMatrix);
             this.CollisionBody.UpdatePosition();
             this.Shooting = (Owner as Boss03).DropBombs;
@@ -64,7 +64,7 @@ namespace Raldevel.Units.Others
             return new Raldevel.Units.EnemyShips.DifficultyProperty(baseHealth,
                 new PatternWeapon(content,
                 "minirocketlaunch",
-                this.az, BulletPatternFactory.ReadPatterns(content, 1, patternFileName),
+                this.ownerShip, BulletPatternFactory.ReadPatterns(content, 1, patternFileName),
                 CreateRocketData()));
         }
         protected override DifficultyProperty Normal(ContentManager content)
@@ -72,7 +72,7 @@ namespace Raldevel.Units.Others
               return new Raldevel.Units.EnemyShips.DifficultyProperty(baseHealth,
                 new PatternWeapon(content,
                 "minirocketlaunch",
-                this.az, BulletPatternFactory.ReadPatterns(content,2, patternFileName),
+                this.ownerShip, BulletPatternFactory.ReadPatterns(content,2, patternFileName),
                 CreateRocketData()));
         }
         protected override DifficultyProperty Hard(ContentManager content)
@@ -80,7 +80,7 @@ namespace Raldevel.Units.Others
             return new Raldevel.Units.EnemyShips.DifficultyProperty(baseHealth,
                   new PatternWeapon(content,
                   "minirocketlaunch",
-                  this.az, BulletPatternFactory.ReadPatterns(content, 3, patternFileName),
+                  this.ownerShip, BulletPatternFactory.ReadPatterns(content, 3, patternFileName),
                   CreateRocketData()));
         }
         protected override DifficultyProperty Insane(ContentManager content)
@@ -88,7 +88,7 @@ namespace Raldevel.Units.Others
             return new Raldevel.Units.EnemyShips.DifficultyProperty(baseHealth,
                   new PatternWeapon(content,
                   "minirocketlaunch",
-                  this.az, BulletPatternFactory.ReadPatterns(content, 4, patternFileName),
+                  this.ownerShip, BulletPatternFactory.ReadPatterns(content, 4, patternFileName),
                   CreateRocketData()));
         }
 

@@ -53,9 +53,9 @@ namespace Raldevel.Units.Others
 
         public override bool Update(ZGameTime zTime)
         {
-            Shooting = (az as Boss03).TurretsShoot;
+            Shooting = (ownerShip as Boss03).TurretsShoot;
 
-            if ((az as Boss03).TurretsShoot)
+            if ((ownerShip as Boss03).TurretsShoot)
                 CollisionBody.TurningSpeed = 5;
             else
                 CollisionBody.TurningSpeed = 0.000001f;

@@ -42,7 +42,6 @@ namespace NFysics.Bodies.Acceleration_models
 
             if (usingDirection)
             {
-                BodyLocks lok = Locks;
 
                 nextdirectionVector = directionVector;
                 Rotate(fTime);

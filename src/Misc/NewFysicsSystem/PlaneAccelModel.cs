@@ -26,7 +26,6 @@ namespace NFysics {
             }
 
 
-            BodyLocks lok = Locks;
 
             nextdirectionVector = directionVector;
             return NormalMovement(fTime) + PushBackSpeed * fTime;

@@ -77,9 +77,6 @@ namespace Raldevel.Gui.MainMenu
         {
             if (StupidLinker.CoopFlag)
             {
-                var i0 = (IInputService)Z.Services.GetService(typeof(IInputService));
-                Controller controller1 = GlobalSettings.GetSettings.ActiveController[0];
-                Controller controller2 = GlobalSettings.GetSettings.ActiveController[1];
 
                 if (this.playerOneInitialized == false)
                 {

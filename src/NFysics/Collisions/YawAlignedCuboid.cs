@@ -101,8 +101,8 @@ namespace NFysics.Collisions
 
             transformedCuboid.Center = body.Position + Vector3.Transform(Center, body.Orientation);
 
-            Matrix laskettu = Matrix.CreateWorld(Vector3.Zero, Vector3.Transform(altDirection, body.Orientation), Vector3.Transform(Vector3.Up, body.Orientation));
-            transformedCuboid.Coordinates.Update(transformedCuboid.Center, ref laskettu);
+            Matrix rotation = Matrix.CreateWorld(Vector3.Zero, Vector3.Transform(altDirection, body.Orientation), Vector3.Transform(Vector3.Up, body.Orientation));
+            transformedCuboid.Coordinates.Update(transformedCuboid.Center, ref rotation);
             
             transformedCuboid.p[0] = transformedCuboid.Coordinates.RevertToWorld(new Vector3(0, 0, -HalfLenght));
             transformedCuboid.p[1] = transformedCuboid.Coordinates.RevertToWorld(new Vector3(0, 0, HalfLenght));

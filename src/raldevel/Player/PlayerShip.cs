@@ -259,7 +259,7 @@ namespace Raldevel.Player
 						data)
 				{
 					BulletCount = 30,
-					AngleSpread = 6.28318548f,
+					AngleSpread = MathHelper.TwoPi,
 					FiringMode = FiringMode.front,
 					NormalSpeed = new SpeedData(700, 1, 1, 1),
 					Separation = 0,

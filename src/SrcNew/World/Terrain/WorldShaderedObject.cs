@@ -41,7 +41,7 @@ namespace Raldevel.World
             this.Sphere.Center.X = -this.Sphere.Center.X;
             this.Sphere.Center.Z = -this.Sphere.Center.Z;
             this.Sphere.Center += this.position;
-            this.model.UpdatePosition(this.position, Matrix.CreateRotationY(3.1415927f));
+            this.model.UpdatePosition(this.position, Matrix.CreateRotationY(MathHelper.Pi));
         }
 
         public void SetParameter(string parameter, float value)

@@ -120,17 +120,17 @@ namespace Raldevel.Weapons
 
         public override bool Shoot(ZGameTime zTime, CollisionBodyOnCoordinates body)
         {
-            bool tiro = false;
+            bool shot = false;
             while (BlasterLast >= 0f)
             {
-                tiro = true;
+                shot = true;
                 Shoot(body);
                 BlasterLast -= patterns[Sequence][PatternIndex].TimeInterval;
                 PatternIndex++;
                 if (PatternIndex >= patterns[Sequence].Count)
                     PatternIndex = 0;
             }
-            return tiro;
+            return shot;
         }
 
         protected override bool Shoot(CollisionBodyOnCoordinates body)

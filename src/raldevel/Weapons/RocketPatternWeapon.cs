@@ -102,11 +102,11 @@ namespace Raldevel.Weapons
 
             for (int i = 0; i < pattern.BulletCount; i++)
             {
-                Missile bala = Createrocket(i, pattern.BulletCount, pattern.TargetAngle - pattern.AngleSpread / 2, pattern.TargetAngle + pattern.AngleSpread / 2, body, rocketData, pattern, pattern.BulletType);
-                Adjustrocket(bala, rocketData, pattern, body);
-                StupidLinker.UnitService.AddBullet(bala);
-                maxSpeed = bala.CollisionBody.MaxSpeed;
-                CreateMuzzleFlash(bala);
+                Missile rocket = Createrocket(i, pattern.BulletCount, pattern.TargetAngle - pattern.AngleSpread / 2, pattern.TargetAngle + pattern.AngleSpread / 2, body, rocketData, pattern, pattern.BulletType);
+                Adjustrocket(rocket, rocketData, pattern, body);
+                StupidLinker.UnitService.AddBullet(rocket);
+                maxSpeed = rocket.CollisionBody.MaxSpeed;
+                CreateMuzzleFlash(rocket);
             }
             return true;
         }

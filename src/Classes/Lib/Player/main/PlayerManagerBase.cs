@@ -194,36 +194,36 @@ namespace Raldevel.Player
             var deltaPos = body.Position - plyrBody.Position;
             double tDist = deltaPos.Length() - distanceReduction;
             double tAngle = NFysics.Common.NMath.VectorAngle(body.Coordinates.RotateToPlane(levelService.CurrentProgressSpeed), body.Coordinates.RotateToPlane(deltaPos));
-            double on41 = (tBulletSpdSqrd - predictionSpeed * predictionSpeed);
-            double on42 = -2 * Math.Sqrt(tBulletSpdSqrd) * tDist * Math.Cos(tAngle);
-            double on43 = tDist * tDist;
+            double a = (tBulletSpdSqrd - predictionSpeed * predictionSpeed);
+            double b = -2 * Math.Sqrt(tBulletSpdSqrd) * tDist * Math.Cos(tAngle);
+            double c = tDist * tDist;
                 float t;
-                if (on41 == 0)
-                    t = (float)(-on43 / (on42));
+                if (a == 0)
+                    t = (float)(-c / (b));
                 else
                 {
-                    double on45 = on42 * on42 - 4 * on41 * on43;
-                    if (on45 < 0)
+                    double discriminant = b * b - 4 * a * c;
+                    if (discriminant < 0)
                         t = 1;
                     else
                     {
-                        on45 = Math.Sqrt(on45);
-                        double on46 = (-on42 + on45) / (2 * on41);
-                        double on47 = (-on42 - on45) / (2 * on41);
-                        if (on46 < 0)
-                            if (on47 < 0)
+                        discriminant = Math.Sqrt(discriminant);
+                        double t1 = (-b + discriminant) / (2 * a);
+                        double t2 = (-b - discriminant) / (2 * a);
+                        if (t1 < 0)
+                            if (t2 < 0)
                                 t = 0;
-                            else t = (float)on47;
-                        else if (on47 < 0)
-                            if (on46 < 0)
+                            else t = (float)t2;
+                        else if (t2 < 0)
+                            if (t1 < 0)
                                 t = 0;
-                            else t = (float)on46;
-                        else t = (float)(on46 < on47 ? on46 : on47);
+                            else t = (float)t1;
+                        else t = (float)(t1 < t2 ? t1 : t2);
                     }
                 }
-                var vuv = levelService.CurrentProgressSpeed * t + plyrBody.Position;
+                var predictedPosition = levelService.CurrentProgressSpeed * t + plyrBody.Position;
             angleToTarget = (float)tAngle;
-            var d2 = body.Coordinates.RotateToPlane(vuv - body.Position);
+            var d2 = body.Coordinates.RotateToPlane(predictedPosition - body.Position);
             d2.Y = 0;
             return d2;
         }

@@ -75,8 +75,8 @@ namespace Raldevel.Gui.MainMenu
 
 		protected override String GetText(Int32 index)
 		{
-			var cha = (DifficultyEnums)index;
-			return cha.ToString().Replace("_", " ");
+			var difficulty = (DifficultyEnums)index;
+			return difficulty.ToString().Replace("_", " ");
 		}
 	}
 	

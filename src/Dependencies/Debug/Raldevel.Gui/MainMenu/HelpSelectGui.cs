@@ -44,8 +44,8 @@ namespace Raldevel.Gui.MainMenu
 
 		protected override String GetText(Int32 index)
 		{
-			var cha = (NewGameButtonEnum)index;
-			return cha.ToString().Replace("_", " ");
+			var button = (NewGameButtonEnum)index;
+			return button.ToString().Replace("_", " ");
 		}
 	}
 }

@@ -196,8 +196,8 @@ namespace Raldevel.Gui.Upgrade
         void AddControlButtons()
         {
             backButton = new MenuTextButton(screenArea,
-                new Vector2(buttonLeft, buttonTop + (float)7 * buttonInterval),
-                new Vector2(buttonRight, buttonTop + (float)7 * buttonInterval + buttonHeight),
+                new Vector2(buttonLeft, buttonTop + 7 * buttonInterval),
+                new Vector2(buttonRight, buttonTop + 7 * buttonInterval + buttonHeight),
                 buttonNormal, buttonSelected, buttonPressed, buttonFont, buttonActiveFont, "Cancel")
                 {
                     Alignment = Alignment.FullFill

@@ -340,7 +340,7 @@ namespace Raldevel.Gui.Upgrade
            perkProgressBar = new ZBar(screenArea, content.Load<Texture2D>(UIManager.spriteFolder + "perkprogressfull"),
                 content.Load<Texture2D>(UIManager.spriteFolder + "perkprogressempty"))
             {
-                PosTopLeft = new Vector2((buttonLeft + buttonRight) / (float)2, buttonTop),
+                PosTopLeft = new Vector2((buttonLeft + buttonRight) / 2, buttonTop),
                 PosBotRight = new Vector2(buttonRight + 0.001f, buttonTop + buttonInterval * heightMultiplier * 5),
                 MaxValue = 100f
             };
@@ -352,9 +352,9 @@ namespace Raldevel.Gui.Upgrade
                 for (j = 0; j < 5; j++)
                 {
                     perkButton[i * 5 + j] = new PerkButton(screenArea,
-                     new Vector2(buttonLeft + (buttonRight - buttonLeft) * ((float)0.5f + j / 10f),
-                     buttonTop + (float)i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier * 0.1f),
-                    new Vector2(buttonLeft + (buttonRight - buttonLeft) * ((float)0.6f + j / 10f), buttonTop + (float)i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier * 0.9f),
+                     new Vector2(buttonLeft + (buttonRight - buttonLeft) * (0.5f + j / 10f),
+                     buttonTop + i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier * 0.1f),
+                    new Vector2(buttonLeft + (buttonRight - buttonLeft) * (0.6f + j / 10f), buttonTop + i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier * 0.9f),
                     perkbuttonNormal, perkbuttonSelected, perkbuttonPressed,
                      perkbuttonNormalAvailable, perkbuttonSelectedAvailable, perkbuttonPressedAvailable,
                     perkbuttonNormalTaken, perkbuttonSelectedTaken, perkbuttonPressedTaken)
@@ -438,9 +438,9 @@ namespace Raldevel.Gui.Upgrade
             {
                 perkTreeName.Add(new ZLabel(screenArea, buttonFont)
                 {
-                    PosTopLeft = new Vector2(buttonLeft, buttonTop + (float)i * buttonInterval * heightMultiplier),
+                    PosTopLeft = new Vector2(buttonLeft, buttonTop + i * buttonInterval * heightMultiplier),
                     PosBotRight = new Vector2(buttonRight / 2, buttonTop +
-                        (float)i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier),
+                        i * buttonInterval * heightMultiplier + buttonHeight * heightMultiplier),
                     Alignment = Alignment.Left | Alignment.VerticalCenter | Alignment.MaintainAspectRatio,
                     Text = names[i]
                 });
@@ -459,7 +459,7 @@ namespace Raldevel.Gui.Upgrade
         {
             revertButton = new MenuTextButton(screenArea,
                 new Vector2(buttonLeft, buttonTop + 5 * buttonInterval),
-                new Vector2(buttonRight, buttonTop + (float)5 * buttonInterval + buttonHeight),
+                new Vector2(buttonRight, buttonTop + 5 * buttonInterval + buttonHeight),
                 buttonNormal, buttonSelected, buttonPressed, buttonFont, buttonActiveFont, "Revert changes")
                 {
                     Alignment = Alignment.FullFill
@@ -471,8 +471,8 @@ namespace Raldevel.Gui.Upgrade
                 revertButton.Enabled = false;
             }
             backButton = new MenuTextButton(screenArea,
-                new Vector2(buttonLeft, buttonTop + (float)6 * buttonInterval),
-                new Vector2(buttonRight, buttonTop + (float)6 * buttonInterval + buttonHeight),
+                new Vector2(buttonLeft, buttonTop + 6 * buttonInterval),
+                new Vector2(buttonRight, buttonTop + 6 * buttonInterval + buttonHeight),
                 buttonNormal, buttonSelected, buttonPressed, buttonFont, buttonActiveFont, "Back")
                 {
                     Alignment = Alignment.FullFill

@@ -15,14 +15,14 @@ namespace Raldevel.Screen
     public class TutorialWarningScreen : ZMenuScreen
     {
         TutorialWarningGui.TutorialWarningLayout layout;
-        readonly bool b;
+        readonly bool survivalShips;
         string title;
 
-        public TutorialWarningScreen(TutorialWarningGui.TutorialWarningLayout layout,bool b,ContentManager content)
+        public TutorialWarningScreen(TutorialWarningGui.TutorialWarningLayout layout,bool survivalShips,ContentManager content)
             : base(content)
         {
             this.layout = layout;
-            this.b = b;
+            this.survivalShips = survivalShips;
             switch (layout)
             {
                 case TutorialWarningGui.TutorialWarningLayout.NoTutorial:
@@ -42,7 +42,7 @@ namespace Raldevel.Screen
 
         protected override InputUIManager CreateGui()
         {
-            return new TutorialWarningGui(ScreenManager.SpriteBatch, content,title, ScreenManager, this, false, layout, b);
+            return new TutorialWarningGui(ScreenManager.SpriteBatch, content,title, ScreenManager, this, false, layout, survivalShips);
         }
         #endregion
     }

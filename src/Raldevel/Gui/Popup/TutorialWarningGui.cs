@@ -13,12 +13,12 @@ namespace Raldevel.Gui.Popup
 	public class TutorialWarningGui : ZMenuGui
 	{
 		private TutorialWarningLayout layout;
-		private readonly bool b;
-		public TutorialWarningGui(SpriteBatch spriteBatch, ContentManager content, string title, ScreenManager screenManager, GameScreen owner, bool addToGraphics, TutorialWarningLayout layout, bool b)
+		private readonly bool survivalShips;
+		public TutorialWarningGui(SpriteBatch spriteBatch, ContentManager content, string title, ScreenManager screenManager, GameScreen owner, bool addToGraphics, TutorialWarningLayout layout, bool survivalShips)
 		:base(spriteBatch, content, title, screenManager, owner, addToGraphics)
 		{
 			this.layout = layout;
-			this.b = b;
+			this.survivalShips = survivalShips;
 		}
 
 		private enum ButtonFunctions {
@@ -73,7 +73,7 @@ namespace Raldevel.Gui.Popup
 						goto case ButtonFunctions.Back;
 
 					}
-					else if (layout == TutorialWarningLayout.NoStoryMode || b) {
+					else if (layout == TutorialWarningLayout.NoStoryMode || survivalShips) {
 						ResultManager.GetData.StateOfGame.NewGameWarningStatus = 2;
 						goto case ButtonFunctions.Back;
 					}

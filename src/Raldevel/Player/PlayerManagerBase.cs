@@ -95,19 +95,19 @@ namespace Raldevel.Player
             string arsenic01 = "aship01uvwmap";
             string arsenic02 = "aship02uvwmap";
             string arsenic03 = "aship03uvwmap";
-            string wusername = userIndex == 1 ? "-2" : "";
+            string modelSuffix = userIndex == 1 ? "-2" : "";
             switch (form % 3)
             {
                     case 0:
                     if (shipTier <= 2)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/aship01" + wusername, content, arsenic01, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship01", shieldType, userIndex);
+                        return new PlayerShip(new PlayerCombinationModel("playerships/aship01" + modelSuffix, content, arsenic01, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship01", shieldType, userIndex);
                     }
                     if (shipTier <= 6)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/aship02" + wusername, content, arsenic02, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship02", shieldType, userIndex);
+                        return new PlayerShip(new PlayerCombinationModel("playerships/aship02" + modelSuffix, content, arsenic02, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship02", shieldType, userIndex);
                     }
-                    return new PlayerShip(new PlayerCombinationModel("playerships/aship03" + wusername, content, arsenic03, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship03", shieldType, userIndex);
+                    return new PlayerShip(new PlayerCombinationModel("playerships/aship03" + modelSuffix, content, arsenic03, playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship03", shieldType, userIndex);
                     case 1:
                     if (playerColor == PlayerColor.Default)
                     {
@@ -115,25 +115,25 @@ namespace Raldevel.Player
                     }
                     if (shipTier <= 2)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/ship11" + wusername, content, "sf-03", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship11", shieldType, userIndex){ItemCollectSqrtR = 75000f};
+                        return new PlayerShip(new PlayerCombinationModel("playerships/ship11" + modelSuffix, content, "sf-03", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship11", shieldType, userIndex){ItemCollectSqrtR = 75000f};
                     }
                     if (shipTier <= 6)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/ship14" + wusername, content, "sf-04", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship14", shieldType, userIndex){ItemCollectSqrtR = 75000f};
+                        return new PlayerShip(new PlayerCombinationModel("playerships/ship14" + modelSuffix, content, "sf-04", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship14", shieldType, userIndex){ItemCollectSqrtR = 75000f};
                     }
-                    return new PlayerShip(new PlayerCombinationModel("playerships/ship15" + wusername, content, "sf-05", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship15", shieldType, userIndex){ItemCollectSqrtR = 75000f};
+                    return new PlayerShip(new PlayerCombinationModel("playerships/ship15" + modelSuffix, content, "sf-05", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship15", shieldType, userIndex){ItemCollectSqrtR = 75000f};
                     case 2:
                     if (shipTier <= 2)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/ship07" + wusername, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship07", shieldType, userIndex){ItemCollectSqrtR = 90000f};
+                        return new PlayerShip(new PlayerCombinationModel("playerships/ship07" + modelSuffix, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship07", shieldType, userIndex){ItemCollectSqrtR = 90000f};
                     }
                     if (shipTier <= 6)
                     {
-                        return new PlayerShip(new PlayerCombinationModel("playerships/ship05" + wusername, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship05", shieldType, userIndex){ItemCollectSqrtR = 90000f};
+                        return new PlayerShip(new PlayerCombinationModel("playerships/ship05" + modelSuffix, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship05", shieldType, userIndex){ItemCollectSqrtR = 90000f};
                     }
-                    return new PlayerShip(new PlayerCombinationModel("playerships/ship04" + wusername, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship04", shieldType, userIndex){ItemCollectSqrtR = 90000f};
+                    return new PlayerShip(new PlayerCombinationModel("playerships/ship04" + modelSuffix, content, "sf-02", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship04", shieldType, userIndex){ItemCollectSqrtR = 90000f};
                     default:
-                    return new PlayerShip(new PlayerCombinationModel("playerships/ship11" + wusername, content, "sf-03", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship11", shieldType, userIndex);
+                    return new PlayerShip(new PlayerCombinationModel("playerships/ship11" + modelSuffix, content, "sf-03", playerColor, this.worldService.LightSettings), shield, spawnPosition, shipData, mainWData, rearWData, this.content, "ship11", shieldType, userIndex);
             }
         }
 

@@ -91,9 +91,25 @@ namespace Saviors.Tests
             // the stage combo is the fifth item, after Start, Back, the mode and the difficulty
             while ((int)Field(menu, typeof(InputUIManager), "selected") != 4)
                 Press(Keys.Down);
-            ComboButton stageCombo = (ComboButton)((System.Collections.Generic.List<ISelectableMenuItem>)Field(menu, typeof(InputUIManager), "menuItems"))[4];
+            var items = (System.Collections.Generic.List<ISelectableMenuItem>)Field(menu, typeof(InputUIManager), "menuItems");
+            ComboButton stageCombo = (ComboButton)items[4];
             for (int i = 0; i < 20 && stageCombo.Value != 4; i++)
                 Press(Keys.Right);
+
+            // arcade practice's multiplier counts on while Right is held, and stops once the selection leaves it
+            ((ComboButton)items[2]).Value = 1;
+            ComboButton multiplier = items.OfType<ComboButton>().First(combo => combo.QuickChange);
+            for (int i = 0; i < 20 && !multiplier.Selected; i++)
+                Press(Keys.Down);
+            Hold(Keys.Right);
+            TestGame.Frames(40);
+            Hold(Keys.Right, Keys.Down);
+            TestGame.Frames(1);
+            Hold();
+            int counted = multiplier.Value;
+            Assert.True(counted > 1);
+            TestGame.Frames(40);
+            Assert.Equal(counted, multiplier.Value);
             Choose("Start");
             WaitFor<RaldevelGameScreen>();
             Assert.Equal("level05", GameData.GetData.NextLevel);

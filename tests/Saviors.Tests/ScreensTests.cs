@@ -39,10 +39,18 @@ namespace Saviors.Tests
         /// </summary>
         internal static void Press(Keys key)
         {
-            setKeys.Invoke(null, new object[] { new List<Keys> { key } });
+            Hold(key);
             TestGame.Frames(1);
-            setKeys.Invoke(null, new object[] { new List<Keys>() });
+            Hold();
             TestGame.Frames(1);
+        }
+
+        /// <summary>
+        /// Holds the keys down, as the keyboard of the game window reports them, until the next call.
+        /// </summary>
+        internal static void Hold(params Keys[] keys)
+        {
+            setKeys.Invoke(null, new object[] { new List<Keys>(keys) });
         }
 
         internal static T Top<T>() where T : GameScreen

@@ -72,6 +72,7 @@ namespace NFysics.Common
         public void SetCollisionHandler(ICollisionHandler handler)
         {
             this.handler = handler;
+            collisionSystem.Handler = handler;
         }
 
         public void AddBodyObject(object obj)

@@ -24,7 +24,7 @@ namespace Saviors.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "saviors-tests-" + Environment.ProcessId);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
-            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null");
+            Environment.SetEnvironmentVariable("ALSOFT_DRIVERS", "null,");
         }
 
         public static SaviorsGame Game
